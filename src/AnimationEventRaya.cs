@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public class AnimationEventRaya : MonoBehaviour
+{
+    #region Actions
+
+    public Action setReadyToMoveAction;
+
+    #endregion
+
+    public void SetReadyToMove()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ParticleObject : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PauseMenuButtonControlConfigUI : PauseMenuButtonUI
+{
+    public ButtonLegendUI buttonLegend;
+    public GameObject buttonIconAndLabelContainer;
+
+    public LocalizedTextMeshPro pressAButtonText;
+}

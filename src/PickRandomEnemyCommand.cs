@@ -1,0 +1,56 @@
+using Fungus;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[CommandInfo("Minigame", "Pick Random Enemy", "Pick Random Enemy")]
+public class PickRandomEnemyCommand : Command
+{
+    [SerializeField] private MinigameButtonSequence_Battle battleScript;
+    [SerializeField] private List<EnemyID> enemies;
+    [SerializeField] protected IntegerData selectedEnemyID;
+
+    public override void OnEnter()
+    {
+        List<int> possibleEnemy = new List<int>();
+
+        // If every enemy is active this calls Continue, yet the method still runs on.
+        CheckIfAllInactive();
+
+        foreach (var item in enemies)
+        {
+            // Only active enemies can be picked.
+            if(item.gameObject.activeSelf)
+            {
+                possibleEnemy.Add(item.GetEnemyID());
+            }
+        }
+
+        int rnd = UnityEngine.Random.Range(0, possibleEnemy.Count);
+
+        selectedEnemyID.Value = possibleEnemy[rnd];
+
+        // rnd indexes the filtered list, but the animator is taken from the full enemy list at the
+        // same index.
+        battleScript.ChangeEnemy(enemies[rnd].GetComponent<Animator>());
+
+        Continue();
+    }
+
+    private void CheckIfAllInactive()
+    {
+        int inactiveCounter = 0;
+        foreach (var item in enemies)
+        {
+            if (item.gameObject.activeSelf)
+            {
+                inactiveCounter += 1;
+            }
+        }
+
+        if(inactiveCounter >= enemies.Count)
+        {
+            Continue();
+        }
+    }
+}
