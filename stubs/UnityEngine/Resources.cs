@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine (not rebuilt): Resources reads the data assets in src/Resources, copied
+// beside the program. One JSON file an asset, at the path the code loads ("Quest/X" is Resources/Quest/X.json):
+// a ScriptableObject by its serialized fields, with "$type" naming its class where the loader asks for a base;
+// a prefab as {"$type":"GameObject","name","active","tag","layer","components":[{"$type",…fields}],"children":[…]};
+// a field that holds another asset gives its Resources path, and one that holds a part of the same prefab gives
+// "#Child/Path". A TextAsset is the text of a .txt, .json, .csv, .xml or .bytes file.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".xml", ".bytes" };
+
+        internal static string Root => Environment.GetEnvironmentVariable("RESOURCES_PATH") is string p && p.Length > 0 ? p : Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var key = (path, systemTypeInstance);
+            if (loaded.TryGetValue(key, out var found) && found) return found;
+            var asset = Read(path, systemTypeInstance);
+            if (asset != null) loaded[key] = asset;
+            return asset;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var dir = Path.Combine(Root, path);
+            if (File.Exists(dir + ".json")) return new[] { Load(path, systemTypeInstance) }.Where(o => o != null).ToArray();
+            if (!Directory.Exists(dir)) return new Object[0];
+            return Directory.GetFiles(dir, "*.*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => Path.GetRelativePath(Root, Path.ChangeExtension(f, null)).Replace('\\', '/'))
+                .Distinct().Select(p => Load(p, systemTypeInstance)).Where(o => o != null).ToArray();
+        }
+
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
+            Engine.FindObjects(typeof(T), true).Concat(loaded.Values).Where(o => o is T && o).Distinct().Cast<T>().ToArray();
+
+        public static void UnloadUnusedAssets() { }
+        internal static void Reset() => loaded.Clear();
+
+        static Object Read(string path, Type type)
+        {
+            var file = Path.Combine(Root, path);
+            if (type == typeof(TextAsset))
+            {
+                var textFile = textExtensions.Select(e => file + e).FirstOrDefault(File.Exists);
+                return textFile == null ? null : new TextAsset(File.ReadAllText(textFile)) { name = Path.GetFileName(path) };
+            }
+            if (!File.Exists(file + ".json")) return null;
+            using (var doc = JsonDocument.Parse(File.ReadAllText(file + ".json")))
+            {
+                var asset = Create(doc.RootElement, type, Path.GetFileName(path));
+                return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+            }
+        }
+
+        static Type TypeOf(JsonElement el, Type fallback) =>
+            el.TryGetProperty("$type", out var t) ? Serialized.FindType(t.GetString()) ?? throw new InvalidDataException("Unknown asset type " + t.GetString()) : fallback;
+
+        static Object Create(JsonElement el, Type requested, string name)
+        {
+            var type = TypeOf(el, requested);
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                Engine.loadingAssets++;
+                try
+                {
+                    var links = new List<Action<GameObject>>();
+                    var root = BuildGameObject(el, name, links);
+                    foreach (var link in links) link(root);
+                    return type == typeof(GameObject) ? root : root.GetComponent(type);
+                }
+                finally { Engine.loadingAssets--; }
+            }
+            if (type.IsAbstract) return null;
+            var asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Serialized.New(type);
+            asset.name = name;
+            Json.Populate(asset, type, el, true);
+            return asset;
+        }
+
+        static GameObject BuildGameObject(JsonElement el, string name, List<Action<GameObject>> links)
+        {
+            var go = new GameObject(el.TryGetProperty("name", out var n) ? n.GetString() : name);
+            if (el.TryGetProperty("active", out var a)) go.active = a.GetBoolean();
+            if (el.TryGetProperty("tag", out var tag)) go.tag = tag.GetString();
+            if (el.TryGetProperty("layer", out var layer)) go.layer = layer.GetInt32();
+            if (el.TryGetProperty("components", out var comps))
+                foreach (var c in comps.EnumerateArray())
+                {
+                    var type = TypeOf(c, null) ?? throw new InvalidDataException("A prefab component needs a $type");
+                    var component = go.AddComponent(type);
+                    Json.Populate(component, type, c, true);
+                    foreach (var prop in c.EnumerateObject().Where(p => p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("#")))
+                    {
+                        var field = Serialized.Fields(type).FirstOrDefault(f => f.Name == prop.Name);
+                        var target = prop.Value.GetString().Substring(1);
+                        if (field != null) links.Add(root => field.SetValue(component, Find(root, target, field.FieldType)));
+                    }
+                }
+            if (el.TryGetProperty("children", out var children))
+                foreach (var child in children.EnumerateArray())
+                    BuildGameObject(child, "GameObject", links).transform.SetParent(go.transform, false);
+            return go;
+        }
+
+        static object Find(GameObject root, string path, Type type)
+        {
+            var t = path.Length == 0 ? root.transform : root.transform.Find(path);
+            if (t == null) return null;
+            return type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.GetComponent(type);
+        }
+    }
+}

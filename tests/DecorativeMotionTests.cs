@@ -1,0 +1,38 @@
+using UnityEngine;
+using Xunit;
+
+// J67: decorative motion, each piece driven by its own Start/Update.
+public class DecorativeMotionTests : GameTest
+{
+    [Fact]
+    public void SineBobbingSpinningAndRandomRotationMoveAsTheirCodeSays()
+    {
+        Transform bob = null, tile = null, spinner = null;
+        Scene("Decor", () =>
+        {
+            var sine = new GameObject("Floating").AddComponent<SinewaveMove>();
+            sine.waveRange = 0.5f;
+            sine.speed = 90f;
+            sine.transform.position = new Vector3(3, 2, 0);
+            bob = sine.transform;
+            tile = new GameObject("Tile").AddComponent<TileSpin>().transform;
+            spinner = new GameObject("Rock").AddComponent<RandomRotate>().transform;
+        });
+
+        Frames(30);
+        float y = bob.position.y;
+        Frames(120); // half of the 4 s period that speed 90 gives
+        float half = bob.position.y;
+        Frames(120);
+        Assert.Equal(3f, bob.position.x);
+        // The start phase is a whole number of seconds, so half a second in, the sine stands at 45° + k·90°.
+        Assert.Equal(0.5f * Mathf.Sin(Mathf.PI / 4), Mathf.Abs(y - 2f), 3);
+        Assert.Equal(y - 2f, -(half - 2f), 2);
+        Assert.Equal(y, bob.position.y, 2);
+
+        Assert.Equal(Vector3.zero, tile.position);
+        Assert.Equal(Quaternion.identity.eulerAngles, tile.eulerAngles);
+
+        Assert.NotEqual(Vector3.right, spinner.rotation * Vector3.right);
+    }
+}
