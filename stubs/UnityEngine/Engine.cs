@@ -43,8 +43,6 @@ namespace UnityEngine
         public static readonly List<Exception> Exceptions = new List<Exception>();
         /// <summary>Set by Application.Quit: the start program stops.</summary>
         public static bool QuitRequested { get; internal set; }
-        /// <summary>Raised once a frame after FixedUpdate: the 2D physics step.</summary>
-        internal static event Action FixedStep;
 
         /// <summary>Registers what a scene holds: the builder creates its objects when the scene loads.</summary>
         public static void RegisterScene(string name, Action builder)
@@ -63,13 +61,14 @@ namespace UnityEngine
             Time.Advance(dt);
             RunStarts();
             ForLive("FixedUpdate");
-            FixedStep?.Invoke();
+            Physics2D.Step();
             RunCoroutines(Phase.Fixed);
             ForLive("Update");
             RunInvokes();
             RunCoroutines(Phase.Frame);
             ForLive("LateUpdate");
             ForLive("OnGUI");
+            GUI.EndFrame();
             RunCoroutines(Phase.EndOfFrame);
             foreach (var d in pendingDestroy.Where(d => d.at <= Time.time).ToList()) { pendingDestroy.Remove(d); DestroyNow(d.obj); }
             RunLoads();
@@ -83,6 +82,10 @@ namespace UnityEngine
         }
 
         public static void PressKey(KeyCode key) => Input.Press(key);
+        /// <summary>In the next frame, the IMGUI button (or toggle) with this label is clicked.</summary>
+        public static void ClickGUI(string label) => GUI.clicked = label;
+        /// <summary>In the next frame, the text field drawn at this place in OnGUI holds this text.</summary>
+        public static void TypeGUI(string text, int fieldIndex = 0) => GUI.typed[fieldIndex] = text;
         public static void ReleaseKey(KeyCode key) => Input.Release(key);
 
         /// <summary>Forgets every object, scene, builder, coroutine, key and loaded asset: a fresh start for the next test.</summary>
@@ -94,7 +97,7 @@ namespace UnityEngine
             Exceptions.Clear();
             activeScene = dontDestroyScene = buildingScene = null; placing = null; deferring = 0;
             QuitRequested = false;
-            Time.Reset(); Input.Reset(); Resources.Reset(); SceneManager.ClearHandlers();
+            Time.Reset(); Input.Reset(); Resources.Reset(); SceneManager.ClearHandlers(); Physics2D.Reset(); GUI.Reset();
         }
 
         // ---- object registry ----
@@ -222,6 +225,10 @@ namespace UnityEngine
         {
             var m = FindMethod(target.GetType(), name, args.Length);
             if (m == null) return false;
+            var types = m.GetParameters();
+            for (int i = 0; i < args.Length; i++)
+                if (args[i] is IConvertible && !types[i].ParameterType.IsInstanceOfType(args[i]) && types[i].ParameterType.IsPrimitive)
+                    args[i] = Convert.ChangeType(args[i], types[i].ParameterType);
             try
             {
                 var result = m.Invoke(target, args);
@@ -255,7 +262,7 @@ namespace UnityEngine
         internal static void SendToLive(GameObject go, string name, params object[] args)
         {
             foreach (var c in go.components.ToList())
-                if (c is Behaviour && c.Live) Message(c, name, args);
+                if (c is Behaviour && c.Live && !Message(c, name, args) && args.Length > 0) Message(c, name);
         }
 
         static void RunStarts()

@@ -46,12 +46,23 @@ namespace UnityEngine
     }
 
     /// <summary>Assets that hold no more than a name here: art, sound, fonts and animation controllers are not drawn or heard.</summary>
-    public class Texture : Object { public virtual int width { get; set; } public virtual int height { get; set; } }
+    public class Texture : Object { public virtual int width { get; set; } = 100; public virtual int height { get; set; } = 100; }
     public class Texture2D : Texture { }
+    /// <summary>A blank sprite: its texture's size in pixels over pixelsPerUnit gives its size in the world.</summary>
     public class Sprite : Object
     {
         public Texture2D texture { get; set; } = new Texture2D();
         public float pixelsPerUnit { get; set; } = 100f;
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(texture.width / pixelsPerUnit, texture.height / pixelsPerUnit, 0));
+        public Rect rect => new Rect(0, 0, texture.width, texture.height);
+        public int GetPhysicsShapeCount() => 1;
+        public int GetPhysicsShape(int shapeIdx, System.Collections.Generic.List<Vector2> physicsShape)
+        {
+            var e = bounds.extents;
+            physicsShape.Clear();
+            physicsShape.AddRange(new[] { new Vector2(-e.x, -e.y), new Vector2(e.x, -e.y), new Vector2(e.x, e.y), new Vector2(-e.x, e.y) });
+            return physicsShape.Count;
+        }
     }
     public class AudioClip : Object { public float length { get; set; } }
     public class Font : Object { }

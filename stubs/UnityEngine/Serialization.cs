@@ -22,9 +22,13 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             if (type.BaseType != null && type.BaseType != typeof(object) && type.BaseType != typeof(ValueType)) list.AddRange(Fields(type.BaseType));
             list.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializable(f.FieldType)));
+                .Where(f => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || StandInState(f)) && IsSerializable(f.FieldType)));
             return cache[type] = list.ToArray();
         }
+
+        /// <summary>The stand-ins for Unity's own components keep their serialized state in auto-properties.</summary>
+        public static bool IsStandIn(Type t) => t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace.StartsWith("TMPro")) && t.Namespace != "UnityEngine.PostProcessing";
+        static bool StandInState(FieldInfo f) => IsStandIn(f.DeclaringType) && f.Name.EndsWith("k__BackingField");
 
         public static Type ElementType(Type t) =>
             t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
@@ -276,7 +280,7 @@ namespace UnityEngine
 
         static void FillFields(object target, Type type, Component owner, GameObject root, List<Component> queue, int depth)
         {
-            foreach (var f in Serialized.Fields(type))
+            foreach (var f in Serialized.Fields(type).Where(f => !Serialized.IsStandIn(f.DeclaringType)))
             {
                 var value = f.GetValue(target);
                 var ft = f.FieldType;
