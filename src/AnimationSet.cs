@@ -628,3 +628,28 @@ public enum AnimationStateRayaAdult
     /// </summary>
     umbrellaToIdleBehind,
 }
+
+/// <summary>
+/// The Admiral cat's states, also used for Bosque; the names are the cat navigators' clip names.
+/// </summary>
+public enum AnimationStateAdmiral
+{
+    sameAsPrevious,
+    idleA,
+    walk,
+    idleB,
+    idleC,
+    sitLick,
+    stretch,
+    cautious,
+    walkToIdle,
+    idleToWalk,
+    sitToIdle,
+    sitToWalk,
+    wBraceCautious,
+    wBraceStretch,
+    wBraceWalkToIdle,
+    wBraceIdleToWalk,
+    wBraceSitToIdle,
+    wBraceSitToWalk,
+}

@@ -268,6 +268,11 @@ public class AudioManager : MonoBehaviour
         return sfxInstance;
     }
 
+    public EventInstance PlaySFX(string sfx, AudioPlayType playType)
+    {
+        return PlaySFX(sfx);
+    }
+
     public EventInstance PlaySFXDialogue()
     {
         sfxDialogueInstance.start();
