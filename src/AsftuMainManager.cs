@@ -76,7 +76,7 @@ public class AsftuMainManager : MonoBehaviour
     /// resetSessionData starts a fresh session with new play time and starting items. Flowcharts,
     /// camera, gates, followers, navigators, time and open dialogs are reset on every call.
     /// </summary>
-    public static void ResetGame(bool resetSessionData, bool resetUniversalVariable = false)
+    public static void ResetGame(bool resetSessionData = true, bool resetUniversalVariable = false)
     {
         
         

@@ -74,7 +74,7 @@ public class ButtonLegendManager
     {
         // Only PC looks at the last used device class; console platforms always use controller
         // icons.
-        InputDeviceClass inputDeviceClass = (InputManager.Instance.GetLastInputPlatform()==AsftuMainManager.Platform.PC)? 
+        InputDeviceClass inputDeviceClass = (InputManager.Instance.GetLastInputPlatform()==AsftuMainManager.Platform.Pc)? 
             InputManager.Instance.playerkeybind.LastDeviceClass : InputDeviceClass.Controller;
 
 

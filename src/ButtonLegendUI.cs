@@ -75,8 +75,8 @@ public class ButtonLegendUI : MonoBehaviour
         // binding, so a prompt is found even after mouse-only input.
         InputDeviceClass deviceClass = InputManager.Instance.playerkeybind.LastDeviceClass;
 
-        Controls.PhysicalControlPlatform currentPlatform = InputManager.Instance.GetLastInputPlatform();
-        if (currentPlatform == Controls.PhysicalControlPlatform.PC)
+        AsftuMainManager.Platform currentPlatform = InputManager.Instance.GetLastInputPlatform();
+        if (currentPlatform == AsftuMainManager.Platform.Pc)
         {
             if (deviceClass == InputDeviceClass.Mouse)
             {

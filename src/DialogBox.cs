@@ -56,6 +56,14 @@ public class DialogBox : SayDialog
         StartCoroutine(DoSay(text, clearPrevious, waitForInput, fadeWhenDone, stopVoiceover, waitForVO, voiceOverClip, onComplete));
     }
 
+    /// <summary>
+    /// Writes the text with no name and without waiting for input; the box stays until hidden.
+    /// </summary>
+    public void Say(string text)
+    {
+        Say("", text, true, false, false, true, false, null, null);
+    }
+
     public void SetWorldPosition(Vector2 pos)
     {
         // Stores the position as well so Update can pin the box there while lockPosition is set.
@@ -98,7 +106,7 @@ public class DialogBox : SayDialog
     /// Resets the panel and its parent to their local origin, rebuilds the layout so the expander
     /// rect is current, then clamps against the screen edges.
     /// </summary>
-    public void UpdatePosition(bool clamp)
+    public void UpdatePosition(bool clamp = true)
     {
         if (canvas.renderMode == RenderMode.WorldSpace)
         {
@@ -244,7 +252,7 @@ public class DialogBox : SayDialog
         transform.position = pos;
     }
 
-    public void UpdatePointerVisibility(bool visible)
+    public void UpdatePointerVisibility(bool visible = true)
     {
         pointerShouldbeVisible = visible;
     }

@@ -44,7 +44,7 @@ public class ShowPasswordDialog : Command
             // 0.8 world units above the anchor.
             if (objectPos == null)
 			{
-				if (positionType == SpaceDialogPositionType.Character)
+				if (positionType == SpaceDialogPositionType.Relative)
 				{
 					pos = PlayerController.Instance.transform.position;
 					pos.y += 0.8f;

@@ -1,10 +1,11 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using Fungus.EnterSpacedive;
+using Fungus;
+using static Fungus.EnterSpacedive;
 using UnityEngine.SceneManagement;
-using Fungus.PrepareExitSpacedive;
-using Fungus.FinishExitSpacedive;
+using static Fungus.PrepareExitSpacedive;
+using static Fungus.FinishExitSpacedive;
 using com.alvaren.asftu;
 
 /// <summary>

@@ -52,7 +52,7 @@ namespace com.alvaren.asftu
 
                 for (int i = availableInteractable.Count - 1; i >= 0; i--)
                 {
-                    if (availableInteractable[i].TriggerType == InteractableObject.TriggerTypes.Press)
+                    if (availableInteractable[i].TriggerType == InteractableObject.InteractionTriggerType.Collission)
                     {
                         availableInteractable.RemoveAt(i);
                     }

@@ -25,6 +25,8 @@ namespace com.alvaren.asftu
 
         public enum SignDirection
         {
+            none,
+            signInteraction,
             signLeft,
             signRight,
             signUp,

@@ -627,7 +627,7 @@ namespace com.alvaren.asftu
 
         public void SetAnimation(AnimationStateAtma animationState)
         {
-            if (animationState != AnimationStateAtma.None)
+            if (animationState != AnimationStateAtma.sameAsPrevious)
             {
                 // Restarts the clip from time 0 and evaluates it at once so the new pose shows in
                 // this frame.
