@@ -1,0 +1,34 @@
+// Stand-in for Fungus (not rebuilt): the part of this game's SaveManager that reaches into the game. A save
+// point also holds the SessionData (play time included) and the blocked map gates; loading a slot restores
+// them with the variables and moves to the saved scene through SceneLoad.
+using com.alvaren.asftu;
+using UnityEngine;
+
+namespace Fungus
+{
+    public partial class SaveManager
+    {
+        partial void SaveGameState()
+        {
+            history.sessionData = JsonUtility.ToJson(AsftuMainManager.CurrentSessionData);
+            history.playTime = AsftuMainManager.CurrentSessionData.playTime;
+            history.blockedGateIds = MapNodeCanvas.GetBlockedGateIdList();
+        }
+
+        public void Load(string key) => Load(AsftuSaveManager.Instance.GetFungusSaveDataWithKey(key));
+
+        /// <summary>The saved scene's flowcharts get their variables back once it has loaded.</summary>
+        partial void LoadGameState()
+        {
+            AsftuMainManager.CurrentSessionData = JsonUtility.FromJson<SessionData>(history.sessionData);
+            AsftuMainManager.CurrentSessionData.RepairData();
+            MapNodeCanvas.SetBlockedGatesFromIdList(history.blockedGateIds);
+            SceneLoad.MoveScene(new SceneLoadSetting
+            {
+                sceneName = history.sceneName,
+                fadeType = SceneLoad.SceneLoadFadeType.Fade,
+                onSceneLoadedActionBeforeSave = (scene, mode) => RestoreVariables(scene.name),
+            });
+        }
+    }
+}
