@@ -35,4 +35,33 @@ public class DecorativeMotionTests : GameTest
 
         Assert.NotEqual(Vector3.right, spinner.rotation * Vector3.right);
     }
+
+    [Fact]
+    public void AnAfterImageGrowsAndRisesForHalfASecondThenGoesBackToThePool()
+    {
+        Scene("Trail", () =>
+        {
+            var image = new GameObject("AfterImage");
+            image.transform.position = new Vector3(2, 3, 0);
+            image.AddComponent<AfterImage>().sprite = image.AddComponent<SpriteRenderer>();
+            image.SetActive(false);
+            var trail = new GameObject("Trail").AddComponent<AfterImageManager>();
+            trail.sprite = trail.gameObject.AddComponent<SpriteRenderer>();
+            trail.afterimagePrefab = image;
+            trail.timerMax = 2f;
+        });
+
+        Frames(1); // the first image spawns at once: scale 1 to 1.5 and 20 units up, over 0.5 s
+        var spawned = Object.FindObjectOfType<AfterImage>().transform;
+        Assert.Equal(new Vector3(2, 3, 0), spawned.position);
+        Frames(15);
+        Assert.InRange(spawned.localScale.x, 1.1f, 1.45f);
+        Frames(14);
+        Assert.True(spawned.gameObject.activeSelf);
+        Assert.True(spawned.localScale.x < 1.5f && spawned.position.y < 23f);
+        Frames(1);
+        Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), spawned.localScale);
+        Assert.Equal(new Vector3(2, 23, 0), spawned.position);
+        Assert.False(spawned.gameObject.activeSelf);
+    }
 }
