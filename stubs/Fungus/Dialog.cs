@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Fungus
 {
@@ -27,9 +28,17 @@ namespace Fungus
         public string GetStringId() => "SAY." + GetFlowchartLocalizationId() + "." + itemId;
     }
 
+    /// <summary>
+    /// The box a line is said in. It fades in (CanvasGroup alpha, over fadeDuration seconds) while a line is
+    /// written and, for a line said with fadeWhenDone, fades out after it and then deactivates.
+    /// </summary>
     public class SayDialog : MonoBehaviour
     {
+        [SerializeField] protected Text nameText;
+        [SerializeField] protected float fadeDuration = 0.25f;
         Writer writer;
+        CanvasGroup canvasGroup;
+        float targetAlpha;
 
         public static SayDialog ActiveSayDialog { get; set; }
 
@@ -41,13 +50,29 @@ namespace Fungus
             return writer;
         }
 
+        protected CanvasGroup GetCanvasGroup()
+        {
+            if (canvasGroup == null) canvasGroup = GetComponent<CanvasGroup>() ?? gameObject.AddComponent<CanvasGroup>();
+            return canvasGroup;
+        }
+
+        void LateUpdate() => UpdateAlpha();
+
+        protected virtual void UpdateAlpha()
+        {
+            var group = GetCanvasGroup();
+            group.alpha = fadeDuration <= 0 ? targetAlpha : Mathf.MoveTowards(group.alpha, targetAlpha, Time.deltaTime / fadeDuration);
+            if (group.alpha <= 0 && targetAlpha <= 0) SetActive(false);
+        }
+
         public void SetActive(bool state) => gameObject.SetActive(state);
 
-        /// <summary>Fading out needs the dialog's CanvasGroup, which is not here yet: it hides at once either way.</summary>
+        /// <summary>Stops the line being written and hides the box: at once, or by fading out.</summary>
         public void ForceHide(bool immediately = false)
         {
             GetWriter().Stop();
-            SetActive(false);
+            targetAlpha = 0;
+            if (immediately) { GetCanvasGroup().alpha = 0; SetActive(false); }
         }
 
         /// <summary>Writes the text (after any line still being written is stopped), then calls onComplete.</summary>
@@ -55,7 +80,9 @@ namespace Fungus
         {
             var w = GetWriter();
             w.Stop();
+            targetAlpha = 1;
             yield return w.Write(text, clearPrevious, waitForInput, waitForVO ? voiceOverClip : null, onComplete);
+            if (fadeWhenDone) targetAlpha = 0;
         }
     }
 
