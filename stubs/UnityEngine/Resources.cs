@@ -3,7 +3,8 @@
 // a ScriptableObject by its serialized fields, with "$type" naming its class where the loader asks for a base;
 // a prefab as {"$type":"GameObject","name","active","tag","layer","components":[{"$type",…fields}],"children":[…]};
 // a field that holds another asset gives its Resources path, and one that holds a part of the same prefab gives
-// "#Child/Path". A TextAsset is the text of a .txt, .json, .csv, .xml or .bytes file.
+// "#Child/Path". A ScriptableObject may hold sub-assets inline, as objects with "$type"; one with "$id" is
+// referred to elsewhere in its file as "#id". A TextAsset is the text of a .txt, .json, .csv, .xml or .bytes file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
         static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".xml", ".bytes" };
+        static Dictionary<string, Object> subAssets;
 
         internal static string Root => Environment.GetEnvironmentVariable("RESOURCES_PATH") is string p && p.Length > 0 ? p : Path.Combine(AppContext.BaseDirectory, "Resources");
 
@@ -57,11 +59,45 @@ namespace UnityEngine
                 return textFile == null ? null : new TextAsset(File.ReadAllText(textFile)) { name = Path.GetFileName(path) };
             }
             if (!File.Exists(file + ".json")) return null;
-            using (var doc = JsonDocument.Parse(File.ReadAllText(file + ".json")))
+            var outer = subAssets;
+            subAssets = new Dictionary<string, Object>();
+            try
             {
-                var asset = Create(doc.RootElement, type, Path.GetFileName(path));
-                return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+                using (var doc = JsonDocument.Parse(File.ReadAllText(file + ".json")))
+                {
+                    CollectSubAssets(doc.RootElement);
+                    var asset = Create(doc.RootElement, type, Path.GetFileName(path));
+                    return asset != null && type.IsInstanceOfType(asset) ? asset : null;
+                }
             }
+            finally { subAssets = outer; }
+        }
+
+        /// <summary>Creates the sub-assets with an "$id" before the file is read, so that they can be referred to before they stand.</summary>
+        static void CollectSubAssets(JsonElement el)
+        {
+            if (el.ValueKind == JsonValueKind.Array) foreach (var item in el.EnumerateArray()) CollectSubAssets(item);
+            if (el.ValueKind != JsonValueKind.Object) return;
+            if (el.TryGetProperty("$id", out var id) && typeof(ScriptableObject).IsAssignableFrom(TypeOf(el, typeof(Object))))
+                subAssets[id.GetString()] = ScriptableObject.CreateInstance(TypeOf(el, null));
+            foreach (var prop in el.EnumerateObject()) CollectSubAssets(prop.Value);
+        }
+
+        /// <summary>What a field holding an asset gets from the JSON: a Resources path, "#id" of a sub-asset, or a sub-asset inline.</summary>
+        internal static Object Reference(JsonElement el, Type type)
+        {
+            Object found = null;
+            if (el.ValueKind == JsonValueKind.String)
+            {
+                var text = el.GetString();
+                if (!(text.StartsWith("#") && subAssets != null && subAssets.TryGetValue(text.Substring(1), out found))) found = Load(text, type);
+            }
+            else if (el.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(TypeOf(el, type)))
+            {
+                if (el.TryGetProperty("$id", out var id) && subAssets.TryGetValue(id.GetString(), out found)) Json.Populate(found, found.GetType(), el, true);
+                else found = Create(el, type, "");
+            }
+            return type.IsInstanceOfType(found) ? found : null;
         }
 
         static Type TypeOf(JsonElement el, Type fallback) =>

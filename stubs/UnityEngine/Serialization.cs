@@ -165,7 +165,7 @@ namespace UnityEngine
             if (type.IsPrimitive)
                 return el.ValueKind == JsonValueKind.Number ? Convert.ChangeType(el.GetDouble(), type, CultureInfo.InvariantCulture) : existing;
             if (typeof(Object).IsAssignableFrom(type))
-                return asset && el.ValueKind == JsonValueKind.String ? Resources.Load(el.GetString(), type) : existing;
+                return asset && (el.ValueKind == JsonValueKind.String || el.ValueKind == JsonValueKind.Object) ? Resources.Reference(el, type) : existing;
             if (el.ValueKind != JsonValueKind.Object) return existing;
             return Populate(existing ?? Serialized.New(type), type, el, asset);
         }
