@@ -144,6 +144,7 @@ namespace Fungus
             set { if (integerRef == null) integerVal = value; else integerRef.Value = value; }
         }
         public string GetDescription() => integerRef == null ? integerVal.ToString() : integerRef.Key;
+        public static implicit operator int(IntegerData data) => data.Value;
     }
 
     [Serializable]

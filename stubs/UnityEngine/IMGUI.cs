@@ -20,7 +20,9 @@ namespace UnityEngine
     {
         public string text;
         public GUIContent() { }
+        public string tooltip;
         public GUIContent(string text) { this.text = text; }
+        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
     }
 
     public class GUIStyle

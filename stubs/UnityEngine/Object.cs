@@ -65,7 +65,7 @@ namespace UnityEngine
         }
     }
     public class AudioClip : Object { public float length { get; set; } }
-    public class Font : Object { }
+    public class Font : Object { public Material material { get; set; } }
     public class RuntimeAnimatorController : Object { }
     public class TextAsset : Object
     {
