@@ -29,6 +29,7 @@ public class InputManager : MonoBehaviour
         {
             instance = this;
             DontDestroyOnLoad(gameObject);
+            playerkeybind = PlayerKeybinding.CreateWithDefaultBindings(BUTTON_STATE_THRESHOLD);
         }
         else
         {
@@ -37,11 +38,11 @@ public class InputManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds the default bindings, then applies the ones the player saved in the control settings.
+    /// The default bindings are there from the start; once the save data is loaded, the ones the
+    /// player saved in the control settings replace them.
     /// </summary>
     public void LoadConfig()
     {
-        playerkeybind = PlayerKeybinding.CreateWithDefaultBindings(BUTTON_STATE_THRESHOLD);
         string saved = AsftuSaveManager.Instance.mainData.keyBindingData;
         if (!string.IsNullOrEmpty(saved))
         {
@@ -60,7 +61,7 @@ public class InputManager : MonoBehaviour
 
     public bool CheckIfControllerActive()
     {
-        return playerkeybind != null && clearedFrame != Time.frameCount;
+        return clearedFrame != Time.frameCount;
     }
 
     /// <summary>

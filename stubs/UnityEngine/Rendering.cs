@@ -43,6 +43,7 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<int, object> values = new Dictionary<int, object>();
+        Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; name = source.name; values = new Dictionary<int, object>(source.values); }
         public Shader shader { get; set; }

@@ -92,7 +92,7 @@ namespace UnityEngine
                 var text = el.GetString();
                 if (!(text.StartsWith("#") && subAssets != null && subAssets.TryGetValue(text.Substring(1), out found))) found = Load(text, type);
             }
-            else if (el.ValueKind == JsonValueKind.Object && typeof(ScriptableObject).IsAssignableFrom(TypeOf(el, type)))
+            else if (el.ValueKind == JsonValueKind.Object)
             {
                 if (el.TryGetProperty("$id", out var id) && subAssets.TryGetValue(id.GetString(), out found)) Json.Populate(found, found.GetType(), el, true);
                 else found = Create(el, type, "");

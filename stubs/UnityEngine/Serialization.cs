@@ -46,7 +46,10 @@ namespace UnityEngine
             && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && ElementType(t) == null
             && !(t.IsGenericType && !t.IsValueType);
 
-        public static object New(Type t) => t.IsValueType ? Activator.CreateInstance(t) : Activator.CreateInstance(t, true);
+        /// <summary>A new instance by its parameterless constructor, or, lacking one, uninitialised as Unity's deserializer makes it.</summary>
+        public static object New(Type t) => t.IsValueType ? Activator.CreateInstance(t)
+            : t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 
         static readonly Dictionary<string, Type> typesByName = new Dictionary<string, Type>();
         public static Type FindType(string name)
@@ -265,7 +268,9 @@ namespace UnityEngine
     /// <summary>
     /// Scene and prefab data that is not written: each serialized reference a placed component leaves null gets an
     /// existing object of that type (in the placed tree, then in the loaded scenes), else a new blank one — a child
-    /// GameObject carrying that component, or a blank asset. Strings, lists and serializable classes are never null,
+    /// GameObject carrying that component, or blank art (sprite, material, clip…). Only the game's own components
+    /// are shared so: a reference to an engine or library component (an Image, a Canvas…) always gets its own child. Data assets (ScriptableObjects,
+    /// text) are not made up: they come from src/Resources. Strings, lists and serializable classes are never null,
     /// as after Unity's deserialization.
     /// </summary>
     internal static class Placeholders
@@ -280,7 +285,7 @@ namespace UnityEngine
 
         static void FillFields(object target, Type type, Component owner, GameObject root, List<Component> queue, int depth)
         {
-            foreach (var f in Serialized.Fields(type).Where(f => !Serialized.IsStandIn(f.DeclaringType)))
+            foreach (var f in Serialized.Fields(type).Where(f => !Serialized.IsStandIn(f.DeclaringType) || IsArt(f.FieldType)))
             {
                 var value = f.GetValue(target);
                 var ft = f.FieldType;
@@ -308,27 +313,30 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type)) return owner == null ? null : Child(fieldName, owner, type == typeof(RectTransform)).transform;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                var existing = (root == null ? null : root.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType))
+                var existing = Serialized.IsStandIn(type) ? null : (root == null ? null : root.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType))
                     ?? Engine.FindObjects(type, true).FirstOrDefault();
                 if (existing != null || type.IsAbstract || owner == null) return existing;
                 var c = Child(fieldName, owner, false).AddComponent(type);
                 queue.Add(c);
                 return c;
             }
-            if (type.IsAbstract || type == typeof(Object)) return null;
+            if (type.IsAbstract || type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(TextAsset)) return null;
             if (!blankAssets.TryGetValue(type, out var blank) || !blank)
             {
-                blank = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Serialized.New(type);
+                blank = (Object)Serialized.New(type);
                 blank.name = "Blank " + type.Name;
                 blankAssets[type] = blank;
-                if (blank is ScriptableObject) FillFields(blank, type, null, null, queue, 0);
             }
             return blank;
         }
 
+        /// <summary>The art a stand-in component holds (its sprite, clip, font…), but not a render target.</summary>
+        static bool IsArt(Type t) => typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)
+            && !typeof(ScriptableObject).IsAssignableFrom(t) && !typeof(Texture).IsAssignableFrom(t);
+
         static GameObject Child(string name, Component owner, bool rect)
         {
-            var go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+            var go = rect || owner.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             go.transform.SetParent(owner.transform, false);
             return go;
         }
