@@ -1,7 +1,10 @@
-// Shared set-up for the job tests: a fresh engine, a temporary persistentDataPath, and a scene built by the test.
+// Shared set-up for the job tests: a fresh engine, a temporary persistentDataPath, the start program's scene
+// builders, and ways to build a scene, press keys and step frames.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,6 +18,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
+        GameScenes.Register();
     }
 
     /// <summary>Loads a scene holding what the builder creates; placeholders fill what it leaves empty.</summary>
@@ -24,9 +28,56 @@ public abstract class GameTest : IDisposable
         Engine.LoadSceneNow(name);
     }
 
+    /// <summary>Starts the game as the player does: the scene "Initializer".</summary>
+    protected static void Boot() => Engine.LoadSceneNow("Initializer");
+
+    /// <summary>Starts the game as a second launch would: the main data already holds a language.</summary>
+    protected static void BootWithSavedLanguage(string language = "English")
+    {
+        AsftuSaveManager.Instance.mainData.activeLanguage = language;
+        AsftuSaveManager.Instance.SaveMainData();
+        Engine.Reset();
+        GameScenes.Register();
+        Boot();
+    }
+
     protected static void Frames(int count)
     {
         for (int i = 0; i < count; i++) Engine.Step(1f / 60f);
+    }
+
+    protected static void Seconds(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Steps frames until the condition holds; fails after the given seconds.</summary>
+    protected static void Until(Func<bool> condition, float seconds = 60f)
+    {
+        for (float t = 0; !condition(); t += 1f / 60f)
+        {
+            Assert.True(t < seconds, "timed out");
+            Frames(1);
+        }
+    }
+
+    /// <summary>Presses a key for one frame, then lets it go.</summary>
+    protected static void Press(KeyCode key)
+    {
+        Engine.PressKey(key);
+        Frames(1);
+        Engine.ReleaseKey(key);
+        Frames(1);
+    }
+
+    protected static string ActiveScene => SceneManager.GetActiveScene().name;
+
+    /// <summary>Reads an inspector field, private ones included.</summary>
+    protected static T Field<T>(object owner, string name)
+    {
+        for (var type = owner.GetType(); type != null; type = type.BaseType)
+        {
+            var f = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) return (T)f.GetValue(owner);
+        }
+        throw new MissingFieldException(owner.GetType().Name, name);
     }
 
     public void Dispose()

@@ -88,9 +88,13 @@ namespace UnityEngine
         public static void TypeGUI(string text, int fieldIndex = 0) => GUI.typed[fieldIndex] = text;
         public static void ReleaseKey(KeyCode key) => Input.Release(key);
 
-        /// <summary>Forgets every object, scene, builder, coroutine, key and loaded asset: a fresh start for the next test.</summary>
+        /// <summary>
+        /// Forgets every object, scene, builder, coroutine, key and loaded asset, and puts the static fields of the
+        /// game and the stand-ins back to their first values, as Unity's domain reload does: a fresh start for the next test.
+        /// </summary>
         public static void Reset()
         {
+            RestoreStatics();
             foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); builders.Clear(); buildOrder.Clear(); loadedScenes.Clear();
             pendingStart.Clear(); pendingDestroy.Clear(); pendingLoads.Clear(); coroutines.Clear(); invokes.Clear();
@@ -98,6 +102,40 @@ namespace UnityEngine
             activeScene = dontDestroyScene = buildingScene = null; placing = null; deferring = 0;
             QuitRequested = false;
             Time.Reset(); Input.Reset(); Resources.Reset(); SceneManager.ClearHandlers(); Physics2D.Reset(); GUI.Reset();
+        }
+
+        static readonly List<(FieldInfo field, object value)> firstStatics = new List<(FieldInfo, object)>();
+
+        /// <summary>The first call runs every static initializer and keeps the values (collections by their contents); later calls restore them.</summary>
+        static void RestoreStatics()
+        {
+            if (firstStatics.Count == 0)
+            {
+                var fields = typeof(Engine).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                    .SelectMany(t => { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                        return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly); })
+                    .Where(f => !f.IsInitOnly && !f.IsLiteral);
+                firstStatics.AddRange(fields.Select(f => (f, Copy(f.GetValue(null)))));
+                return;
+            }
+            foreach (var (field, value) in firstStatics) field.SetValue(null, Copy(value));
+        }
+
+        static object Copy(object value)
+        {
+            switch (value)
+            {
+                case Array array: return array.Clone();
+                case IDictionary dictionary:
+                    var d = (IDictionary)Activator.CreateInstance(value.GetType());
+                    foreach (DictionaryEntry entry in dictionary) d.Add(entry.Key, entry.Value);
+                    return d;
+                case IList list:
+                    var l = (IList)Activator.CreateInstance(value.GetType());
+                    foreach (var item in list) l.Add(item);
+                    return l;
+                default: return value;
+            }
         }
 
         // ---- object registry ----

@@ -268,8 +268,8 @@ namespace UnityEngine
     /// <summary>
     /// Scene and prefab data that is not written: each serialized reference a placed component leaves null gets an
     /// existing object of that type (in the placed tree, then in the loaded scenes), else a new blank one — a child
-    /// GameObject carrying that component, or blank art (sprite, material, clip…). Only the game's own components
-    /// are shared so: a reference to an engine or library component (an Image, a Canvas…) always gets its own child. Data assets (ScriptableObjects,
+    /// GameObject carrying that component, or blank art (sprite, material, clip…). Only the game's singletons (a class
+    /// that keeps a static reference to an instance of itself) are shared so: any other reference gets its own child. Data assets (ScriptableObjects,
     /// text) are not made up: they come from src/Resources. Strings, lists and serializable classes are never null,
     /// as after Unity's deserialization.
     /// </summary>
@@ -313,7 +313,7 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type)) return owner == null ? null : Child(fieldName, owner, type == typeof(RectTransform)).transform;
             if (typeof(Component).IsAssignableFrom(type))
             {
-                var existing = Serialized.IsStandIn(type) ? null : (root == null ? null : root.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType))
+                var existing = !IsSingleton(type) ? null : (root == null ? null : root.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType))
                     ?? Engine.FindObjects(type, true).FirstOrDefault();
                 if (existing != null || type.IsAbstract || owner == null) return existing;
                 var c = Child(fieldName, owner, false).AddComponent(type);
@@ -329,6 +329,12 @@ namespace UnityEngine
             }
             return blank;
         }
+
+        /// <summary>A game component of which there is one: its class keeps a static reference to an instance of itself.</summary>
+        static bool IsSingleton(Type type) => !Serialized.IsStandIn(type) && AncestorsOf(type).Any(t =>
+            t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(f => t.IsAssignableFrom(f.FieldType) && f.FieldType.IsAssignableFrom(type))
+            || t.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(p => t.IsAssignableFrom(p.PropertyType) && p.PropertyType.IsAssignableFrom(type)));
+        static IEnumerable<Type> AncestorsOf(Type t) { for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType) yield return t; }
 
         /// <summary>The art a stand-in component holds (its sprite, clip, font…), but not a render target.</summary>
         static bool IsArt(Type t) => typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject)
