@@ -64,4 +64,53 @@ public class DecorativeMotionTests : GameTest
         Assert.Equal(new Vector3(2, 23, 0), spawned.position);
         Assert.False(spawned.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void EffectsFollowWhatTheyTrackAndTheWheelAndCameraPanMove()
+    {
+        Transform bike = null, floating = null;
+        ParticleSystem exhaust = null, stones = null;
+        VFX_Butterfly_controller butterfly = null;
+        ExampleWheelController wheel = null;
+        CameraPan pan = null;
+        Scene("Decor", () =>
+        {
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(4, 5, -10);
+            bike = new GameObject("Bike").transform;
+            bike.position = new Vector3(10, 0, 0);
+            exhaust = new GameObject("Exhaust").AddComponent<ParticleSystem>();
+            exhaust.transform.localPosition = new Vector3(-1, 0.5f, 0);
+            exhaust.gameObject.AddComponent<VFX_motorbike_controller>().Set("objectToFollow", bike);
+            stones = new GameObject("Stones").AddComponent<ParticleSystem>();
+            stones.transform.position = new Vector3(0, 0, 3);
+            stones.gameObject.AddComponent<PartSys_StoneParticle_Controller>();
+            butterfly = new GameObject("Butterfly").AddComponent<VFX_Butterfly_controller>();
+            butterfly.gameObject.AddComponent<SpriteRenderer>();
+            wheel = new GameObject("Wheel").AddComponent<ExampleWheelController>();
+            wheel.gameObject.AddComponent<Rigidbody>();
+            wheel.acceleration = 10;
+            pan = new GameObject("Pan").AddComponent<CameraPan>();
+            floating = new GameObject("Ground").AddComponent<RayaWorldStaircase_FloatingGround>().Set("sprites", new[] { new Sprite() }).transform;
+        });
+        floating.GetComponent<RayaWorldStaircase_FloatingGround>().Init(new Vector3(1, 6, 0));
+
+        Frames(2);
+        Assert.Equal(new Vector3(9, 0.5f, 0.01f), exhaust.shape.position);
+        Assert.Equal(new Vector3(4, 5, 3), stones.shape.position);
+        Engine.PressKey(KeyCode.UpArrow);
+        Seconds(1);
+        Engine.ReleaseKey(KeyCode.UpArrow);
+        Assert.Equal(0.1f, wheel.motionVectorRenderer.material.GetFloat("_MotionAmount"), 2);
+        Assert.Equal(new Vector3(1, 6, 0.00006f), floating.position);
+
+        Seconds(8);
+        Assert.InRange(butterfly.transform.position.x, -1.5f, 1.5f);
+        Assert.InRange(butterfly.transform.position.y, -1.5f, 1.5f);
+        Assert.InRange(pan.transform.position.x, 1f, 1.01f);
+        Camera.main.transform.position = new Vector3(4, 9, -10);
+        Frames(1);
+        Assert.True(floating == null);
+    }
 }

@@ -41,6 +41,24 @@ public abstract class GameTest : IDisposable
         Boot();
     }
 
+    /// <summary>Waits for the title menu after a boot, then reveals its buttons with a key.</summary>
+    protected static void ToTitleMenu(KeyCode key = KeyCode.Z)
+    {
+        Until(() => ActiveScene == "MainMenu" && !com.alvaren.asftu.SceneLoad.Instance.IsLoading);
+        Frames(10);
+        Press(key);
+        Frames(30);
+    }
+
+    /// <summary>Boots, picks New Game on the title menu and waits until BaseCamp has loaded.</summary>
+    protected static void NewGame()
+    {
+        BootWithSavedLanguage();
+        ToTitleMenu();
+        Press(KeyCode.Z);
+        Until(() => ActiveScene == "BaseCamp" && !com.alvaren.asftu.SceneLoad.Instance.IsLoading);
+    }
+
     protected static void Frames(int count)
     {
         for (int i = 0; i < count; i++) Engine.Step(1f / 60f);

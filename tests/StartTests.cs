@@ -11,14 +11,6 @@ public class StartTests : GameTest
     static string[] MenuButtons() =>
         Field<RectTransform>(Object.FindObjectOfType<MainMenuManager>(), "buttonContainer").GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToArray();
 
-    static void ToTitleMenu(KeyCode key = KeyCode.Z)
-    {
-        Until(() => ActiveScene == "MainMenu" && !SceneLoad.Instance.IsLoading);
-        Frames(10);
-        Press(key);
-        Frames(30);
-    }
-
     [Fact]
     public void BootInitialisesTheManagersLoadsTheSavedBindingsAndMovesToTheTitleMenu()
     {
@@ -111,10 +103,7 @@ public class StartTests : GameTest
     [Fact]
     public void NewGameStartsAFreshSessionInBaseCampAndPlayTimeCountsOnlyWhileNotPaused()
     {
-        BootWithSavedLanguage();
-        ToTitleMenu();
-        Press(KeyCode.Z);
-        Until(() => ActiveScene == "BaseCamp" && !SceneLoad.Instance.IsLoading);
+        NewGame();
         var session = AsftuMainManager.CurrentSessionData;
         Assert.Equal(new[] { "Baton", "Ladder" }, session.currentItemList);
         Assert.True(session.collectedNirmalaStoryList[5]);

@@ -321,9 +321,9 @@ namespace UnityEngine
 
         static void ForLive(string message)
         {
-            foreach (var g in objects.ToList())
-                foreach (var c in g.components.ToList())
-                    if (c is Behaviour && c.started && !c.destroyed && c.Live) Message(c, message);
+            foreach (var g in objects.ToArray())
+                foreach (var c in g.components.ToArray())
+                    if (c is Behaviour && c.started && !c.destroyed && FindMethod(c.GetType(), message, 0) != null && c.Live) Message(c, message);
         }
 
         // ---- coroutines and invokes ----
