@@ -3,7 +3,7 @@
 // a ScriptableObject by its serialized fields, with "$type" naming its class where the loader asks for a base;
 // a prefab as {"$type":"GameObject","name","active","tag","layer","components":[{"$type",…fields}],"children":[…]};
 // a field that holds another asset gives its Resources path, and one that holds a part of the same prefab gives
-// "#Child/Path". A ScriptableObject may hold sub-assets inline, as objects with "$type"; one with "$id" is
+// "#Child/Path" (a list of parts, a list of such paths). A ScriptableObject may hold sub-assets inline, as objects with "$type"; one with "$id" is
 // referred to elsewhere in its file as "#id". A TextAsset is the text of a .txt, .json, .csv, .xml or .bytes file.
 using System;
 using System.Collections.Generic;
@@ -137,11 +137,17 @@ namespace UnityEngine
                     var type = TypeOf(c, null) ?? throw new InvalidDataException("A prefab component needs a $type");
                     var component = go.AddComponent(type);
                     Json.Populate(component, type, c, true);
-                    foreach (var prop in c.EnumerateObject().Where(p => p.Value.ValueKind == JsonValueKind.String && p.Value.GetString().StartsWith("#")))
+                    foreach (var prop in c.EnumerateObject())
                     {
                         var field = Serialized.Fields(type).FirstOrDefault(f => f.Name == prop.Name);
-                        var target = prop.Value.GetString().Substring(1);
-                        if (field != null) links.Add(root => field.SetValue(component, Find(root, target, field.FieldType)));
+                        if (field == null) continue;
+                        var element = Serialized.ElementType(field.FieldType);
+                        if (IsPart(prop.Value)) links.Add(root => field.SetValue(component, Find(root, prop.Value.GetString().Substring(1), field.FieldType)));
+                        else if (element != null && prop.Value.ValueKind == JsonValueKind.Array && prop.Value.EnumerateArray().All(IsPart))
+                        {
+                            var paths = prop.Value.EnumerateArray().Select(p => p.GetString().Substring(1)).ToList();
+                            links.Add(root => field.SetValue(component, Cloner.Collection(field.FieldType, element, paths.Select(p => Find(root, p, element)).ToList())));
+                        }
                     }
                 }
             if (el.TryGetProperty("children", out var children))
@@ -149,6 +155,8 @@ namespace UnityEngine
                     BuildGameObject(child, "GameObject", links).transform.SetParent(go.transform, false);
             return go;
         }
+
+        static bool IsPart(JsonElement el) => el.ValueKind == JsonValueKind.String && el.GetString().StartsWith("#");
 
         static object Find(GameObject root, string path, Type type)
         {
