@@ -87,6 +87,8 @@ public class DecorativeMotionTests : GameTest
             stones.transform.position = new Vector3(0, 0, 3);
             stones.gameObject.AddComponent<PartSys_StoneParticle_Controller>();
             butterfly = new GameObject("Butterfly").AddComponent<VFX_Butterfly_controller>();
+            butterfly.speedLimit = 0.02f;
+            butterfly.accelerationLimit = 0.005f;
             butterfly.gameObject.AddComponent<SpriteRenderer>();
             wheel = new GameObject("Wheel").AddComponent<ExampleWheelController>();
             wheel.gameObject.AddComponent<Rigidbody>();

@@ -16,7 +16,8 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        /// <summary>One object an asset, whatever type it is asked for as (a text file read as a TextAsset apart).</summary>
+        static readonly Dictionary<(string, bool), Object> loaded = new Dictionary<(string, bool), Object>();
         static readonly string[] textExtensions = { ".txt", ".json", ".csv", ".xml", ".bytes" };
         static Dictionary<string, Object> subAssets;
 
@@ -26,11 +27,15 @@ namespace UnityEngine
         public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type systemTypeInstance)
         {
-            var key = (path, systemTypeInstance);
-            if (loaded.TryGetValue(key, out var found) && found) return found;
-            var asset = Read(path, systemTypeInstance);
-            if (asset != null) loaded[key] = asset;
-            return asset;
+            var key = (path, systemTypeInstance == typeof(TextAsset));
+            if (!loaded.TryGetValue(key, out var found) || !found)
+            {
+                found = Read(path, typeof(Component).IsAssignableFrom(systemTypeInstance) ? typeof(GameObject) : systemTypeInstance);
+                if (found == null) return null;
+                loaded[key] = found;
+            }
+            if (found is GameObject prefab && typeof(Component).IsAssignableFrom(systemTypeInstance)) return prefab.GetComponent(systemTypeInstance);
+            return systemTypeInstance.IsInstanceOfType(found) ? found : null;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
