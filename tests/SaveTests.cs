@@ -1,0 +1,81 @@
+using System.IO;
+using System.Linq;
+using com.alvaren.asftu;
+using UnityEngine;
+using Xunit;
+
+// J09: save to a slot from the pause menu's Save page, load it back, delete it.
+public class SaveTests : GameTest
+{
+    /// <summary>The rooms of the map as scenes: each holds its MapInfo, so arriving makes a save point.</summary>
+    static void RegisterRooms()
+    {
+        foreach (var (room, id) in new[] { ("BaseCamp", 0), ("Classroom", 1) })
+            Engine.RegisterScene(room, () =>
+            {
+                var map = GameScenes.Place<MapInfo>("MapInfo");
+                map.room = new RoomReference(id);
+                map.showDriftingCloud = false;
+            });
+    }
+
+    static void ToTitleMenu()
+    {
+        RegisterRooms();
+        Until(() => ActiveScene == "MainMenu" && !SceneLoad.Instance.IsLoading);
+        Frames(10);
+        Press(KeyCode.Z);
+        Frames(30);
+    }
+
+    static void Arrive(string scene) => Until(() => ActiveScene == scene && !SceneLoad.Instance.IsLoading);
+
+    static void Press(params KeyCode[] keys)
+    {
+        foreach (var key in keys) GameTest.Press(key);
+    }
+
+    [Fact]
+    public void ASlotSavedFromThePausePageComesBackTheSameAfterARestart()
+    {
+        BootWithSavedLanguage();
+        ToTitleMenu();
+        Press(KeyCode.Z);
+        Arrive("BaseCamp");
+        InventoryManager.AddItem("Seashell");
+        var quest = ScriptableObject.CreateInstance<QuestData>();
+        quest.name = "Todo_FindTheKey";
+        quest.requirement = 3;
+        QuestManager.AddQuestIntoTodoList(quest, false);
+        QuestManager.GetQuestSaveData(quest).progress = 2;
+        GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 1;
+        MapNodeCanvas.SetBlockedGatesFromIdList(new System.Collections.Generic.List<int> { 2 });
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom" });
+        Arrive("Classroom");
+        var saved = JsonUtility.ToJson(AsftuMainManager.CurrentSessionData);
+
+        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);
+        var page = PauseMenu.Instance.childSaveLoad;
+        Assert.True(page.gameObject.activeSelf);
+        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        Assert.True(File.Exists(Path.Combine(DataPath, "Slot1.sav")));
+        var slot = Object.FindObjectsOfType<PauseMenuChildSaveSlot>().Single(s => s.index == 1);
+        Assert.Equal("Chapter 1", slot.chapterText.text);
+
+        InventoryManager.AddItem("Marble");
+        GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 0;
+        Engine.Reset();
+        GameScenes.Register();
+        Boot();
+        ToTitleMenu();
+        Press(KeyCode.DownArrow, KeyCode.Z);
+        Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
+        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        Arrive("Classroom");
+        Assert.Equal(saved, JsonUtility.ToJson(AsftuMainManager.CurrentSessionData));
+        Assert.Contains("Seashell", AsftuMainManager.CurrentSessionData.currentItemList);
+        Assert.Equal(2f, QuestManager.GetQuestSaveData(quest).progress);
+        Assert.Equal(1, GlobalVariableLibrary.Instance.general_chapter.RuntimeValue);
+        Assert.Equal(new[] { 2, 3 }, MapNodeCanvas.GetBlockedGateIdList());
+    }
+}
