@@ -49,6 +49,7 @@ public class SaveTests : GameTest
         QuestManager.AddQuestIntoTodoList(quest, false);
         QuestManager.GetQuestSaveData(quest).progress = 2;
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 1;
+        GlobalFlowchart.GetFlowchart().AddEncounteredCommandOnce("Library.Common.TV_Interact.480");
         MapNodeCanvas.SetBlockedGatesFromIdList(new System.Collections.Generic.List<int> { 2 });
         SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom" });
         Arrive("Classroom");
@@ -58,9 +59,8 @@ public class SaveTests : GameTest
         var page = PauseMenu.Instance.childSaveLoad;
         Assert.True(page.gameObject.activeSelf);
         Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
-        Assert.True(File.Exists(Path.Combine(DataPath, "Slot1.sav")));
-        var slot = Object.FindObjectsOfType<PauseMenuChildSaveSlot>().Single(s => s.index == 1);
-        Assert.Equal("Chapter 1", slot.chapterText.text);
+        Assert.True(File.Exists(SlotFile(1)));
+        Assert.Equal("Chapter 1", Slot(1).chapterText.text);
 
         InventoryManager.AddItem("Marble");
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 0;
@@ -77,5 +77,47 @@ public class SaveTests : GameTest
         Assert.Equal(2f, QuestManager.GetQuestSaveData(quest).progress);
         Assert.Equal(1, GlobalVariableLibrary.Instance.general_chapter.RuntimeValue);
         Assert.Equal(new[] { 2, 3 }, MapNodeCanvas.GetBlockedGateIdList());
+        Assert.True(GlobalFlowchart.GetFlowchart().CheckIfEncounteredCommandOnce("Library.Common.TV_Interact.480"));
+    }
+
+    static PauseMenuChildSaveSlot Slot(int index) => (PauseMenuChildSaveSlot)Field<ListView>(PauseMenu.Instance.childSaveLoad, "listView").entries[index];
+    static bool OptionsOpen => PauseMenu.Instance.childSaveLoad.saveLoadButton.transform.parent.gameObject.activeSelf;
+    static string SlotFile(int index) => Path.Combine(Application.persistentDataPath, "Slot" + index + ".sav");
+
+    [Fact]
+    public void TheSavePageListsTheSlotsRefusesTheAutosaveAsksBeforeOverwritingAndDeletes()
+    {
+        File.WriteAllText(SlotFile(3), "{\"key\":\"save_data3\",\"saveHis");
+        BootWithSavedLanguage();
+        ToTitleMenu();
+        Press(KeyCode.Z);
+        Arrive("BaseCamp");
+        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);
+        Assert.Equal(("Auto Save", true), (Slot(0).indexText.text, Slot(0).emptyText.gameObject.activeSelf));
+        Assert.Equal(("Slot 3", "Empty", true), (Slot(3).indexText.text, Slot(3).emptyText.text, Slot(3).emptyText.gameObject.activeSelf));
+
+        Press(KeyCode.Z);
+        Assert.False(OptionsOpen);
+        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        var history = AsftuSaveManager.Instance.GetFungusSaveDataFromSlot(1).saveHistory;
+        var when = new System.DateTime(history.modified);
+        Assert.Equal(("Chapter 0", when.ToShortDateString(), when.ToLongTimeString(), "00:00", false),
+            (Slot(1).chapterText.text, Slot(1).dateText.text, Slot(1).hourText.text, Slot(1).playTimeText.text, Slot(1).emptyText.gameObject.activeSelf));
+
+        Press(KeyCode.Escape);
+        GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 3;
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom" });
+        Arrive("Classroom");
+        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z, KeyCode.Z, KeyCode.Z);
+        Assert.True(PauseMenu.Instance.popup.IsOpen);
+        Press(KeyCode.RightArrow, KeyCode.Z);
+        Assert.Equal("Chapter 0", Slot(1).chapterText.text);
+        Press(KeyCode.Z, KeyCode.Z, KeyCode.Z);
+        Assert.Equal("Chapter 3", Slot(1).chapterText.text);
+        Assert.Contains("Classroom", File.ReadAllText(SlotFile(1)));
+
+        Press(KeyCode.Z, KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        Assert.False(File.Exists(SlotFile(1)));
+        Assert.True(Slot(1).emptyText.gameObject.activeSelf);
     }
 }

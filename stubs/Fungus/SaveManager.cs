@@ -20,6 +20,7 @@ namespace Fungus
         public List<StringVar> variables = new List<StringVar>();
         public string sessionData = "";
         public List<int> blockedGateIds = new List<int>();
+        public List<string> encounteredCommandOnceList = new List<string>();
 
         public static SaveHistory Duplicate(SaveHistory history) => JsonUtility.FromJson<SaveHistory>(JsonUtility.ToJson(history));
     }
