@@ -1,10 +1,11 @@
 using System.IO;
 using System.Linq;
 using com.alvaren.asftu;
+using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J09: save to a slot from the pause menu's Save page, load it back, delete it.
+// J09: save to a slot from the pause menu's Save page, load it back, delete it. J10: the save commands.
 public class SaveTests : GameTest
 {
     /// <summary>The rooms of the map as scenes: each holds its MapInfo, so arriving makes a save point.</summary>
@@ -35,13 +36,49 @@ public class SaveTests : GameTest
         foreach (var key in keys) GameTest.Press(key);
     }
 
-    [Fact]
-    public void ASlotSavedFromThePausePageComesBackTheSameAfterARestart()
+    static void NewGame()
     {
         BootWithSavedLanguage();
         ToTitleMenu();
         Press(KeyCode.Z);
         Arrive("BaseCamp");
+    }
+
+    static Block block;
+
+    /// <summary>A flowchart in the active scene whose block runs the commands that the action adds.</summary>
+    static void Story(System.Action commands)
+    {
+        var go = new GameObject("Flowchart");
+        go.AddComponent<Flowchart>();
+        block = go.AddComponent<Block>();
+        block.BlockName = "Story";
+        commands();
+    }
+
+    static T Add<T>(string json = "{}") where T : Command
+    {
+        var command = block.gameObject.AddComponent<T>();
+        JsonUtility.FromJsonOverwrite(json, command);
+        block.CommandList.Add(command);
+        return command;
+    }
+
+    /// <summary>Adds a SetGlobalVariable that adds one to the chapter: it runs only if the block went on.</summary>
+    static void NextChapter() => Add<SetGlobalVariable>("{\"setOperator\":" + (int)SetOperator.Add + ",\"integerData\":{\"integerVal\":1}}").varSO = GlobalVariableLibrary.Instance.general_chapter;
+
+    static int Chapter => GlobalVariableLibrary.Instance.general_chapter.RuntimeValue;
+
+    static void Run()
+    {
+        block.GetFlowchart().ExecuteBlock("Story");
+        Frames(2);
+    }
+
+    [Fact]
+    public void ASlotSavedFromThePausePageComesBackTheSameAfterARestart()
+    {
+        NewGame();
         InventoryManager.AddItem("Seashell");
         var quest = ScriptableObject.CreateInstance<QuestData>();
         quest.name = "Todo_FindTheKey";
@@ -88,10 +125,7 @@ public class SaveTests : GameTest
     public void TheSavePageListsTheSlotsRefusesTheAutosaveAsksBeforeOverwritingAndDeletes()
     {
         File.WriteAllText(SlotFile(3), "{\"key\":\"save_data3\",\"saveHis");
-        BootWithSavedLanguage();
-        ToTitleMenu();
-        Press(KeyCode.Z);
-        Arrive("BaseCamp");
+        NewGame();
         Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);
         Assert.Equal(("Auto Save", true), (Slot(0).indexText.text, Slot(0).emptyText.gameObject.activeSelf));
         Assert.Equal(("Slot 3", "Empty", true), (Slot(3).indexText.text, Slot(3).emptyText.text, Slot(3).emptyText.gameObject.activeSelf));
@@ -119,5 +153,94 @@ public class SaveTests : GameTest
         Press(KeyCode.Z, KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
         Assert.False(File.Exists(SlotFile(1)));
         Assert.True(Slot(1).emptyText.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnAsftuSavePointAutosavesTheRoomItNamesAndContinueGoesThere()
+    {
+        NewGame();
+        Story(() =>
+        {
+            Add<AsftuSavePoint>("{\"customRoom\":true,\"moveToRoom\":{\"roomCounterId\":2}}");
+            NextChapter();
+            Add<AsftuSavePoint>("{\"autoSave\":false}");
+        });
+        File.Delete(Path.Combine(DataPath, "MainData.sav"));
+        Run();
+        Assert.True(File.Exists(Path.Combine(DataPath, "MainData.sav")));
+        var autosave = JsonUtility.FromJson<FungusSaveData>(File.ReadAllText(SlotFile(0)));
+        Assert.Equal(("save_data0", "Library", "0"), (autosave.Key, autosave.saveHistory.key, autosave.saveHistory.chapter));
+        var latest = FungusManager.Instance.SaveManager.GetSaveHistory();
+        Assert.Equal(("BaseCamp", "1"), (latest.key, latest.chapter));
+
+        Engine.Reset();
+        GameScenes.Register();
+        Boot();
+        ToTitleMenu();
+        Press(KeyCode.Z);
+        Arrive("Library");
+        Assert.Equal(0, Chapter);
+        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        var page = PauseMenu.Instance.childSaveLoad;
+        Assert.Equal((true, false, true), (OptionsOpen, page.saveLoadButton.gameObject.activeSelf, page.deleteButton.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void OpenSaveMenuAsksThenGoesOnOnlyWhenTheSavePageClosesAndNotAtAllInThePrologue()
+    {
+        NewGame();
+        Story(() =>
+        {
+            Add<OpenSaveMenu>();
+            NextChapter();
+        });
+        Run();
+        Assert.True(PauseMenu.Instance.popup.IsOpen);
+        Assert.False(PauseMenu.enableToOpen);
+        Press(KeyCode.Z);
+        Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
+        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        Assert.True(File.Exists(SlotFile(1)));
+        Assert.Equal(0, Chapter);
+        Press(KeyCode.X);
+        Assert.Equal((1, false, true), (Chapter, PauseMenu.Instance.isOpen, PauseMenu.enableToOpen));
+
+        Run();
+        Press(KeyCode.RightArrow, KeyCode.Z);
+        Assert.Equal((2, false), (Chapter, PauseMenu.Instance.isOpen));
+
+        GlobalVariableLibrary.Instance.general_isPrologue.RuntimeValue = true;
+        Run();
+        Assert.Equal((3, false), (Chapter, PauseMenu.Instance.popup.IsOpen));
+    }
+
+    [Fact]
+    public void ExportSaveDataCopiesTheSaveThatLoadSaveDataBringsBack()
+    {
+        NewGame();
+        InventoryManager.AddItem("Seashell");
+        Story(() =>
+        {
+            NextChapter();
+            Add<AsftuSavePoint>("{\"autoSave\":false}");
+            Add<ExportSaveData>();
+        });
+        Run();
+        var exported = JsonUtility.FromJson<FungusSaveData>(GUIUtility.systemCopyBuffer);
+        Assert.Equal(("BaseCamp", "1"), (exported.saveHistory.key, exported.saveHistory.chapter));
+
+        InventoryManager.AddItem("Marble");
+        GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 0;
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom" });
+        Arrive("Classroom");
+        Story(() =>
+        {
+            Add<LoadSaveData>().Set("saveFile", new TextAsset(GUIUtility.systemCopyBuffer));
+            NextChapter();
+        });
+        Run();
+        Arrive("BaseCamp");
+        Assert.Equal(2, Chapter);
+        Assert.Equal(new[] { "Baton", "Ladder", "Seashell" }, AsftuMainManager.CurrentSessionData.currentItemList);
     }
 }

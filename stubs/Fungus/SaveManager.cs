@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 namespace Fungus
 {
@@ -40,7 +39,9 @@ namespace Fungus
             history.key = key;
             history.description = description;
             history.chapter = chapter;
-            history.sceneName = SceneManager.GetActiveScene().name;
+            // Every caller passes as key the scene to come back to: the room entered, the active scene, or the room
+            // an AsftuSavePoint names (a room's name is its scene's name: SceneLoadSetting.GetTargetSceneName).
+            history.sceneName = key;
             history.modified = DateTime.Now.Ticks;
             history.variables = (from f in FindObjectsOfType<Flowchart>()
                                  from v in f.Variables
