@@ -44,6 +44,13 @@ public class SaveTests : GameTest
         Arrive("BaseCamp");
     }
 
+    /// <summary>Pauses and picks Save on the pause menu.</summary>
+    static void OpenSavePage() => Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);
+
+    static PauseMenuChildSaveSlot Slot(int index) => (PauseMenuChildSaveSlot)Field<ListView>(PauseMenu.Instance.childSaveLoad, "listView").entries[index];
+    static bool OptionsOpen => PauseMenu.Instance.childSaveLoad.saveLoadButton.transform.parent.gameObject.activeSelf;
+    static string SlotFile(int index) => Path.Combine(Application.persistentDataPath, "Slot" + index + ".sav");
+
     static Block block;
 
     /// <summary>A flowchart in the active scene whose block runs the commands that the action adds.</summary>
@@ -92,9 +99,8 @@ public class SaveTests : GameTest
         Arrive("Classroom");
         var saved = JsonUtility.ToJson(AsftuMainManager.CurrentSessionData);
 
-        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);
-        var page = PauseMenu.Instance.childSaveLoad;
-        Assert.True(page.gameObject.activeSelf);
+        OpenSavePage();
+        Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
         Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
         Assert.True(File.Exists(SlotFile(1)));
         Assert.Equal("Chapter 1", Slot(1).chapterText.text);
@@ -105,28 +111,25 @@ public class SaveTests : GameTest
         GameScenes.Register();
         Boot();
         ToTitleMenu();
-        Press(KeyCode.DownArrow, KeyCode.Z);
+        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
         Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
+        Assert.False(OptionsOpen);
         Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
         Arrive("Classroom");
         Assert.Equal(saved, JsonUtility.ToJson(AsftuMainManager.CurrentSessionData));
         Assert.Contains("Seashell", AsftuMainManager.CurrentSessionData.currentItemList);
         Assert.Equal(2f, QuestManager.GetQuestSaveData(quest).progress);
-        Assert.Equal(1, GlobalVariableLibrary.Instance.general_chapter.RuntimeValue);
+        Assert.Equal(1, Chapter);
         Assert.Equal(new[] { 2, 3 }, MapNodeCanvas.GetBlockedGateIdList());
         Assert.True(GlobalFlowchart.GetFlowchart().CheckIfEncounteredCommandOnce("Library.Common.TV_Interact.480"));
     }
-
-    static PauseMenuChildSaveSlot Slot(int index) => (PauseMenuChildSaveSlot)Field<ListView>(PauseMenu.Instance.childSaveLoad, "listView").entries[index];
-    static bool OptionsOpen => PauseMenu.Instance.childSaveLoad.saveLoadButton.transform.parent.gameObject.activeSelf;
-    static string SlotFile(int index) => Path.Combine(Application.persistentDataPath, "Slot" + index + ".sav");
 
     [Fact]
     public void TheSavePageListsTheSlotsRefusesTheAutosaveAsksBeforeOverwritingAndDeletes()
     {
         File.WriteAllText(SlotFile(3), "{\"key\":\"save_data3\",\"saveHis");
         NewGame();
-        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);
+        OpenSavePage();
         Assert.Equal(("Auto Save", true), (Slot(0).indexText.text, Slot(0).emptyText.gameObject.activeSelf));
         Assert.Equal(("Slot 3", "Empty", true), (Slot(3).indexText.text, Slot(3).emptyText.text, Slot(3).emptyText.gameObject.activeSelf));
 
@@ -142,7 +145,8 @@ public class SaveTests : GameTest
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 3;
         SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom" });
         Arrive("Classroom");
-        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z, KeyCode.Z, KeyCode.Z);
+        OpenSavePage();
+        Press(KeyCode.Z, KeyCode.Z);
         Assert.True(PauseMenu.Instance.popup.IsOpen);
         Press(KeyCode.RightArrow, KeyCode.Z);
         Assert.Equal("Chapter 0", Slot(1).chapterText.text);
@@ -180,7 +184,8 @@ public class SaveTests : GameTest
         Press(KeyCode.Z);
         Arrive("Library");
         Assert.Equal(0, Chapter);
-        Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        OpenSavePage();
+        Press(KeyCode.Z);
         var page = PauseMenu.Instance.childSaveLoad;
         Assert.Equal((true, false, true), (OptionsOpen, page.saveLoadButton.gameObject.activeSelf, page.deleteButton.gameObject.activeSelf));
     }
