@@ -80,6 +80,43 @@ public abstract class GameTest : IDisposable
         throw new MissingFieldException(owner.GetType().Name, name);
     }
 
+    /// <summary>A flowchart's block, built in a scene builder: Add appends a command (private values as JSON), On adds a handler starting it.</summary>
+    protected sealed class FlowBlock
+    {
+        public readonly Fungus.Flowchart Flowchart;
+        public readonly Fungus.Block Block;
+
+        public FlowBlock(string blockName, GameObject flowchart = null)
+        {
+            flowchart = flowchart ?? new GameObject("Flowchart");
+            Flowchart = flowchart.GetComponent<Fungus.Flowchart>() ?? flowchart.AddComponent<Fungus.Flowchart>();
+            Block = flowchart.AddComponent<Fungus.Block>();
+            Block.BlockName = blockName;
+        }
+
+        public T Add<T>(string json = "{}") where T : Fungus.Command
+        {
+            var command = Flowchart.gameObject.AddComponent<T>();
+            JsonUtility.FromJsonOverwrite(json, command);
+            Block.CommandList.Add(command);
+            return command;
+        }
+
+        public T On<T>() where T : Fungus.EventHandler
+        {
+            var handler = Flowchart.gameObject.AddComponent<T>();
+            handler.ParentBlock = Block;
+            return handler;
+        }
+
+        /// <summary>Runs the block and steps one frame.</summary>
+        public void Run()
+        {
+            Flowchart.ExecuteBlock(Block);
+            Frames(1);
+        }
+    }
+
     public void Dispose()
     {
         Assert.Empty(Engine.Exceptions);
