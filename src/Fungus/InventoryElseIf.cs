@@ -3,11 +3,8 @@ using UnityEngine.Scripting.APIUpdating;
 
 namespace Fungus
 {
-    /// <summary>
-    /// Note that this derives from GlobalVariableCondition, not InventoryCondition.
-    /// </summary>
     [AddComponentMenu("")]
-    public class InventoryElseIf : GlobalVariableCondition 
+    public class InventoryElseIf : InventoryCondition 
     {
         /// <summary>
         /// Evaluated only when the preceding branch was false.
