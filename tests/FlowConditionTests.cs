@@ -99,6 +99,28 @@ public class FlowConditionTests : GameTest
     }
 
     [Fact]
+    public void AConditionWithoutItsVariableQuestOrItemTakesTheElse()
+    {
+        FlowBlock story = null;
+        Scene("Story", () =>
+        {
+            story = new FlowBlock("Missing");
+            void IfElse<T>(int mark) where T : Condition
+            {
+                story.Add<T>();
+                story.Add<Else>();
+                Mark(story, mark);
+                story.Add<End>();
+            }
+            IfElse<GlobalIf>(1);
+            IfElse<QuestIf>(2);
+            IfElse<InventoryIf>(4);
+        });
+        NewSession();
+        Assert.Equal(1 + 2 + 4, Marks(story));
+    }
+
+    [Fact]
     public void APositionIfComparesTheChosenAxisWithTheOffsetInWorldRelativeOrLocalTerms()
     {
         FlowBlock story = null;
