@@ -1,6 +1,6 @@
 // Stand-in for Fungus (not rebuilt): Localization, which swaps the text of the localizable commands (Say, menus)
 // for a language column of its CSV string table (Key, Description, Standard, then one column a language code),
-// and the SetLanguage command.
+// and the SetLanguage command. On Start it applies the most recently chosen language.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -12,6 +12,12 @@ namespace Fungus
     {
         [SerializeField] protected TextAsset localizationFile;
         string activeLanguage = "";
+
+        /// <summary>A scene loaded after a language was chosen shows its commands in that language.</summary>
+        void Start()
+        {
+            if (SetLanguage.mostRecentLanguage != "") SetActiveLanguage(SetLanguage.mostRecentLanguage, true);
+        }
 
         public void SetActiveLanguage(string languageCode, bool forceUpdate = false)
         {
