@@ -34,6 +34,7 @@ public class SpaceSayFollower : BaseSpaceSay, SpreadsheetFungusCommandConverter
         // The index is converted into the enum type given for this follower. For example, 0
         // becomes that enum's first member.
         animationName = Enum.ToObject(animationState, animationEnumIndex).ToString();
+        animationEndName = Enum.ToObject(animationState, animationEndEnumIndex).ToString();
     }
 
     protected override Color GetDialogBoxColor()

@@ -19,6 +19,11 @@ public class DialogueTests : GameTest
         BootWithSavedLanguage(language);
         Frames(3);
         Scene("Story", builder);
+        // The box is a world-space canvas placed beside the speaker; its panel sits in a container the clamps shift.
+        Box.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        var container = new GameObject("Container", typeof(RectTransform)).transform;
+        container.SetParent(Box.transform, false);
+        Box.dialogPanel.SetParent(container, false);
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 1;
         flow = new GameObject("Flowchart");
         flow.SetActive(false);
@@ -71,7 +76,7 @@ public class DialogueTests : GameTest
         Animator atma = null;
         Story(() =>
         {
-            atma = Character("Atma", new Vector3(2, 1, 0));
+            atma = Character("Atma", new Vector3(2.1f, 1, 0));
             atma.gameObject.AddComponent<DialogPosition>().Set("customPos", new Vector2(0, 1.5f));
             GameScenes.Place<Localization>("Localization").Set("localizationFile",
                 new TextAsset("Key,Description,Standard,English,Japanese\nSAY.Flowchart.0,,,,こんにちは、{$guest}。<ButtonInteract>を押してね。\n"));
@@ -89,7 +94,7 @@ public class DialogueTests : GameTest
         Until(() => Written == "こんにちは、Raya。[Z]を押してね。", 3f);
         Assert.Equal("アトマ", SpeakerName);
         Assert.Equal(BaseSpaceSay.COLOR_ATMA, BoxColor);
-        Assert.Equal(new Vector3(2, 2.5f, 0), Box.transform.position);
+        Assert.Equal(new Vector3(2.1f, 2.5f, 0), Box.transform.position);
         Assert.True(atma.GetCurrentAnimatorStateInfo(0).IsName("talk"));
         Assert.True(atma.GetComponent<SpriteRenderer>().flipX);
         Assert.Equal("Story/SAY.Flowchart.0", LastLog.dID);
@@ -107,25 +112,25 @@ public class DialogueTests : GameTest
     public void FollowerNavigatorAndNpcLinesSitBesideTheirSpeakerInTheirColourAndPose()
     {
         Animator guard = null;
-        Story(() => guard = Character("Guard", new Vector3(5, 0, 0)));
+        Story(() => guard = Character("Guard", new Vector3(4.5f, 0, 0)));
         guard.gameObject.AddComponent<AsftuCharacter>();
         CharacterFollower lulu = FollowerManager.Instance.GetFollower(FollowerManager.FollowerType.Lulu);
-        lulu.transform.position = new Vector3(-1, 0, 0);
+        lulu.transform.position = new Vector3(-1.2f, 0, 0);
         lulu.gameObject.AddComponent<AsftuCharacter>().characterName = Resources.Load<AsftuCharacterName>("AsftuCharacterName/Lulu");
         CharacterNavigator raya = NavigatorManager.Instance.GetNavigator(NavigatorManager.NavigatorType.Raya);
         raya.transform.position = new Vector3(3, 0, 0);
         raya.gameObject.AddComponent<AsftuCharacter>().characterName = Resources.Load<AsftuCharacterName>("AsftuCharacterName/Raya");
         var lines = Block("Lines");
-        Add<SpaceSayFollower>(lines, "{\"followerType\":1,\"animationEnumIndex\":3,\"storyText\":\"Follow me.\"}");
+        Add<SpaceSayFollower>(lines, "{\"followerType\":1,\"animationEnumIndex\":3,\"animationEndEnumIndex\":1,\"storyText\":\"Follow me.\"}");
         Add<SpaceSayNavigator>(lines, "{\"navigatorType\":1,\"animationEnumIndex\":2,\"storyText\":\"This way.\",\"customPosition\":{\"x\":0,\"y\":1}}");
         Add<SpaceSay>(lines, "{\"spaceCharacter\":6,\"animationName\":\"shout\",\"storyText\":\"Halt.\",\"customPosition\":{\"x\":0,\"y\":0.5}}").charPos = guard.transform;
         Ready().ExecuteBlock("Lines");
 
         foreach (var (text, name, color, position, animator, state) in new[]
         {
-            ("Follow me.", "Lulu", BaseSpaceSay.COLOR_LULU, new Vector3(-1, 0, 0), lulu.Anim, "talk"),
+            ("Follow me.", "Lulu", BaseSpaceSay.COLOR_LULU, new Vector3(-1.2f, 0, 0), lulu.Anim, "talk"),
             ("This way.", "Raya", BaseSpaceSay.COLOR_RAYA, new Vector3(3, 1, 0), raya.Anim, "talk"),
-            ("Halt.", "", BaseSpaceSay.COLOR_NPC, new Vector3(5, 0.5f, 0), guard, "shout"),
+            ("Halt.", "", BaseSpaceSay.COLOR_NPC, new Vector3(4.5f, 0.5f, 0), guard, "shout"),
         })
         {
             Until(() => Written == text, 3f);
@@ -135,16 +140,18 @@ public class DialogueTests : GameTest
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName(state));
             Press(KeyCode.Z);
         }
+        Assert.True(lulu.Anim.GetCurrentAnimatorStateInfo(0).IsName("idle"));
     }
 
     [Fact]
-    public void InChapterZeroTheSpeakerIsHiddenAndALineShownOnlyOnceIsSkippedAfterwards()
+    public void InChapterZeroTheSpeakerIsHiddenALineShownOnceIsSkippedAfterwardsAndACameraLineSitsByTheCamera()
     {
         Story(() => Character("Atma", Vector3.zero));
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 0;
         var once = Block("Once");
         Add<SpaceSay>(once, "{\"storyText\":\"Where am I?\",\"showAlways\":false,\"showCount\":1}");
         Add<HideDialog>(once, "{\"forceHideImmediately\":true}");
+        Add<SpaceSay>(Block("Aside"), "{\"storyText\":\"(Quietly.)\",\"camPosition\":true,\"customPosition\":{\"x\":0,\"y\":1}}");
         var flowchart = Ready();
         var log = GlobalFlowchart.GetFlowchart().logDialogList;
 
@@ -161,6 +168,11 @@ public class DialogueTests : GameTest
         Assert.False(Box.gameObject.activeSelf);
         Assert.Equal(logged, log.Count);
         Assert.True(flowchart.ExecuteBlock("Once"));
+
+        AsftuMainCamera.Instance.transform.position = new Vector3(0.3f, 0.2f, -10);
+        flowchart.ExecuteBlock("Aside");
+        Until(() => Written == "(Quietly.)", 3f);
+        Assert.Equal(new Vector3(0.3f, 1.2f, 0), Box.transform.position);
     }
 
     [Fact]
