@@ -21,12 +21,17 @@ public class DialogueTests : GameTest
         Scene("Story", builder);
         // The box is a world-space canvas placed beside the speaker; its panel sits in a container the clamps shift.
         Box.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
-        var container = new GameObject("Container", typeof(RectTransform)).transform;
-        container.SetParent(Box.transform, false);
-        Box.dialogPanel.SetParent(container, false);
+        Box.dialogPanel.SetParent(Container(Box.transform), false);
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 1;
         flow = new GameObject("Flowchart");
         flow.SetActive(false);
+    }
+
+    static Transform Container(Transform parent)
+    {
+        var container = new GameObject("Container", typeof(RectTransform)).transform;
+        container.SetParent(parent, false);
+        return container;
     }
 
     /// <summary>A block of the story flowchart; its commands are added as the editor leaves them: unset references stay null.</summary>
@@ -167,7 +172,7 @@ public class DialogueTests : GameTest
         Frames(2);
         Assert.False(Box.gameObject.activeSelf);
         Assert.Equal(logged, log.Count);
-        Assert.True(flowchart.ExecuteBlock("Once"));
+        Assert.True(flowchart.ExecuteBlock("Once")); // the skipped line let the block run to its end
 
         AsftuMainCamera.Instance.transform.position = new Vector3(0.3f, 0.2f, -10);
         flowchart.ExecuteBlock("Aside");
@@ -183,11 +188,9 @@ public class DialogueTests : GameTest
         {
             Character("Atma", new Vector3(2, 1, 0));
             menu = GameScenes.Place<SpaceDialogMenuBox>("SpaceDialogMenuBox");
-            var container = new GameObject("Container", typeof(RectTransform));
-            container.transform.SetParent(menu.transform, false);
             var panel = new GameObject("DialogPanel", typeof(RectTransform));
-            panel.transform.SetParent(container.transform, false);
-            menu.Set("dialogPanel", panel.GetComponent<RectTransform>()); // the panel shows once the container opens
+            panel.transform.SetParent(Container(menu.transform), false);
+            menu.Set("dialogPanel", panel.GetComponent<RectTransform>()); // the panel shows once its container opens
             menu.Set("optionMarkerList", new System.Collections.Generic.List<Image>
                 { GameScenes.Place<Image>("Marker0", menu.transform, true), GameScenes.Place<Image>("Marker1", menu.transform, true), GameScenes.Place<Image>("Marker2", menu.transform, true) });
         });
