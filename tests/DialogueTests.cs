@@ -149,14 +149,14 @@ public class DialogueTests : GameTest
     }
 
     [Fact]
-    public void InChapterZeroTheSpeakerIsHiddenALineShownOnceIsSkippedAfterwardsAndACameraLineSitsByTheCamera()
+    public void InChapterZeroTheSpeakerIsHiddenALineShownOnceIsSkippedAfterwardsAndACameraLineSitsByTheCameraWrittenWhole()
     {
         Story(() => Character("Atma", Vector3.zero));
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 0;
         var once = Block("Once");
         Add<SpaceSay>(once, "{\"storyText\":\"Where am I?\",\"showAlways\":false,\"showCount\":1}");
         Add<HideDialog>(once, "{\"forceHideImmediately\":true}");
-        Add<SpaceSay>(Block("Aside"), "{\"storyText\":\"(Quietly.)\",\"camPosition\":true,\"customPosition\":{\"x\":0,\"y\":1}}");
+        Add<SpaceSay>(Block("Aside"), "{\"storyText\":\"(Quietly.)\",\"completeImmediately\":true,\"camPosition\":true,\"customPosition\":{\"x\":0,\"y\":1}}");
         var flowchart = Ready();
         var log = GlobalFlowchart.GetFlowchart().logDialogList;
 
@@ -176,7 +176,8 @@ public class DialogueTests : GameTest
 
         AsftuMainCamera.Instance.transform.position = new Vector3(0.3f, 0.2f, -10);
         flowchart.ExecuteBlock("Aside");
-        Until(() => Written == "(Quietly.)", 3f);
+        Frames(1);
+        Assert.Equal("(Quietly.)", Written); // written whole at once
         Assert.Equal(new Vector3(0.3f, 1.2f, 0), Box.transform.position);
     }
 
