@@ -188,7 +188,7 @@ public class PauseMenu : MonoBehaviour
 
     public void SetBackButtonVisibility(bool visible)
     {
-        this.backButton.gameObject.SetActive(false);
+        this.backButton.gameObject.SetActive(visible);
     }
 
     public void BackBtnDown()

@@ -103,9 +103,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
             pauseMenu.childControlConfig.Open(true);
         } else if(option == defaultOption) {
             ResolutionManager.ChangeResolution(ResolutionManager.FindLargestIndexResolution());
-            // This call only builds the iterator and runs none of its body, because it isn't
-            // started as a coroutine.
-            DoChangeDisplay(true);
+            StartCoroutine(DoChangeDisplay(true));
             AsftuSaveManager.Instance.mainData.masterSoundVolume = 1;
             AsftuSaveManager.Instance.mainData.masterMusicVolume = 1;
             AudioManager.Instance.ChangeVolume(AudioManager.Instance.soundBus, AsftuSaveManager.Instance.mainData.masterSoundVolume);

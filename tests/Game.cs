@@ -32,12 +32,13 @@ public abstract class GameTest : IDisposable
     protected static void Boot() => Engine.LoadSceneNow("Initializer");
 
     /// <summary>Starts the game as a second launch would: the main data already holds a language.</summary>
-    protected static void BootWithSavedLanguage(string language = "English")
+    protected static void BootWithSavedLanguage(string language = "English", Action beforeBoot = null)
     {
         AsftuSaveManager.Instance.mainData.activeLanguage = language;
         AsftuSaveManager.Instance.SaveMainData();
         Engine.Reset();
         GameScenes.Register();
+        beforeBoot?.Invoke();
         Boot();
     }
 
@@ -78,6 +79,18 @@ public abstract class GameTest : IDisposable
             if (f != null) return (T)f.GetValue(owner);
         }
         throw new MissingFieldException(owner.GetType().Name, name);
+    }
+
+    /// <summary>Boots with a saved language and starts a new game from the title menu: in game, in BaseCamp.</summary>
+    protected static void BootIntoNewGame(Action beforeBoot = null)
+    {
+        BootWithSavedLanguage("English", beforeBoot);
+        Until(() => ActiveScene == "MainMenu" && !com.alvaren.asftu.SceneLoad.Instance.IsLoading);
+        Frames(10);
+        Press(KeyCode.Z);
+        Frames(30);
+        Press(KeyCode.Z);
+        Until(() => ActiveScene == "BaseCamp" && !com.alvaren.asftu.SceneLoad.Instance.IsLoading);
     }
 
     public void Dispose()
