@@ -6,14 +6,6 @@ using Xunit;
 // J14: key prompts: the legends along the pause menu's edge, and button tags in text.
 public class ButtonLegendTests : GameTest
 {
-    static void Pad(InputControlType control)
-    {
-        InControl.InputManager.SetControl(control, 1);
-        Frames(1);
-        InControl.InputManager.SetControl(control, 0);
-        Frames(1);
-    }
-
     [Fact]
     public void ThePauseLegendsShowTheBoundKeysLabelThenThePadGlyphOfTheLastDeviceOrThePlatformOverride()
     {

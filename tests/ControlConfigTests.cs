@@ -101,14 +101,6 @@ public class ControlConfigTests : GameTest
         Assert.Equal(new[] { Key.LeftShift }, Keys(Binding.Run));
     }
 
-    static void Pad(InputControlType control)
-    {
-        InControl.InputManager.SetControl(control, 1);
-        Frames(1);
-        InControl.InputManager.SetControl(control, 0);
-        Frames(1);
-    }
-
     [Fact]
     public void AfterAPadWasUsedConfirmStartsNoListeningAndTheDefaultRowIsHidden()
     {

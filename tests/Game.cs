@@ -93,6 +93,15 @@ public abstract class GameTest : IDisposable
         Until(() => ActiveScene == "BaseCamp" && !com.alvaren.asftu.SceneLoad.Instance.IsLoading);
     }
 
+    /// <summary>Presses a control of the attached gamepad for one frame, then lets it go.</summary>
+    protected static void Pad(InControl.InputControlType control)
+    {
+        InControl.InputManager.SetControl(control, 1);
+        Frames(1);
+        InControl.InputManager.SetControl(control, 0);
+        Frames(1);
+    }
+
     public void Dispose()
     {
         Assert.Empty(Engine.Exceptions);
