@@ -32,12 +32,13 @@ public abstract class GameTest : IDisposable
     protected static void Boot() => Engine.LoadSceneNow("Initializer");
 
     /// <summary>Starts the game as a second launch would: the main data already holds a language.</summary>
-    protected static void BootWithSavedLanguage(string language = "English")
+    protected static void BootWithSavedLanguage(string language = "English", Action beforeBoot = null)
     {
         AsftuSaveManager.Instance.mainData.activeLanguage = language;
         AsftuSaveManager.Instance.SaveMainData();
         Engine.Reset();
         GameScenes.Register();
+        beforeBoot?.Invoke();
         Boot();
     }
 
@@ -51,9 +52,9 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>Boots, picks New Game on the title menu and waits until BaseCamp has loaded.</summary>
-    protected static void NewGame()
+    protected static void NewGame(Action beforeBoot = null)
     {
-        BootWithSavedLanguage();
+        BootWithSavedLanguage("English", beforeBoot);
         ToTitleMenu();
         Press(KeyCode.Z);
         Until(() => ActiveScene == "BaseCamp" && !com.alvaren.asftu.SceneLoad.Instance.IsLoading);
@@ -133,6 +134,16 @@ public abstract class GameTest : IDisposable
             Flowchart.ExecuteBlock(Block);
             Frames(1);
         }
+        }
+    }
+
+    /// <summary>Presses a control of the attached gamepad for one frame, then lets it go.</summary>
+    protected static void Pad(InControl.InputControlType control)
+    {
+        InControl.InputManager.SetControl(control, 1);
+        Frames(1);
+        InControl.InputManager.SetControl(control, 0);
+        Frames(1);
     }
 
     public void Dispose()
