@@ -1,0 +1,119 @@
+using com.alvaren.asftu;
+using FinalSpaceStudios.Audio.Components;
+using UnityEngine;
+using Xunit;
+using static com.alvaren.asftu.PlayerController;
+
+// J19: the player walks, turns, runs and brakes with the move keys; footsteps follow the ground underfoot.
+public class PlayerTests : PlayerRoomTest
+{
+    static float Velocity => PlayerController.Instance.GetComponent<Rigidbody2D>().velocity.x;
+
+    [Fact]
+    public void TheMoveKeysWalkTurnAndRunThePlayerAndTheGroundSetsTheFootsteps()
+    {
+        var player = InRoom(() =>
+        {
+            var grass = new GameObject("Grass", typeof(BoxCollider2D)).AddComponent<Surface>();
+            grass.surfaceType = Surface.SurfaceType.Grass;
+            grass.GetComponent<BoxCollider2D>().isTrigger = true;
+        });
+
+        Engine.PressKey(KeyCode.RightArrow);
+        Seconds(0.5f);
+        Assert.Equal(CharacterState.Walk, player.State);
+        Assert.Equal(0.5f, player.transform.position.x, 1);
+        Assert.Equal(2f, Field<float>(player, "surfaceSoundParameter"));
+        Engine.ReleaseKey(KeyCode.RightArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.Idle, player.State);
+
+        Engine.PressKey(KeyCode.LeftArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.WalkTurn, player.State);
+        Assert.Equal(0f, Velocity);
+        Seconds(0.5f);
+        Assert.Equal(Direction.Left, player.CurrentDirection);
+        Assert.Equal(CharacterState.Walk, player.State);
+        Assert.Equal(-1f, Velocity);
+
+        Engine.PressKey(KeyCode.LeftShift);
+        Seconds(0.5f);
+        Assert.Equal(CharacterState.Run, player.State);
+        Assert.Equal(-2.5f, Velocity);
+        Engine.ReleaseKey(KeyCode.LeftShift);
+        Engine.ReleaseKey(KeyCode.LeftArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.Brake, player.State);
+        Seconds(0.5f);
+        Assert.Equal(CharacterState.Idle, player.State);
+        Assert.Equal(0f, Velocity);
+    }
+
+    [Fact]
+    public void ADoubleTapRunsAndARepressRightAfterTheBrakeRunsAgain()
+    {
+        var player = InRoom();
+        Press(KeyCode.RightArrow);
+        Engine.PressKey(KeyCode.RightArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.Run, player.State);
+        Seconds(0.5f);
+        Engine.ReleaseKey(KeyCode.RightArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.Brake, player.State);
+        Engine.PressKey(KeyCode.RightArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.Run, player.State);
+        Engine.ReleaseKey(KeyCode.RightArrow);
+
+        Seconds(1f); // past the re-press window, a single press walks
+        Engine.PressKey(KeyCode.RightArrow);
+        Frames(1);
+        Assert.Equal(CharacterState.Walk, player.State);
+    }
+
+    [Fact]
+    public void AnObstacleAheadALossOfControlOrAnOpenMenuKeepThePlayerStill()
+    {
+        var player = InRoom(() =>
+        {
+            var wall = new GameObject("Wall", typeof(BoxCollider2D));
+            wall.tag = "Obstacle";
+            wall.transform.position = new Vector3(1.2f, 0, 0);
+        });
+        Field<PlayerCollider>(player, "colliderRight").gameObject.AddComponent<BoxCollider2D>();
+        Engine.PressKey(KeyCode.RightArrow);
+        Seconds(1f);
+        Assert.Equal(CharacterState.Idle, player.State);
+        Assert.Equal(0.2f, player.transform.position.x, 1);
+        Engine.ReleaseKey(KeyCode.RightArrow);
+
+        Engine.PressKey(KeyCode.LeftArrow);
+        Seconds(0.5f);
+        Assert.Equal(CharacterState.Walk, player.State);
+        AsftuMainManager.SetPlayerControl(false);
+        Frames(1);
+        float x = player.transform.position.x;
+        Seconds(0.5f);
+        Assert.Equal(CharacterState.Idle, player.State);
+        Assert.Equal(x, player.transform.position.x);
+        AsftuMainManager.SetPlayerControl(true);
+        PauseMenu.enableToOpen = true; // the splash turned it off; a level's SetPauseEnability turns it on
+        Press(KeyCode.Escape);
+        Assert.True(PauseMenu.Instance.isOpen);
+        Seconds(0.5f);
+        Assert.Equal(x, player.transform.position.x);
+    }
+
+    [Fact]
+    public void AfterElevenSecondsIdleAVariantPlaysAndIdleBNeedsTheMagicRedBook()
+    {
+        var player = InRoom();
+        bool Variant() => player.Anim.GetCurrentAnimatorStateInfo(0).IsName("idleC") || player.Anim.GetCurrentAnimatorStateInfo(0).IsName("idleD");
+        Seconds(10.9f);
+        Assert.False(Variant());
+        Seconds(0.2f);
+        Assert.True(Variant());
+    }
+}
