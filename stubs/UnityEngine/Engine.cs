@@ -319,11 +319,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A behaviour enabled or activated while the phase runs joins in the next frame's phase, as in Unity.</summary>
         static void ForLive(string message)
         {
-            foreach (var g in objects.ToList())
-                foreach (var c in g.components.ToList())
-                    if (c is Behaviour && c.started && !c.destroyed && c.Live) Message(c, message);
+            var live = objects.ToList().SelectMany(g => g.components.ToList()).Where(c => c is Behaviour && c.started && !c.destroyed && c.Live).ToList();
+            foreach (var c in live)
+                if (!c.destroyed && c.Live) Message(c, message);
         }
 
         // ---- coroutines and invokes ----

@@ -3,8 +3,8 @@
 // a ScriptableObject by its serialized fields, with "$type" naming its class where the loader asks for a base;
 // a prefab as {"$type":"GameObject","name","active","tag","layer","components":[{"$type",…fields}],"children":[…]};
 // a field that holds another asset gives its Resources path, and one that holds a part of the same prefab gives
-// "#Child/Path". A ScriptableObject may hold sub-assets inline, as objects with "$type"; one with "$id" is
-// referred to elsewhere in its file as "#id". A TextAsset is the text of a .txt, .json, .csv, .xml or .bytes file.
+// "#Child/Path" (an array of parts, a list of them). A ScriptableObject may hold sub-assets inline, as objects with
+// "$type"; one with "$id" is referred to elsewhere in its file as "#id". A TextAsset is the text of a .txt, .json, .csv, .xml or .bytes file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -142,6 +142,17 @@ namespace UnityEngine
                         var field = Serialized.Fields(type).FirstOrDefault(f => f.Name == prop.Name);
                         var target = prop.Value.GetString().Substring(1);
                         if (field != null) links.Add(root => field.SetValue(component, Find(root, target, field.FieldType)));
+                    }
+                    foreach (var prop in c.EnumerateObject().Where(p => p.Value.ValueKind == JsonValueKind.Array && p.Value.EnumerateArray().Any(i => i.ValueKind == JsonValueKind.String && i.GetString().StartsWith("#"))))
+                    {
+                        var field = Serialized.Fields(type).FirstOrDefault(f => f.Name == prop.Name && f.FieldType.IsArray);
+                        var targets = prop.Value.EnumerateArray().Select(i => i.GetString().Substring(1)).ToArray();
+                        if (field != null) links.Add(root =>
+                        {
+                            var parts = Array.CreateInstance(field.FieldType.GetElementType(), targets.Length);
+                            for (int i = 0; i < targets.Length; i++) parts.SetValue(Find(root, targets[i], parts.GetType().GetElementType()), i);
+                            field.SetValue(component, parts);
+                        });
                     }
                 }
             if (el.TryGetProperty("children", out var children))
