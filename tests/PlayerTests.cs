@@ -9,6 +9,14 @@ public class PlayerTests : PlayerRoomTest
 {
     static float Velocity => PlayerController.Instance.GetComponent<Rigidbody2D>().velocity.x;
 
+    /// <summary>Presses (or lets go of) the key; a frame later the player is in this state.</summary>
+    static void Key(KeyCode key, bool down, CharacterState state)
+    {
+        if (down) Engine.PressKey(key); else Engine.ReleaseKey(key);
+        Frames(1);
+        Assert.Equal(state, PlayerController.Instance.State);
+    }
+
     [Fact]
     public void TheMoveKeysWalkTurnAndRunThePlayerAndTheGroundSetsTheFootsteps()
     {
@@ -24,13 +32,9 @@ public class PlayerTests : PlayerRoomTest
         Assert.Equal(CharacterState.Walk, player.State);
         Assert.Equal(0.5f, player.transform.position.x, 1);
         Assert.Equal(2f, Field<float>(player, "surfaceSoundParameter"));
-        Engine.ReleaseKey(KeyCode.RightArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.Idle, player.State);
+        Key(KeyCode.RightArrow, false, CharacterState.Idle);
 
-        Engine.PressKey(KeyCode.LeftArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.WalkTurn, player.State);
+        Key(KeyCode.LeftArrow, true, CharacterState.WalkTurn);
         Assert.Equal(0f, Velocity);
         Seconds(0.5f);
         Assert.Equal(Direction.Left, player.CurrentDirection);
@@ -42,9 +46,7 @@ public class PlayerTests : PlayerRoomTest
         Assert.Equal(CharacterState.Run, player.State);
         Assert.Equal(-2.5f, Velocity);
         Engine.ReleaseKey(KeyCode.LeftShift);
-        Engine.ReleaseKey(KeyCode.LeftArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.Brake, player.State);
+        Key(KeyCode.LeftArrow, false, CharacterState.Brake);
         Seconds(0.5f);
         Assert.Equal(CharacterState.Idle, player.State);
         Assert.Equal(0f, Velocity);
@@ -55,22 +57,14 @@ public class PlayerTests : PlayerRoomTest
     {
         var player = InRoom();
         Press(KeyCode.RightArrow);
-        Engine.PressKey(KeyCode.RightArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.Run, player.State);
+        Key(KeyCode.RightArrow, true, CharacterState.Run);
         Seconds(0.5f);
-        Engine.ReleaseKey(KeyCode.RightArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.Brake, player.State);
-        Engine.PressKey(KeyCode.RightArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.Run, player.State);
+        Key(KeyCode.RightArrow, false, CharacterState.Brake);
+        Key(KeyCode.RightArrow, true, CharacterState.Run);
         Engine.ReleaseKey(KeyCode.RightArrow);
 
         Seconds(1f); // past the re-press window, a single press walks
-        Engine.PressKey(KeyCode.RightArrow);
-        Frames(1);
-        Assert.Equal(CharacterState.Walk, player.State);
+        Key(KeyCode.RightArrow, true, CharacterState.Walk);
     }
 
     [Fact]
