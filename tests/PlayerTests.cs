@@ -110,4 +110,29 @@ public class PlayerTests : PlayerRoomTest
         Seconds(0.2f);
         Assert.True(Variant());
     }
+
+    [Fact]
+    public void RunningOnWaterSplashesAndOnDryGroundRaisesDust()
+    {
+        var player = InRoom(() =>
+        {
+            var pond = new GameObject("Pond", typeof(BoxCollider2D)).AddComponent<Surface>();
+            pond.surfaceType = Surface.SurfaceType.Water;
+            pond.transform.position = new Vector3(-3, 0, 0);
+            pond.GetComponent<BoxCollider2D>().isTrigger = true;
+        });
+        var water = Field<RunParticle>(player, "waterParticle");
+        var dust = Field<RunParticle>(player, "dustParticle");
+        Engine.PressKey(KeyCode.LeftShift);
+        Hold(KeyCode.RightArrow, 1f);
+        Frames(30);
+        Assert.True(dust.stepRight.emitted > 0);
+        Assert.Equal(1, dust.endLeft.emitted); // a stop facing right throws dust back to the left
+        Assert.Equal(0, water.stepRight.emitted);
+
+        player.SetDirection(PlayerController.Direction.Left);
+        Hold(KeyCode.LeftArrow, 3f); // into the pond
+        Assert.True(water.stepLeft.emitted > 0);
+        Assert.Equal(6f, Field<float>(player, "surfaceSoundParameter"));
+    }
 }
