@@ -133,8 +133,9 @@ public class InteractionMenuTests : PlayerRoomTest
             npc = Npc("Guard", InteractionOptionType.Talk);
             npc.haveInteractPosition = true;
             setUp = NewBlock("SetUp");
-            Add<SetInteraction>(setUp).interactableObject = npc;
-            setUp.CommandList[0].GetType().GetField("interactionOptionList").SetValue(setUp.CommandList[0], new System.Collections.Generic.List<InteractionOptionType> { InteractionOptionType.Examine });
+            var options = Add<SetInteraction>(setUp);
+            options.interactableObject = npc;
+            options.interactionOptionList.Add(InteractionOptionType.Examine);
             Add<SetInteractionPosition>(setUp, "{\"position\":{\"x\":-1.5},\"positionIsRelative\":false}").interactableObject = npc;
             Add<EnableInteraction>(setUp, "{\"enable\":false}").Set("interactableObject", npc);
             open = NewBlock("Open", setUp.gameObject);
