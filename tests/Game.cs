@@ -134,7 +134,6 @@ public abstract class GameTest : IDisposable
             Flowchart.ExecuteBlock(Block);
             Frames(1);
         }
-        }
     }
 
     /// <summary>Presses a control of the attached gamepad for one frame, then lets it go.</summary>

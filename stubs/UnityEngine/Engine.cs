@@ -319,11 +319,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A behaviour enabled or activated while the phase runs joins in the next frame's phase, as in Unity.</summary>
         static void ForLive(string message)
         {
-            foreach (var g in objects.ToArray())
-                foreach (var c in g.components.ToArray())
-                    if (c is Behaviour && c.started && !c.destroyed && FindMethod(c.GetType(), message, 0) != null && c.Live) Message(c, message);
+            var live = objects.ToArray().SelectMany(g => g.components.ToArray())
+                .Where(c => c is Behaviour && c.started && !c.destroyed && FindMethod(c.GetType(), message, 0) != null && c.Live).ToList();
+            foreach (var c in live)
+                if (!c.destroyed && c.Live) Message(c, message);
         }
 
         // ---- coroutines and invokes ----
