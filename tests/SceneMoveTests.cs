@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.alvaren.asftu;
+using Fungus;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rooms of the world map asset as scenes: BaseCamp (0) ⇄ Classroom (1) ⇄ Library (2), each with its MapInfo,
+/// its InitializerChecker and a gate on each joined side (gate ids as in ASFTU_MAP: BaseCamp g0 → Classroom g1,
+/// Classroom g2 → Library g3).
+/// </summary>
+public static class Rooms
+{
+    public static void Register()
+    {
+        Engine.RegisterScene("BaseCamp", BaseCamp);
+        Engine.RegisterScene("Classroom", Classroom);
+        Engine.RegisterScene("Library", Library);
+    }
+
+    public static void BaseCamp() { Room(0); Gate("GateToClassroom", 0, 1, 5f, InteractableObject_MoveScene.SignDirection.signRight); }
+    public static void Classroom()
+    {
+        Room(1);
+        Gate("GateToBaseCamp", 1, 0, -5f, InteractableObject_MoveScene.SignDirection.signLeft);
+        Gate("GateToLibrary", 2, 3, 5f, InteractableObject_MoveScene.SignDirection.signRight);
+    }
+    public static void Library() { Room(2); Gate("GateToClassroom", 3, 2, -5f, InteractableObject_MoveScene.SignDirection.signLeft); }
+
+    /// <summary>An indoor room: no weather, its own music, camera bounds a little wider than its gates.</summary>
+    public static MapInfo Room(int id)
+    {
+        new GameObject("InitializerChecker").AddComponent<InitializerChecker>();
+        var map = new GameObject("MapInfo").AddComponent<MapInfo>();
+        map.room = new RoomReference(id);
+        map.cameraBoundLeft = -6f - id;
+        map.cameraBoundRight = 6f + id;
+        map.showWeather = false;
+        map.Set("BGMEvent", new FMODUnity.EventReference { Path = "event:/BGM/Room" + id });
+        map.deactivatedObjectsWhenNotSunny = new GameObject[0];
+        return map;
+    }
+
+    /// <summary>A gate at the room's edge: a thin walk-in strip at the edge and a key area half a unit inside.</summary>
+    public static Gate Gate(string name, int id, int target, float x, InteractableObject_MoveScene.SignDirection sign)
+    {
+        var gate = new GameObject(name).AddComponent<Gate>();
+        gate.transform.position = new Vector3(x, 0f, 0f);
+        float inward = -Mathf.Sign(x);
+        gate.collisionArea = Area("Collision", gate.transform, 0f, 0.25f);
+        gate.keyArea = Area("Key", gate.transform, 0.5f * inward, 0.5f);
+        gate.spawnPosition = gate.spawnPositionLeft = gate.spawnPositionRight = new Vector2(inward, 0f);
+        gate.gateReference = new GateReference { gateCounterId = id };
+        gate.targetGateReferenceToMove = new GateReference { gateCounterId = target };
+        gate.signDirection = sign;
+        return gate;
+    }
+
+    static BoxCollider2D Area(string name, Transform gate, float x, float width)
+    {
+        var area = new GameObject(name).AddComponent<BoxCollider2D>();
+        area.transform.SetParent(gate, false);
+        area.transform.localPosition = new Vector3(x, 0f, 0f);
+        area.size = new Vector2(width, 2f);
+        return area;
+    }
+
+    /// <summary>
+    /// Starts the game in a room, as playing a level from the editor does: its InitializerChecker sends it to
+    /// Initializer, which boots (a language is saved, so no language screen) and comes back. <paramref name="scenes"/>
+    /// registers what the test's rooms hold instead.
+    /// </summary>
+    public static void BootInto(string scene, Action scenes = null)
+    {
+        AsftuSaveManager.Instance.mainData.activeLanguage = "English";
+        AsftuSaveManager.Instance.SaveMainData();
+        Engine.Reset();
+        GameScenes.Register();
+        Register();
+        scenes?.Invoke();
+        Engine.LoadSceneNow(scene);
+        Arrive(scene);
+        PlayerController.Instance.tag = "Player";
+    }
+
+    /// <summary>Steps until a move has ended in the scene.</summary>
+    public static void Arrive(string scene)
+    {
+        for (float t = 0; !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && SceneLoad.Instance != null && !SceneLoad.Instance.IsLoading); t += 1f / 60f)
+        {
+            Assert.True(t < 30f, "never arrived in " + scene);
+            Engine.Step(1f / 60f);
+        }
+        Engine.Run(1.5f);
+    }
+
+}
+
+/// <summary>Flowcharts as a scene holds them: blocks of commands, their inspector values as JSON.</summary>
+public static class Flow
+{
+    /// <summary>A block on its own flowchart, run by the Fungus message when one is given.</summary>
+    public static Block Block(string name, string message = null)
+    {
+        var go = new GameObject("Flowchart" + name);
+        go.AddComponent<Flowchart>();
+        var block = go.AddComponent<Block>();
+        block.BlockName = name;
+        if (message != null)
+        {
+            var handler = go.AddComponent<MessageReceived>();
+            JsonUtility.FromJsonOverwrite("{\"message\":\"" + message + "\"}", handler);
+            handler.ParentBlock = block;
+        }
+        return block;
+    }
+
+    public static T Add<T>(this Block block, string json = "{}") where T : Command
+    {
+        var command = block.gameObject.AddComponent<T>();
+        JsonUtility.FromJsonOverwrite(json, command);
+        block.CommandList.Add(command);
+        return command;
+    }
+
+    public static void Run(this Block block) => block.GetFlowchart().ExecuteBlock(block);
+}
+
+// J06: moving between scenes with SceneLoad.MoveScene and the MoveScene, FungusUnbound commands; MapInfo; InitializerChecker.
+public class SceneMoveTests : GameTest
+{
+    [Fact]
+    public void AnUnbootedRoomSleepsGoesToInitializerAndComesBackBooted()
+    {
+        AsftuSaveManager.Instance.mainData.activeLanguage = "English";
+        AsftuSaveManager.Instance.SaveMainData();
+        Engine.Reset();
+        GameScenes.Register();
+        Rooms.Register();
+        Engine.LoadSceneNow("Classroom");
+        var map = Resources.FindObjectsOfTypeAll<MapInfo>().Single();
+        Assert.False(map.gameObject.activeSelf);
+        Frames(3);
+        Assert.Equal("Classroom", ActiveScene);
+        var seen = new List<string>();
+        Until(() =>
+        {
+            if (seen.LastOrDefault() != ActiveScene) seen.Add(ActiveScene);
+            return AsftuMainManager.HasInitialized && ActiveScene == "Classroom" && !SceneLoad.Instance.IsLoading;
+        }, 20f);
+        Assert.Equal(new[] { "Classroom", "Initializer", "LoadingScene", "Classroom" }, seen);
+        Assert.True(UnityEngine.Object.FindObjectOfType<MapInfo>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MoveSceneFadesThroughTheLoadingSceneIntoTheRoomPlacesThePlayerSavesAndGreetsTheRoom()
+    {
+        Block leave = null, welcome = null;
+        GameObject chapter1 = null, chapter2 = null;
+        Rooms.BootInto("BaseCamp", () =>
+        {
+            Engine.RegisterScene("BaseCamp", () =>
+            {
+                Rooms.BaseCamp();
+                leave = Flow.Block("Leave");
+                leave.Add<MoveScene>("{\"sceneLoadSetting\":{\"targetType\":2,\"moveToRoom\":{\"roomCounterId\":1},\"moveToObjectName\":\"Desk\",\"fadeType\":2,\"fadeTimer\":0.5},\"autoSave\":true}");
+            });
+            Engine.RegisterScene("Classroom", () =>
+            {
+                Rooms.Classroom();
+                new GameObject("Desk").transform.position = new Vector3(2f, 0.5f, 0f);
+                chapter1 = new GameObject("Chapter1").AddComponent<ChapterObjectContainer>().gameObject;
+                chapter1.GetComponent<ChapterObjectContainer>().chapter = 1;
+                chapter2 = new GameObject("Chapter2").AddComponent<ChapterObjectContainer>().gameObject;
+                chapter2.GetComponent<ChapterObjectContainer>().chapter = 2;
+                welcome = Flow.Block("Welcome", "EnterFrom_BaseCamp");
+            });
+        });
+        GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 1;
+        Assert.False(File.Exists(Path.Combine(DataPath, "Slot0.sav")));
+
+        leave.Run();
+        var seen = new List<string>();
+        float darkest = 0f;
+        Until(() =>
+        {
+            if (seen.LastOrDefault() != ActiveScene) seen.Add(ActiveScene);
+            darkest = Mathf.Max(darkest, SceneLoad.Instance.fader.color.a);
+            return ActiveScene == "Classroom" && !SceneLoad.Instance.IsLoading;
+        }, 10f);
+        Seconds(1f);
+
+        Assert.Equal(new[] { "BaseCamp", "LoadingScene", "Classroom" }, seen);
+        Assert.Equal(1f, darkest);
+        Assert.Equal(0f, SceneLoad.Instance.fader.color.a, 3);
+        Assert.False(leave);
+        Assert.Equal(new Vector3(2f, 0.5f, -0.001f), PlayerController.Instance.transform.position);
+        Assert.True(PlayerController.Instance.getControllable());
+        Assert.True(chapter1.activeSelf);
+        Assert.False(chapter2.activeSelf);
+        var save = FungusManager.Instance.SaveManager.GetSaveHistory();
+        Assert.Equal(("Classroom", "Classroom", "1"), (save.key, save.sceneName, save.chapter));
+        Assert.True(File.Exists(Path.Combine(DataPath, "Slot0.sav")));
+        Assert.Equal(1, welcome.GetExecutionCount());
+
+        Assert.Equal("Classroom", Field<NodeEditorFramework.Standard.RoomNode>(NavigatorManager.Instance, "currentRoom").name);
+        Assert.Equal((-7f, 7f), (AsftuMainCamera.Instance.minX, AsftuMainCamera.Instance.maxX));
+        Assert.Equal("event:/BGM/Room1", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentBGM").Path);
+    }
+}
