@@ -210,4 +210,63 @@ public class SceneMoveTests : GameTest
         Assert.Equal((-7f, 7f), (AsftuMainCamera.Instance.minX, AsftuMainCamera.Instance.maxX));
         Assert.Equal("event:/BGM/Room1", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentBGM").Path);
     }
+
+    static SceneLoadSetting ToGate(int gate, SceneLoad.SceneLoadFadeType fade) =>
+        new SceneLoadSetting { targetType = TargetSceneToMoveType.Gate, moveToGate = new GateReference { gateCounterId = gate }, fadeType = fade };
+
+    [Fact]
+    public void AGateTargetClosesTheEyesAndPlacesThePlayerAtTheGateSpawnOnTheSideItFaces()
+    {
+        Rooms.BootInto("BaseCamp");
+        var eyes = Field<Transform[]>(AsftuMainCamera.Instance, "transitionEye");
+        var setting = ToGate(1, SceneLoad.SceneLoadFadeType.Eye);
+        setting.isDirectLeft = true;
+        SceneLoad.MoveScene(setting);
+        Seconds(0.6f);
+        Assert.Equal("BaseCamp", ActiveScene);
+        Assert.Equal((2.1f - 7f, -2.1f + 7f), (eyes[0].localPosition.y, eyes[1].localPosition.y));
+
+        Rooms.Arrive("Classroom");
+        Assert.Equal((2.1f, -2.1f), (eyes[0].localPosition.y, eyes[1].localPosition.y));
+        Assert.True(PlayerController.Instance.sr.flipX);
+        Assert.Equal(new Vector3(-4f, 0f, -0.001f), PlayerController.Instance.transform.position);
+        Assert.Equal(0f, SceneLoad.Instance.fader.color.a);
+    }
+
+    [Fact]
+    public void AGateTargetMissingFromItsSceneIsAnError()
+    {
+        Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("Classroom", () => Rooms.Room(1)));
+        SceneLoad.MoveScene(ToGate(1, SceneLoad.SceneLoadFadeType.None));
+        Until(() => Engine.Exceptions.Count > 0, 5f);
+        Assert.Equal("Cant Find Gate g1", Engine.Exceptions.Single().Message);
+        Engine.Exceptions.Clear();
+    }
+
+    [Fact]
+    public void NoFadeBlacksOutAtOnceTheRiftWaitsForItsAnimationAndFadeInStartsFromTheColour()
+    {
+        Rooms.BootInto("BaseCamp");
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Library", moveToPosition = new Vector2(1f, 2f), fadeType = SceneLoad.SceneLoadFadeType.None });
+        Assert.Equal(Color.black, SceneLoad.Instance.fader.color);
+        Rooms.Arrive("Library");
+        Assert.Equal(new Color(0f, 0f, 0f, 0f), SceneLoad.Instance.fader.color);
+        Assert.Equal(new Vector3(1f, 2f, -0.001f), PlayerController.Instance.transform.position);
+
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom", fadeType = SceneLoad.SceneLoadFadeType.DimensionalRift });
+        Assert.True(SceneLoad.Instance.animator.GetCurrentAnimatorStateInfo(0).IsName("DimensionalRift"));
+        Seconds(3.8f);
+        Assert.Equal("Library", ActiveScene);
+        Rooms.Arrive("Classroom");
+        Assert.Equal(0f, SceneLoad.Instance.fader.color.a);
+
+        var white = new Color(1f, 1f, 1f, 1f);
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "BaseCamp", fadeType = SceneLoad.SceneLoadFadeType.FadeIn, fadeColor = white, fadeTimer = 2f });
+        Assert.Equal(white, SceneLoad.Instance.fader.color);
+        Until(() => ActiveScene == "BaseCamp" && !SceneLoad.Instance.IsLoading, 5f);
+        Seconds(1f);
+        Assert.InRange(SceneLoad.Instance.fader.color.a, 0.1f, 0.9f);
+        Seconds(1.1f);
+        Assert.Equal(0f, SceneLoad.Instance.fader.color.a);
+    }
 }
