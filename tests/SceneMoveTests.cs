@@ -99,6 +99,39 @@ public static class Rooms
 
 }
 
+/// <summary>
+/// The companions the Initializer scene's NavigatorManager and FollowerManager hold, set up as there: each knows its
+/// kind and walks at one unit a second, its animator on its own object (the cat's transition clips call back into
+/// it), standing half a unit right of the player when it appears beside them. The admiral is an AdmiralNavigator.
+/// </summary>
+public static class Companions
+{
+    public static void Configure()
+    {
+        var navigators = NavigatorManager.Instance;
+        var admiral = new GameObject("AdmiralNavigator").AddComponent<AdmiralNavigator>();
+        admiral.transform.SetParent(navigators.transform, false);
+        navigators.Set("admiralNavigator", admiral);
+        admiral.Init();
+        foreach (NavigatorManager.NavigatorType type in Enum.GetValues(typeof(NavigatorManager.NavigatorType)))
+        {
+            var navigator = navigators.GetNavigator(type);
+            if (navigator == null) continue;
+            navigator.Set("navigatorType", type).Set("speed", 1f).Set("defaultRelativePosToPlayer", new Vector3(0.5f, 0f, 0f))
+                .Set("anim", Own<Animator>(navigator)).Set("sr", Own<SpriteRenderer>(navigator));
+        }
+        foreach (FollowerManager.FollowerType type in Enum.GetValues(typeof(FollowerManager.FollowerType)))
+        {
+            var follower = FollowerManager.Instance.GetFollower(type);
+            if (follower == null) continue;
+            follower.Set("followerType", type).Set("animationNames", new[] { "idleA", "walk", "run" })
+                .Set("defaultRelativePosToPlayer", new Vector3(-0.5f, 0f, 0f)).Set("anim", Own<Animator>(follower)).Set("sr", Own<SpriteRenderer>(follower));
+        }
+    }
+
+    static T Own<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
+}
+
 /// <summary>Flowcharts as a scene holds them: blocks of commands, their inspector values as JSON.</summary>
 public static class Flow
 {
@@ -268,5 +301,91 @@ public class SceneMoveTests : GameTest
         Assert.InRange(SceneLoad.Instance.fader.color.a, 0.1f, 0.9f);
         Seconds(1.1f);
         Assert.Equal(0f, SceneLoad.Instance.fader.color.a);
+    }
+
+    [Fact]
+    public void TheSessionsCompanionsComeAlongIntoRoomsThatShowThem()
+    {
+        Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("Library", () => { Rooms.Library(); var map = UnityEngine.Object.FindObjectOfType<MapInfo>(); map.showFollower = map.showNavigator = false; }));
+        Companions.Configure();
+        NavigatorManager.Instance.SetTargetRoom(new RoomReference(2), "");
+        NavigatorManager.Instance.ShowNavigator(NavigatorManager.NavigatorType.Lulu, null, PlayerController.Instance.transform.position, true);
+        FollowerManager.Instance.ShowFollower(FollowerManager.FollowerType.Marin, null, PlayerController.Instance.transform.position, true);
+
+        SceneLoad.MoveScene(ToGate(1, SceneLoad.SceneLoadFadeType.Fade));
+        Until(() => ActiveScene == "LoadingScene", 3f);
+        Assert.Null(NavigatorManager.Instance.CurrentNavigator);
+        Assert.Null(FollowerManager.Instance.CurrentFollower);
+        Rooms.Arrive("Classroom");
+        var navigator = NavigatorManager.Instance.CurrentNavigator;
+        var follower = FollowerManager.Instance.CurrentFollower;
+        Assert.Equal(NavigatorManager.NavigatorType.Lulu, navigator.NavigatorType);
+        Assert.Equal(FollowerManager.FollowerType.Marin, follower.FollowerType);
+        Assert.True(navigator.gameObject.activeInHierarchy && follower.gameObject.activeInHierarchy);
+        Assert.Equal(-4f - 0.2f - 0.5f, follower.transform.position.x, 3);
+
+        SceneLoad.MoveScene(ToGate(3, SceneLoad.SceneLoadFadeType.Fade));
+        Rooms.Arrive("Library");
+        Assert.Null(NavigatorManager.Instance.CurrentNavigator);
+        Assert.Null(FollowerManager.Instance.CurrentFollower);
+        Assert.False(navigator.gameObject.activeSelf);
+        Assert.Equal(NavigatorManager.NavigatorType.Lulu, AsftuMainManager.CurrentSessionData.currentNavigator);
+        Assert.Equal(FollowerManager.FollowerType.Marin, AsftuMainManager.CurrentSessionData.currentFollower);
+    }
+
+    [Fact]
+    public void FungusUnboundSwapsTheActiveSceneForUnboundModeAndBackThenGoesOn()
+    {
+        Rooms.BootInto("BaseCamp");
+        var block = Flow.Block("Unbound");
+        UnityEngine.Object.DontDestroyOnLoad(block.gameObject);
+        block.Add<FungusUnbound>("{\"isEnteringUnbound\":true}");
+        block.Add<FungusUnbound>("{\"scene\":\"Library\"}");
+        block.Run();
+        var seen = new List<string>();
+        Until(() =>
+        {
+            if (seen.LastOrDefault() != ActiveScene) seen.Add(ActiveScene);
+            return ActiveScene == "Library" && !UnityEngine.SceneManagement.SceneManager.GetSceneByName("UnboundMode").isLoaded;
+        }, 2f);
+        Assert.Equal(new[] { "BaseCamp", "UnboundMode", "Library" }, seen);
+        Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByName("BaseCamp").isLoaded);
+        Frames(2);
+        Assert.Equal(1, block.GetExecutionCount());
+    }
+
+    [Fact]
+    public void InTheRainARoomHidesItsSunnyObjectsAndPlaysRainInsteadOfItsMusic()
+    {
+        GameObject flowers = null;
+        Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("Classroom", () =>
+        {
+            Rooms.Classroom();
+            flowers = new GameObject("Flowers");
+            UnityEngine.Object.FindObjectOfType<MapInfo>().deactivatedObjectsWhenNotSunny = new[] { flowers };
+        }));
+        WeatherManager.Instance.RainAmbienceEvent = new FMODUnity.EventReference { Path = "event:/AMB/Rain" };
+        GlobalVariableLibrary.Instance.general_weatherLevel.RuntimeValue = WeatherManager.WEATHER_LEVEL_RAINNORMAL;
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom", fadeType = SceneLoad.SceneLoadFadeType.None });
+        Rooms.Arrive("Classroom");
+        Assert.False(flowers.activeSelf);
+        Assert.Equal("event:/AMB/Rain", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentAmbience").Path);
+        Assert.True(Field<FMODUnity.EventReference>(AudioManager.Instance, "currentBGM").IsNull);
+        Assert.False(WeatherManager.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ARoomKeepsTheMusicWhenTheMoveMayNotChangeItAndARoomOffTheMapLeavesTheNavigatorsRoom()
+    {
+        Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("Shed", () => Rooms.Room(99)));
+        SceneLoad.MoveScene(new SceneLoadSetting
+        {
+            sceneName = "Shed", fadeType = SceneLoad.SceneLoadFadeType.None,
+            onSceneLoadedActionBeforeSave = (scene, mode) => MapInfo.CAN_CHANGE_BGM = false,
+        });
+        Rooms.Arrive("Shed");
+        Assert.Equal("event:/BGM/Room0", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentBGM").Path);
+        Assert.Equal("BaseCamp", Field<NodeEditorFramework.Standard.RoomNode>(NavigatorManager.Instance, "currentRoom").name);
+        Assert.Equal("BaseCamp", FungusManager.Instance.SaveManager.GetSaveHistory().sceneName);
     }
 }
