@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.alvaren.asftu;
+using Fungus;
+using UnityEngine;
+using Xunit;
+
+// J35: the navigator companion leads the player to the target room, gate by gate; the navigator commands.
+public class NavigatorTests : GameTest
+{
+    static CharacterNavigator Navigator => NavigatorManager.Instance.CurrentNavigator;
+    static Vector3 Player { set => PlayerController.Instance.transform.position = value; }
+
+    /// <summary>Boots into BaseCamp with the target room set by SetTargetRoom and the navigator spawned by SpawnNavigator at the player.</summary>
+    static void Guide(NavigatorManager.NavigatorType type, int room = 2, string targetObject = "")
+    {
+        Companions.Configure();
+        Player = Vector3.zero;
+        var block = Flow.Block("Guide");
+        block.Add<SetTargetRoom>("{\"roomRef\":{\"roomCounterId\":" + room + "},\"targetObject\":\"" + targetObject + "\"}");
+        block.Add<SpawnNavigator>("{\"type\":" + (int)type + ",\"positionType\":0}");
+        block.Run();
+    }
+
+    static string State => Navigator.Anim.GetCurrentAnimatorClipInfo(0).Single().clip.name;
+
+    [Fact]
+    public void AHumanNavigatorWalksAheadToTheFirstGateOfThePathWaitsForThePlayerAndAnnouncesArrival()
+    {
+        Block arrived = null;
+        Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("BaseCamp", () => { Rooms.BaseCamp(); arrived = Flow.Block("Arrived", "Navigator_Raya_Arrived"); }));
+        Guide(NavigatorManager.NavigatorType.Raya);
+        Assert.Equal(new Vector3(0.5f, 0f, 0f), Navigator.transform.position);
+        Assert.Equal(NavigatorManager.NavigatorType.Raya, AsftuMainManager.CurrentSessionData.currentNavigator);
+        Assert.Equal(2, AsftuMainManager.CurrentSessionData.currentNavigatorTargetRoom.roomCounterId);
+
+        Seconds(3f);
+        Assert.InRange(Navigator.transform.position.x, 1.6f, 1.8f);
+        Assert.Equal("idle", State);
+        Seconds(1f);
+        Assert.InRange(Navigator.transform.position.x, 1.6f, 1.8f);
+
+        Player = new Vector3(3.5f, 0f, 0f);
+        Seconds(3f);
+        Assert.Equal(4f, Navigator.transform.position.x);
+        Assert.False(Navigator.Sr.flipX);
+        Assert.Equal(1, arrived.GetExecutionCount());
+    }
+
+    [Fact]
+    public void ACatNavigatorTurnsCautiousWhenLeftBehindSitsWhenFarAndMovesThroughItsTransitions()
+    {
+        Rooms.BootInto("BaseCamp");
+        Guide(NavigatorManager.NavigatorType.Bosque);
+        var states = new List<string>();
+        void Watch(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 1f / 60f)
+            {
+                if (states.LastOrDefault() != State) states.Add(State);
+                Frames(1);
+            }
+        }
+        Watch(6f);
+        Assert.Equal(new[] { "idleA", "idleToWalk", "cautious", "walkToIdle", "idleA" }, states);
+        Watch(6f);
+        Assert.Contains(states.Last(), new[] { "idleB", "idleC" });
+
+        Player = new Vector3(-3f, 0f, 0f);
+        Watch(0.5f);
+        Assert.Equal("sitLick", states.Last());
+        float sitting = Navigator.transform.position.x;
+        Player = new Vector3(3.5f, 0f, 0f);
+        Watch(4f);
+        Assert.Equal(new[] { "sitLick", "sitToWalk", "walkToIdle", "idleA" }, states.Skip(states.IndexOf("sitLick")));
+        Assert.Equal(4f, Navigator.transform.position.x);
+    }
+
+    [Fact]
+    public void FromChapterTwoTheAdmiralWearsItsBraceInEveryTransition()
+    {
+        Rooms.BootInto("BaseCamp");
+        GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 2;
+        Guide(NavigatorManager.NavigatorType.Admiral);
+        Assert.IsType<AdmiralNavigator>(Navigator);
+        Frames(2);
+        Assert.Equal("wBraceIdleToWalk", State);
+        Player = new Vector3(3.5f, 0f, 0f);
+        Seconds(4f);
+        Assert.Equal(4f, Navigator.transform.position.x);
+        Assert.Equal("idleA", State);
+    }
+}
