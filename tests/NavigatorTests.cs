@@ -90,4 +90,94 @@ public class NavigatorTests : GameTest
         Assert.Equal(4f, Navigator.transform.position.x);
         Assert.Equal("idleA", State);
     }
+
+    [Fact]
+    public void InTheTargetRoomOnlyATargetObjectCallsTheNavigatorAndABlockedWayLeavesItStanding()
+    {
+        Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("BaseCamp", () =>
+        {
+            Rooms.BaseCamp();
+            var tent = new GameObject("Tent").AddComponent<NavigatorTarget>();
+            tent.transform.position = new Vector3(-3f, 0f, 0f);
+            tent.navigatorPosition = new List<Vector2> { new Vector2(1f, 0f), new Vector2(-1f, 0f) };
+        }));
+        Guide(NavigatorManager.NavigatorType.Lulu, 0, "Tent");
+        Player = new Vector3(-2.5f, 0f, 0f);
+        Seconds(3f);
+        Assert.Equal(-2f, Navigator.transform.position.x);
+        Assert.True(Navigator.Sr.flipX);
+
+        Flow.Do<RemoveNavigator>();
+        Assert.Null(Navigator);
+        Guide(NavigatorManager.NavigatorType.Lulu, 0);
+        Assert.Null(Navigator);
+
+        Flow.Do<SetGateBlock>("{\"gateReference\":{\"gateCounterId\":0},\"block\":true}");
+        Guide(NavigatorManager.NavigatorType.Lulu, 2);
+        Seconds(2f);
+        Assert.Equal(0.5f, Navigator.transform.position.x);
+    }
+
+    [Fact]
+    public void TheNavigatorCommandsTurnAnimatePauseAndMoveTheCurrentNavigator()
+    {
+        Rooms.BootInto("BaseCamp");
+        Companions.Configure();
+        Player = Vector3.zero;
+        NavigatorManager.Instance.SetTargetRoom(new RoomReference(2), "");
+        Flow.Do<SpawnNavigatorRaya>("{\"type\":3,\"positionType\":2,\"customPosition\":{\"x\":2,\"y\":0,\"z\":0}}");
+        Assert.Equal(NavigatorManager.NavigatorType.Raya, Navigator.NavigatorType);
+        Assert.Equal(new Vector3(2f, 0f, 0f), Navigator.transform.position);
+
+        Flow.Do<SetNavigatorDirection>("{\"flipX\":true}");
+        Assert.True(Navigator.Sr.flipX);
+        var tree = new GameObject("Tree").transform;
+        tree.position = new Vector3(5f, 0f, 0f);
+        Flow.Do<SetNavigatorDirectionToObject>(set: c => c.objectTransform = tree);
+        Assert.False(Navigator.Sr.flipX);
+        Flow.Do<SetNavigatorDirectionToObject>("{\"targetType\":1}");
+        Assert.True(Navigator.Sr.flipX);
+        Flow.Do<PlayNavigatorAnimState>("{\"navigator\":1,\"animationEnumIndex\":2}");
+        Assert.Equal("talk", State);
+
+        Flow.Do<SetNavigatorPauseState>("{\"pause\":{\"booleanVal\":true}}");
+        Assert.Equal("idle", State);
+        Player = new Vector3(2.5f, 0f, 0f);
+        Seconds(1f);
+        Assert.Equal(2f, Navigator.transform.position.x);
+        Flow.Do<SetNavigatorPauseState>("{\"pause\":{\"booleanVal\":false}}");
+        Seconds(0.5f);
+        Assert.True(Navigator.transform.position.x > 2.3f);
+
+        Flow.Do<TweenNavigatorPositionByDuration>("{\"position\":{\"x\":-3,\"y\":0,\"z\":0},\"duration\":1}");
+        Flow.Do<SetNavigatorPauseState>("{\"pause\":{\"booleanVal\":true}}");
+        Seconds(1f);
+        Assert.Equal(-3f, Navigator.transform.position.x);
+        Flow.Do<TweenNavigatorPositionBySpeed>("{\"position\":{\"x\":1,\"y\":0,\"z\":0},\"speed\":2}");
+        Seconds(1f);
+        Assert.InRange(Navigator.transform.position.x, -1.1f, -0.9f);
+        Seconds(1.1f);
+        Assert.Equal(1f, Navigator.transform.position.x);
+    }
+
+    [Fact]
+    public void SetCurrentRoomReplansClearTargetRoomForgetsTheTargetAndRemoveNavigatorForgetsTheNavigator()
+    {
+        Rooms.BootInto("BaseCamp");
+        Guide(NavigatorManager.NavigatorType.Marin);
+        Flow.Do<SetCurrentRoom>("{\"roomRef\":{\"roomCounterId\":1}}");
+        Assert.Equal(new[] { "g2" }, Field<List<NodeEditorFramework.GateConnectionKnob>>(NavigatorManager.Instance, "path").Select(g => g.name));
+        Assert.Null(Navigator.target);
+
+        Flow.Do<ClearTargetRoom>();
+        Assert.Null(NavigatorManager.Instance.TargetRoom);
+        Assert.Null(AsftuMainManager.CurrentSessionData.currentNavigatorTargetRoom);
+        var marin = Navigator;
+        Flow.Do<RemoveNavigator>("{\"clearTargetRoom\":false,\"setCurrentNavigatorNull\":false}");
+        Assert.False(marin.gameObject.activeSelf);
+        Assert.Same(NavigatorManager.Instance.transform, marin.transform.parent);
+        Assert.Equal(NavigatorManager.NavigatorType.Marin, AsftuMainManager.CurrentSessionData.currentNavigator);
+        Flow.Do<RemoveNavigator>();
+        Assert.Null(AsftuMainManager.CurrentSessionData.currentNavigator);
+    }
 }

@@ -160,6 +160,17 @@ public static class Flow
     }
 
     public static void Run(this Block block) => block.GetFlowchart().ExecuteBlock(block);
+
+    /// <summary>Runs one command from a block of its own and steps a frame.</summary>
+    public static T Do<T>(string json = "{}", Action<T> set = null) where T : Command
+    {
+        var block = Block(typeof(T).Name);
+        var command = block.Add<T>(json);
+        set?.Invoke(command);
+        block.Run();
+        Engine.Step(1f / 60f);
+        return command;
+    }
 }
 
 // J06: moving between scenes with SceneLoad.MoveScene and the MoveScene, FungusUnbound commands; MapInfo; InitializerChecker.
