@@ -10,12 +10,17 @@ public class GateTests : GameTest
     static Gate GateIn(string name) => GameObject.Find(name).GetComponent<Gate>();
 
     [Fact]
-    public void WalkingIntoAGateTakesControlAndMovesBesideTheGateItLeadsToWithAnAutosave()
+    public void WalkingIntoAGateWhileInControlTakesControlAndMovesBesideTheGateItLeadsToWithAnAutosave()
     {
         Rooms.BootInto("BaseCamp");
         var player = PlayerController.Instance;
+        player.SetControllable(false);
         player.transform.position = new Vector3(5f, 0f, 0f);
         Frames(3);
+        Assert.False(SceneLoad.Instance.IsLoading);
+        player.SetControllable(true);
+        Frames(3);
+        Assert.True(SceneLoad.Instance.IsLoading);
         Assert.False(player.getControllable());
         Assert.Equal("BaseCamp", ActiveScene);
 

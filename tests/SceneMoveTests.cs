@@ -296,6 +296,8 @@ public class SceneMoveTests : GameTest
         Rooms.Arrive("Library");
         Assert.Equal(new Color(0f, 0f, 0f, 0f), SceneLoad.Instance.fader.color);
         Assert.Equal(new Vector3(1f, 2f, -0.001f), PlayerController.Instance.transform.position);
+        Assert.Equal("Library", FungusManager.Instance.SaveManager.GetSaveHistory().key);
+        Assert.False(File.Exists(Path.Combine(DataPath, "Slot0.sav")));
 
         SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom", fadeType = SceneLoad.SceneLoadFadeType.DimensionalRift });
         Assert.True(SceneLoad.Instance.animator.GetCurrentAnimatorStateInfo(0).IsName("DimensionalRift"));
@@ -366,14 +368,16 @@ public class SceneMoveTests : GameTest
     }
 
     [Fact]
-    public void InTheRainARoomHidesItsSunnyObjectsAndPlaysRainInsteadOfItsMusic()
+    public void InTheRainARoomHidesItsSunnyObjectsAndPlaysRainInsteadOfItsMusicAndMayHideAtma()
     {
         GameObject flowers = null;
         Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("Classroom", () =>
         {
             Rooms.Classroom();
             flowers = new GameObject("Flowers");
-            UnityEngine.Object.FindObjectOfType<MapInfo>().deactivatedObjectsWhenNotSunny = new[] { flowers };
+            var map = UnityEngine.Object.FindObjectOfType<MapInfo>();
+            map.deactivatedObjectsWhenNotSunny = new[] { flowers };
+            map.showAtma = false;
         }));
         WeatherManager.Instance.RainAmbienceEvent = new FMODUnity.EventReference { Path = "event:/AMB/Rain" };
         GlobalVariableLibrary.Instance.general_weatherLevel.RuntimeValue = WeatherManager.WEATHER_LEVEL_RAINNORMAL;
@@ -383,6 +387,7 @@ public class SceneMoveTests : GameTest
         Assert.Equal("event:/AMB/Rain", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentAmbience").Path);
         Assert.True(Field<FMODUnity.EventReference>(AudioManager.Instance, "currentBGM").IsNull);
         Assert.False(WeatherManager.Instance.gameObject.activeSelf);
+        Assert.False(PlayerController.Instance.gameObject.activeSelf);
     }
 
     [Fact]
