@@ -3,6 +3,7 @@ using System.Linq;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
+using JobScenes;
 using Xunit;
 
 // J36: the follower companion trails the player; the follower commands.

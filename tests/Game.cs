@@ -87,3 +87,175 @@ public abstract class GameTest : IDisposable
         Directory.Delete(DataPath, true);
     }
 }
+
+// The world of the scene-move, gate, map, companion and NPC tests: rooms of the map asset, companions, flowcharts.
+namespace JobScenes
+{
+    using com.alvaren.asftu;
+    using Fungus;
+
+    /// <summary>
+    /// The rooms of the world map asset as scenes: BaseCamp (0) ⇄ Classroom (1) ⇄ Library (2), each with its MapInfo,
+    /// its InitializerChecker and a gate on each joined side (gate ids as in ASFTU_MAP: BaseCamp g0 → Classroom g1,
+    /// Classroom g2 → Library g3).
+    /// </summary>
+    public static class Rooms
+    {
+        public static void Register()
+        {
+            Engine.RegisterScene("BaseCamp", BaseCamp);
+            Engine.RegisterScene("Classroom", Classroom);
+            Engine.RegisterScene("Library", Library);
+        }
+
+        public static void BaseCamp() { Room(0); Gate("GateToClassroom", 0, 1, 5f, InteractableObject_MoveScene.SignDirection.signRight); }
+        public static void Classroom()
+        {
+            Room(1);
+            Gate("GateToBaseCamp", 1, 0, -5f, InteractableObject_MoveScene.SignDirection.signLeft);
+            Gate("GateToLibrary", 2, 3, 5f, InteractableObject_MoveScene.SignDirection.signRight);
+        }
+        public static void Library() { Room(2); Gate("GateToClassroom", 3, 2, -5f, InteractableObject_MoveScene.SignDirection.signLeft); }
+
+        /// <summary>An indoor room: no weather, its own music, camera bounds a little wider than its gates.</summary>
+        public static MapInfo Room(int id)
+        {
+            new GameObject("InitializerChecker").AddComponent<InitializerChecker>();
+            var map = new GameObject("MapInfo").AddComponent<MapInfo>();
+            map.room = new RoomReference(id);
+            map.cameraBoundLeft = -6f - id;
+            map.cameraBoundRight = 6f + id;
+            map.showWeather = false;
+            map.Set("BGMEvent", new FMODUnity.EventReference { Path = "event:/BGM/Room" + id });
+            map.deactivatedObjectsWhenNotSunny = new GameObject[0];
+            return map;
+        }
+
+        /// <summary>A gate at the room's edge: a thin walk-in strip at the edge and a key area half a unit inside.</summary>
+        public static Gate Gate(string name, int id, int target, float x, InteractableObject_MoveScene.SignDirection sign)
+        {
+            var gate = new GameObject(name).AddComponent<Gate>();
+            gate.transform.position = new Vector3(x, 0f, 0f);
+            float inward = -Mathf.Sign(x);
+            gate.collisionArea = Area("Collision", gate.transform, 0f, 0.25f);
+            gate.keyArea = Area("Key", gate.transform, 0.5f * inward, 0.5f);
+            gate.spawnPosition = gate.spawnPositionLeft = gate.spawnPositionRight = new Vector2(inward, 0f);
+            gate.gateReference = new GateReference { gateCounterId = id };
+            gate.targetGateReferenceToMove = new GateReference { gateCounterId = target };
+            gate.signDirection = sign;
+            return gate;
+        }
+
+        static BoxCollider2D Area(string name, Transform gate, float x, float width)
+        {
+            var area = new GameObject(name).AddComponent<BoxCollider2D>();
+            area.transform.SetParent(gate, false);
+            area.transform.localPosition = new Vector3(x, 0f, 0f);
+            area.size = new Vector2(width, 2f);
+            return area;
+        }
+
+        /// <summary>
+        /// Starts the game in a room, as playing a level from the editor does: its InitializerChecker sends it to
+        /// Initializer, which boots (a language is saved, so no language screen) and comes back. <paramref name="scenes"/>
+        /// registers what the test's rooms hold instead.
+        /// </summary>
+        public static void BootInto(string scene, Action scenes = null)
+        {
+            AsftuSaveManager.Instance.mainData.activeLanguage = "English";
+            AsftuSaveManager.Instance.SaveMainData();
+            Engine.Reset();
+            GameScenes.Register();
+            Register();
+            scenes?.Invoke();
+            Engine.LoadSceneNow(scene);
+            Arrive(scene);
+            PlayerController.Instance.tag = "Player";
+        }
+
+        /// <summary>Steps until a move has ended in the scene.</summary>
+        public static void Arrive(string scene)
+        {
+            for (float t = 0; !(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene && SceneLoad.Instance != null && !SceneLoad.Instance.IsLoading); t += 1f / 60f)
+            {
+                Assert.True(t < 30f, "never arrived in " + scene);
+                Engine.Step(1f / 60f);
+            }
+            Engine.Run(1.5f);
+        }
+    }
+
+    /// <summary>
+    /// The companions the Initializer scene's NavigatorManager and FollowerManager hold, set up as there: each knows its
+    /// kind, its animator on its own object (the cat's transition clips call back into it); a navigator walks at one unit
+    /// a second and appears half a unit ahead of the player, a follower half a unit behind. The admiral is an AdmiralNavigator.
+    /// </summary>
+    public static class Companions
+    {
+        public static void Configure()
+        {
+            var navigators = NavigatorManager.Instance;
+            var admiral = new GameObject("AdmiralNavigator").AddComponent<AdmiralNavigator>();
+            admiral.transform.SetParent(navigators.transform, false);
+            navigators.Set("admiralNavigator", admiral);
+            admiral.Init();
+            foreach (NavigatorManager.NavigatorType type in Enum.GetValues(typeof(NavigatorManager.NavigatorType)))
+            {
+                var navigator = navigators.GetNavigator(type);
+                if (navigator == null) continue;
+                navigator.Set("navigatorType", type).Set("speed", 1f).Set("defaultRelativePosToPlayer", new Vector3(0.5f, 0f, 0f))
+                    .Set("anim", Own<Animator>(navigator)).Set("sr", Own<SpriteRenderer>(navigator));
+            }
+            foreach (FollowerManager.FollowerType type in Enum.GetValues(typeof(FollowerManager.FollowerType)))
+            {
+                var follower = FollowerManager.Instance.GetFollower(type);
+                if (follower == null) continue;
+                follower.Set("followerType", type).Set("animationNames", new[] { "idleA", "walk", "run" })
+                    .Set("defaultRelativePosToPlayer", new Vector3(-0.5f, 0f, 0f)).Set("anim", Own<Animator>(follower)).Set("sr", Own<SpriteRenderer>(follower));
+            }
+        }
+
+        static T Own<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
+    }
+
+    /// <summary>Flowcharts as a scene holds them: blocks of commands, their inspector values as JSON.</summary>
+    public static class Flow
+    {
+        /// <summary>A block on its own flowchart, run by the Fungus message when one is given.</summary>
+        public static Block Block(string name, string message = null)
+        {
+            var go = new GameObject("Flowchart" + name);
+            go.AddComponent<Flowchart>();
+            var block = go.AddComponent<Block>();
+            block.BlockName = name;
+            if (message != null)
+            {
+                var handler = go.AddComponent<MessageReceived>();
+                JsonUtility.FromJsonOverwrite("{\"message\":\"" + message + "\"}", handler);
+                handler.ParentBlock = block;
+            }
+            return block;
+        }
+
+        public static T Add<T>(this Block block, string json = "{}") where T : Command
+        {
+            var command = block.gameObject.AddComponent<T>();
+            JsonUtility.FromJsonOverwrite(json, command);
+            block.CommandList.Add(command);
+            return command;
+        }
+
+        public static void Run(this Block block) => block.GetFlowchart().ExecuteBlock(block);
+
+        /// <summary>Runs one command from a block of its own and steps a frame.</summary>
+        public static T Do<T>(string json = "{}", Action<T> set = null) where T : Command
+        {
+            var block = Block(typeof(T).Name);
+            var command = block.Add<T>(json);
+            set?.Invoke(command);
+            block.Run();
+            Engine.Step(1f / 60f);
+            return command;
+        }
+    }
+}

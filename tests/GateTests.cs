@@ -2,6 +2,7 @@ using System.IO;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
+using JobScenes;
 using Xunit;
 
 // J07: walking into a gate, or pressing its key, moves to the scene of the gate it leads to.

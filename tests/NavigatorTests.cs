@@ -3,6 +3,7 @@ using System.Linq;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
+using JobScenes;
 using Xunit;
 
 // J35: the navigator companion leads the player to the target room, gate by gate; the navigator commands.

@@ -1,6 +1,7 @@
 using System.Linq;
 using com.alvaren.asftu;
 using UnityEngine;
+using JobScenes;
 using Xunit;
 
 // J37: the NPC commands patrol, turn and mark NPCController NPCs; the automated facing controller.

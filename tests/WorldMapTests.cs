@@ -3,6 +3,7 @@ using com.alvaren.asftu;
 using NodeEditorFramework;
 using NodeEditorFramework.Standard;
 using UnityEngine;
+using JobScenes;
 using Xunit;
 
 // J08: the world map asset's rooms and gates, and gates blocked from flowcharts.
