@@ -1,4 +1,3 @@
-using System.Linq;
 using com.alvaren.asftu;
 using UnityEngine;
 using JobScenes;

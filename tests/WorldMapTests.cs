@@ -1,8 +1,6 @@
 using System.Linq;
 using com.alvaren.asftu;
 using NodeEditorFramework;
-using NodeEditorFramework.Standard;
-using UnityEngine;
 using JobScenes;
 using Xunit;
 
