@@ -86,4 +86,29 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         Directory.Delete(DataPath, true);
     }
+
+    /// <summary>A block on the flowchart's object, running the given commands in order (built inside a scene builder).</summary>
+    protected static Fungus.Block Block(Fungus.Flowchart flowchart, string name, params Fungus.Command[] commands)
+    {
+        var block = flowchart.gameObject.AddComponent<Fungus.Block>();
+        block.BlockName = name;
+        block.CommandList.AddRange(commands);
+        return block;
+    }
+
+    /// <summary>A command on the flowchart's object, its inspector values given as JSON.</summary>
+    protected static T Command<T>(Fungus.Flowchart flowchart, string json = "{}") where T : Fungus.Command
+    {
+        var command = flowchart.gameObject.AddComponent<T>();
+        JsonUtility.FromJsonOverwrite(json, command);
+        return command;
+    }
+
+    /// <summary>Boots the game with a saved language, lets the persistent managers start, then loads a room the builder fills.</summary>
+    protected static void BootIntoRoom(string name, Action builder)
+    {
+        BootWithSavedLanguage();
+        Frames(3);
+        Scene(name, builder);
+    }
 }
