@@ -357,23 +357,25 @@ public class AudioManager : MonoBehaviour
 
     /// <summary>
     /// The tween writes into a local that the loop pushes to the instance each frame; the final set
-    /// forces exactly 0 in case the tween ended short of it.
+    /// forces exactly 0 in case the tween ended short of it. The instance is the one playing when the
+    /// fade began, so a track ManualFade starts meanwhile is not silenced.
     /// </summary>
     public IEnumerator FadeOut(float dur)
     {
+        var fading = bgmInstance;
         float curVolume;
-        bgmInstance.getVolume(out curVolume);
+        fading.getVolume(out curVolume);
         DOTween.To(x => curVolume = x, curVolume, 0f, dur);
         float timer = 0f;
 
         while (timer < dur)
         {
-            bgmInstance.setVolume(curVolume);
+            fading.setVolume(curVolume);
             timer += Time.deltaTime;
             yield return null;
         }
 
         curVolume = 0f;
-        bgmInstance.setVolume(curVolume);
+        fading.setVolume(curVolume);
     }
 }
