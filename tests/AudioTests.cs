@@ -12,7 +12,6 @@ public class AudioTests : GameTest
     Flowchart flowchart;
 
     static EventReference Event(string path) => new EventReference { Path = path };
-    static string PathOf(EventInstance instance) => Field<object>(instance, "state") is object state ? Field<string>(state, "path") : null;
     static bool Playing(EventInstance instance)
     {
         instance.getPlaybackState(out var state);
@@ -30,17 +29,12 @@ public class AudioTests : GameTest
     }
     static EventInstance Sound(string field) => Field<EventInstance>(AudioManager.Instance, field);
 
-    void Room(System.Action<Flowchart> blocks) => BootIntoRoom("Room", () =>
+    void Room(System.Action<Flowchart> blocks) => flowchart = BootIntoRoom(blocks, map =>
     {
-        var map = new GameObject("MapInfo").AddComponent<MapInfo>();
-        map.cameraBoundRight = 20;
-        map.showWeather = false;
         map.ambienceVolume = 0.8f;
         map.bgmParameterName = "Intensity";
         map.bgmParameterValue = 2;
         map.Set("BGMEvent", Event("event:/BGM/Village")).Set("AmbienceEvent", Event("event:/AMBN/Birds"));
-        flowchart = new GameObject("Flowchart").AddComponent<Flowchart>();
-        blocks(flowchart);
     });
 
     [Fact]
@@ -56,18 +50,18 @@ public class AudioTests : GameTest
         });
         Frames(2);
         var village = Sound("bgmInstance");
-        Assert.Equal("event:/BGM/Village", PathOf(village));
+        Assert.Equal("event:/BGM/Village", EventPath(village));
         Assert.True(Playing(village));
         Assert.Equal(0.8f, Volume(village));
         Assert.Equal(2f, Parameter(village, "Intensity"));
         Assert.Equal(1f, Parameter(village, "Volume")); // no distance modifiers in the room
         var birds = Sound("ambInstance");
-        Assert.Equal("event:/AMBN/Birds", PathOf(birds));
+        Assert.Equal("event:/AMBN/Birds", EventPath(birds));
         Assert.True(Playing(birds));
 
         flowchart.ExecuteBlock("Concert");
         Frames(1);
-        Assert.Equal("event:/SFX/Drum", PathOf(Sound("sfxInstance")));
+        Assert.Equal("event:/SFX/Drum", EventPath(Sound("sfxInstance")));
         Assert.Equal(0.5f, Volume(Sound("sfxInstance")));
         Assert.False(Playing(birds));
         Assert.False(MapInfo.CAN_CHANGE_BGM || MapInfo.CAN_CHANGE_AMBIENCE);
@@ -76,7 +70,7 @@ public class AudioTests : GameTest
         Seconds(0.6f);
         var concert = Sound("bgmInstance");
         Assert.False(Playing(village));
-        Assert.Equal("event:/BGM/Concert", PathOf(concert));
+        Assert.Equal("event:/BGM/Concert", EventPath(concert));
         Assert.True(Playing(concert));
         Assert.Equal(1f, Volume(concert));
     }
@@ -156,7 +150,7 @@ public class AudioTests : GameTest
         chime.PlaySFX();
         silent.PlaySound(); // no event path: nothing plays
         Assert.Same(Field<object>(first, "state"), Field<object>(Sound("sfxInstance"), "state"));
-        Assert.Equal("event:/SFX/Chime", PathOf(first));
+        Assert.Equal("event:/SFX/Chime", EventPath(first));
 
         flowchart.ExecuteBlock("Radio");
         Assert.True(Playing(radio.EventInstance));
@@ -180,7 +174,7 @@ public class AudioTests : GameTest
         hall.ExecuteBlock("Keep"); // as a block the scene starts with, before the room sets its audio
         Until(() => !SceneLoad.Instance.IsLoading, 5);
         Frames(2);
-        Assert.Equal("event:/BGM/Village", PathOf(Sound("bgmInstance")));
-        Assert.Equal("event:/AMBN/Hall", PathOf(Sound("ambInstance")));
+        Assert.Equal("event:/BGM/Village", EventPath(Sound("bgmInstance")));
+        Assert.Equal("event:/AMBN/Hall", EventPath(Sound("ambInstance")));
     }
 }

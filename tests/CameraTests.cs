@@ -8,15 +8,7 @@ public class CameraTests : GameTest
 {
     Flowchart flowchart;
 
-    void Room(System.Action<Flowchart> blocks) => BootIntoRoom("Room", () =>
-    {
-        var map = new GameObject("MapInfo").AddComponent<MapInfo>();
-        map.cameraBoundLeft = -5;
-        map.cameraBoundRight = 20;
-        map.showWeather = false;
-        flowchart = new GameObject("Flowchart").AddComponent<Flowchart>();
-        blocks(flowchart);
-    });
+    void Room(System.Action<Flowchart> blocks) => flowchart = BootIntoRoom(blocks, map => map.cameraBoundLeft = -5);
 
     static Transform Cam => AsftuMainCamera.Instance.transform;
     static Transform Player => PlayerController.Instance.transform;

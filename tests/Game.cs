@@ -104,11 +104,26 @@ public abstract class GameTest : IDisposable
         return command;
     }
 
-    /// <summary>Boots the game with a saved language, lets the persistent managers start, then loads a room the builder fills.</summary>
-    protected static void BootIntoRoom(string name, Action builder)
+    /// <summary>Boots the game with a saved language, lets the persistent managers start, then loads a room 0 to 20 wide
+    /// with no weather (unless the map callback says otherwise) and a flowchart the builder fills.</summary>
+    protected static Fungus.Flowchart BootIntoRoom(Action<Fungus.Flowchart> build, Action<com.alvaren.asftu.MapInfo> map = null)
     {
         BootWithSavedLanguage();
         Frames(3);
-        Scene(name, builder);
+        Fungus.Flowchart flowchart = null;
+        Scene("Room", () =>
+        {
+            var info = new GameObject("MapInfo").AddComponent<com.alvaren.asftu.MapInfo>();
+            info.cameraBoundRight = 20;
+            info.showWeather = false;
+            map?.Invoke(info);
+            flowchart = new GameObject("Flowchart").AddComponent<Fungus.Flowchart>();
+            build(flowchart);
+        });
+        return flowchart;
     }
+
+    /// <summary>The event path an FMOD stand-in instance was made for; null for one never created.</summary>
+    protected static string EventPath(FMOD.Studio.EventInstance instance) =>
+        Field<object>(instance, "state") is object state ? Field<string>(state, "path") : null;
 }

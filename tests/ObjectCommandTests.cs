@@ -8,14 +8,7 @@ public class ObjectCommandTests : GameTest
 {
     Flowchart flowchart;
 
-    void Room(System.Action<Flowchart> blocks) => BootIntoRoom("Room", () =>
-    {
-        var map = new GameObject("MapInfo").AddComponent<MapInfo>();
-        map.cameraBoundRight = 20;
-        map.showWeather = false;
-        flowchart = new GameObject("Flowchart").AddComponent<Flowchart>();
-        blocks(flowchart);
-    });
+    void Room(System.Action<Flowchart> blocks) => flowchart = BootIntoRoom(blocks);
 
     static SpriteRenderer Crate(string name, float x)
     {

@@ -10,14 +10,7 @@ public class ScreenEffectTests : GameTest
 {
     Flowchart flowchart;
 
-    void Room(System.Action<Flowchart> blocks) => BootIntoRoom("Room", () =>
-    {
-        var map = new GameObject("MapInfo").AddComponent<MapInfo>();
-        map.cameraBoundRight = 20;
-        map.showWeather = false;
-        flowchart = new GameObject("Flowchart").AddComponent<Flowchart>();
-        blocks(flowchart);
-    });
+    void Room(System.Action<Flowchart> blocks) => flowchart = BootIntoRoom(blocks);
 
     static AsftuMainCamera Cam => AsftuMainCamera.Instance;
 

@@ -67,7 +67,7 @@ public class WeatherTests : GameTest
     }
 
     static Cloud[] Shown(CloudManager manager) => manager.GetComponentsInChildren<Cloud>().Where(c => c.gameObject.activeSelf).ToArray();
-    static string SfxPath() => Field<object>(Field<EventInstance>(AudioManager.Instance, "sfxInstance"), "state") is object s ? Field<string>(s, "path") : null;
+    static string SoundPath(string field) => EventPath(Field<EventInstance>(AudioManager.Instance, field));
 
     [Fact]
     public void SunshineDriftsCloudsAndBirdsAndASetWeatherLevelBringsHeavyRainWithThunder()
@@ -103,9 +103,9 @@ public class WeatherTests : GameTest
         var strike = weather.lightningAnimator.GetCurrentAnimatorStateInfo(0);
         Assert.True(strike.IsName("VFX_lightningStrike1") || strike.IsName("VFX_lightningStrike2"));
         Assert.InRange(weather.lightningAnimator.transform.position.x - Camera.main.transform.position.x, -3f, 2f);
-        Assert.NotEqual("event:/SFX/SFX_Thunder", SfxPath());
+        Assert.NotEqual("event:/SFX/SFX_Thunder", SoundPath("sfxInstance"));
         Seconds(0.7f);
-        Assert.Equal("event:/SFX/SFX_Thunder", SfxPath());
+        Assert.Equal("event:/SFX/SFX_Thunder", SoundPath("sfxInstance"));
         Assert.Equal(0f, weather.flashSpriteRenderer.color.a);
         Seconds(14);
         Assert.Equal(0f, weather.flashSpriteRenderer.color.a);
@@ -122,9 +122,8 @@ public class WeatherTests : GameTest
             Block(f, "Off", Command<SetWeatherManager>(f, "{\"active\":false}"));
             Block(f, "On", Command<SetWeatherManager>(f, "{\"active\":true}"));
         }, customSky: false);
-        string PathOf(string field) => Field<object>(Field<EventInstance>(AudioManager.Instance, field), "state") is object s ? Field<string>(s, "path") : null;
-        Assert.Equal("event:/AMBN/Rain", PathOf("ambInstance"));
-        Assert.Null(PathOf("bgmInstance")); // the room's music stays off
+        Assert.Equal("event:/AMBN/Rain", SoundPath("ambInstance"));
+        Assert.Null(SoundPath("bgmInstance")); // the room's music stays off
         Assert.True(weather.rainAnimators[0].GetCurrentAnimatorStateInfo(0).IsName("rainNormal"));
         Assert.Equal(5, Shown(weather.cloudManagerRain).Length);
 
