@@ -439,8 +439,8 @@ public class AsftuMainCamera : MonoBehaviour
     }
 
     /// <summary>
-    /// finishedAction is never used, so callers get no completion callback from this method or from
-    /// ShowBorder.
+    /// finishedAction runs when the border has faded out; ShowBorder never uses its own, so callers get
+    /// no completion callback from it.
     /// </summary>
     public void HideBorder(TweenCallback finishedAction = null)
     {
@@ -452,7 +452,7 @@ public class AsftuMainCamera : MonoBehaviour
 
         SceneLoad.Instance.borderTop.DOFade(finalAlpha, 0.25f);
         SceneLoad.Instance.borderBot.DOFade(finalAlpha, 0.25f);
-        SceneLoad.Instance.border.DOFade(finalAlpha, 0.25f);
+        SceneLoad.Instance.border.DOFade(finalAlpha, 0.25f).OnComplete(finishedAction);
     }
 
     public void ShowBorder(TweenCallback finishedAction = null)

@@ -177,4 +177,37 @@ public class AudioTests : GameTest
         Assert.Equal("event:/BGM/Village", EventPath(Sound("bgmInstance")));
         Assert.Equal("event:/AMBN/Hall", EventPath(Sound("ambInstance")));
     }
+
+    [Fact]
+    public void TheSameMusicAgainOnlyChangesItsVolumeAZeroFadeSwapsAtOnceAndAFadingStopOnlySilences()
+    {
+        Room(f =>
+        {
+            Block(f, "Again", Command<FungusFMODPlay>(f, "{\"eventSound\":{\"Path\":\"event:/BGM/Village\"},\"typeFMOD\":2,\"volume\":0.3}"));
+            Block(f, "Swap", Command<FungusFMODPlay>(f, "{\"eventSound\":{\"Path\":\"event:/BGM/Night\"},\"typeFMOD\":2,\"customBGMFading\":true,\"volume\":0.6}"));
+            Block(f, "FadeOut", Command<StopFMOD>(f, "{\"typeFMOD\":2,\"fadeOut\":true,\"fadeOutDur\":0.5}"));
+            Block(f, "Stop", Command<StopFMOD>(f, "{\"typeFMOD\":2}"));
+        });
+        Frames(2);
+        var village = Sound("bgmInstance");
+        Seconds(1);
+
+        flowchart.ExecuteBlock("Again");
+        Assert.Same(Field<object>(village, "state"), Field<object>(Sound("bgmInstance"), "state"));
+        Assert.Equal(0.3f, Volume(village));
+        village.getTimelinePosition(out int played);
+        Assert.InRange(played, 900, 1100); // not restarted
+
+        flowchart.ExecuteBlock("Swap");
+        var night = Sound("bgmInstance");
+        Assert.False(Playing(village));
+        Assert.Equal(("event:/BGM/Night", 0.6f), (EventPath(night), Volume(night)));
+
+        flowchart.ExecuteBlock("FadeOut");
+        Seconds(0.55f);
+        Assert.Equal(0f, Volume(night));
+        Assert.True(Playing(night));
+        flowchart.ExecuteBlock("Stop");
+        Assert.False(Playing(night));
+    }
 }

@@ -24,7 +24,8 @@ public class ScreenEffectTests : GameTest
             Command<TweenScreen>(f, "{\"time\":0,\"toColor\":{\"r\":1,\"g\":0,\"b\":0,\"a\":1},\"layerMode\":1}"),
             Command<HideCinematicBar>(f, "{\"waitUntilFinished\":true}"),
             Command<SetBorderVisibility>(f),
-            Command<HideAllBorder>(f)));
+            Command<HideAllBorder>(f, "{\"waitUntilFinished\":true}"),
+            Command<TweenScreen>(f, "{\"time\":0,\"toColor\":{\"r\":0,\"g\":0,\"b\":0,\"a\":0}}")));
         var load = SceneLoad.Instance;
         Seconds(0.3f);
         Assert.Equal(new Vector2(600, 25), load.borderTop.rectTransform.sizeDelta); // the game's reset hid them
@@ -45,10 +46,12 @@ public class ScreenEffectTests : GameTest
         Seconds(0.3f);
         Assert.Equal(new Vector2(600, 25), load.borderBot.rectTransform.sizeDelta);
         Assert.True(load.border.gameObject.activeSelf && load.borderTop.gameObject.activeSelf);
-        Assert.InRange(load.border.color.a, 0f, 0.99f); // fading out
+        Assert.InRange(load.border.color.a, 0f, 0.99f); // fading out, the block waiting for it
+        Assert.Equal(0.5f, Cam.dialogueFader.color.a);
         Seconds(0.3f);
         Assert.Equal(0f, load.border.color.a);
         Assert.Equal(0f, load.borderTop.color.a);
+        Assert.Equal(0f, Cam.dialogueFader.color.a);
     }
 
     [Fact]
