@@ -151,6 +151,46 @@ public abstract class GameTest : IDisposable
         Engine.Reset();
         Directory.Delete(DataPath, true);
     }
+
+    /// <summary>A block on the flowchart's object, running the given commands in order (built inside a scene builder).</summary>
+    protected static Fungus.Block Block(Fungus.Flowchart flowchart, string name, params Fungus.Command[] commands)
+    {
+        var block = flowchart.gameObject.AddComponent<Fungus.Block>();
+        block.BlockName = name;
+        block.CommandList.AddRange(commands);
+        return block;
+    }
+
+    /// <summary>A command on the flowchart's object, its inspector values given as JSON.</summary>
+    protected static T Command<T>(Fungus.Flowchart flowchart, string json = "{}") where T : Fungus.Command
+    {
+        var command = flowchart.gameObject.AddComponent<T>();
+        JsonUtility.FromJsonOverwrite(json, command);
+        return command;
+    }
+
+    /// <summary>Boots the game with a saved language, lets the persistent managers start, then loads a room 0 to 20 wide
+    /// with no weather (unless the map callback says otherwise) and a flowchart the builder fills.</summary>
+    protected static Fungus.Flowchart BootIntoRoom(Action<Fungus.Flowchart> build, Action<com.alvaren.asftu.MapInfo> map = null)
+    {
+        BootWithSavedLanguage();
+        Frames(3);
+        Fungus.Flowchart flowchart = null;
+        Scene("Room", () =>
+        {
+            var info = new GameObject("MapInfo").AddComponent<com.alvaren.asftu.MapInfo>();
+            info.cameraBoundRight = 20;
+            info.showWeather = false;
+            map?.Invoke(info);
+            flowchart = new GameObject("Flowchart").AddComponent<Fungus.Flowchart>();
+            build(flowchart);
+        });
+        return flowchart;
+    }
+
+    /// <summary>The event path an FMOD stand-in instance was made for; null for one never created.</summary>
+    protected static string EventPath(FMOD.Studio.EventInstance instance) =>
+        Field<object>(instance, "state") is object state ? Field<string>(state, "path") : null;
 }
 
 // The world of the scene-move, gate, map, companion and NPC tests: rooms of the map asset, companions, flowcharts.
