@@ -150,7 +150,7 @@ public class SaveTests : GameTest
         Assert.True(PauseMenu.Instance.popup.IsOpen);
         Press(KeyCode.RightArrow, KeyCode.Z);
         Assert.Equal("Chapter 0", Slot(1).chapterText.text);
-        Press(KeyCode.Z, KeyCode.Z, KeyCode.Z);
+        Press(KeyCode.Z, KeyCode.Z);
         Assert.Equal("Chapter 3", Slot(1).chapterText.text);
         Assert.Contains("Classroom", File.ReadAllText(SlotFile(1)));
 
