@@ -15,9 +15,11 @@ public class AddItemToInventory : Command
         {
             AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Item_Get_Short", 0);
         }
-        // The notification is shown whether or not showNotification is set; its text is looked up
-        // under "Interaction/" plus the item name.
-        NotificationManager.Instance.AddNotificationInventory(LocalizationManager.GetLocalizedValue("Interaction/" + item.name));
+        // The notification's text is looked up under "Interaction/" plus the item name.
+        if(showNotification)
+        {
+            NotificationManager.Instance.AddNotificationInventory(LocalizationManager.GetLocalizedValue("Interaction/" + item.name));
+        }
         Continue();
     }
 

@@ -57,6 +57,8 @@ namespace UnityEngine
         public float weight => 1f;
     }
 
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -66,6 +68,8 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
+        /// <summary>UnscaledTime (an inspector setting) keeps the animator running while Time.timeScale is 0.</summary>
+        public AnimatorUpdateMode updateMode { get; set; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -103,7 +107,7 @@ namespace UnityEngine
             FireEvents(from, time);
         }
 
-        void Update() => Update(Time.deltaTime);
+        void Update() => Update(updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
 
         void FireEvents(float from, float to)
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not rebuilt): UnityEngine.EventSystems — the selected object, pointer and
-// select handlers, and EventTrigger's entries. There is no pointer device: tests and the touch controls call the handlers.
+// select handlers, arrow-key navigation between selectables, and EventTrigger's entries. There is no pointer device: tests and the touch controls call the handlers.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -46,6 +46,17 @@ namespace UnityEngine.EventSystems
             currentSelectedGameObject = selected;
             if (selected != null)
                 foreach (var h in selected.GetComponents<ISelectHandler>()) h.OnSelect(data);
+        }
+
+        /// <summary>The input module's navigation: an arrow key moves the selection to the nearest selectable that way.</summary>
+        void Update()
+        {
+            if (this != current || currentSelectedGameObject == null) return;
+            var from = currentSelectedGameObject.GetComponent<Selectable>();
+            var dir = Input.GetKeyDown(KeyCode.LeftArrow) ? Vector3.left : Input.GetKeyDown(KeyCode.RightArrow) ? Vector3.right
+                : Input.GetKeyDown(KeyCode.UpArrow) ? Vector3.up : Input.GetKeyDown(KeyCode.DownArrow) ? Vector3.down : Vector3.zero;
+            var next = from == null || dir == Vector3.zero ? null : from.FindSelectable(dir);
+            if (next != null) SetSelectedGameObject(next.gameObject);
         }
     }
 

@@ -98,6 +98,21 @@ namespace UnityEngine.UI
     {
         public bool interactable { get; set; } = true;
         public virtual void Select() => EventSystems.EventSystem.current?.SetSelectedGameObject(gameObject);
+        /// <summary>Automatic navigation: the active selectable lying most nearly in the direction, nearer ones first.</summary>
+        public Selectable FindSelectable(Vector3 dir)
+        {
+            Selectable best = null;
+            float bestScore = 0f;
+            foreach (Selectable s in Engine.FindObjects(typeof(Selectable), false))
+            {
+                var v = s.transform.position - transform.position;
+                float dot = Vector3.Dot(dir, v);
+                if (s == this || !s.interactable || !s.isActiveAndEnabled || dot <= 0f || dot / v.sqrMagnitude <= bestScore) continue;
+                best = s;
+                bestScore = dot / v.sqrMagnitude;
+            }
+            return best;
+        }
     }
 
     public class Button : Selectable

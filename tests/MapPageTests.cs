@@ -1,0 +1,34 @@
+using UnityEngine;
+using Xunit;
+
+// J29: the book's map page marks the current room and the arrows move a cursor over the rooms.
+public class MapPageTests : BookTest
+{
+    [Fact]
+    public void TheMapMarksTheCurrentRoomAndTheArrowsMoveTheCursorShowingEachRoomsName()
+    {
+        InLevel(room: 1);
+        OpenAt(1);
+        var page = Page<BookMenuSectionMap>();
+        Assert.True(page.playerToken.activeSelf);
+        Assert.Equal(page.rooms[1].transform.position, page.playerToken.transform.position);
+        Assert.Equal("Map/BaseCamp", page.label.text);
+
+        Press(KeyCode.RightArrow);
+        Assert.Equal("Map/Classroom", page.label.text);
+        Assert.Equal(page.selectableRoom[1].transform.position, page.selectedToken.transform.position);
+        Press(KeyCode.RightArrow);
+        Press(KeyCode.RightArrow);
+        Assert.Equal("Map/Library", page.label.text);
+        Press(KeyCode.LeftArrow);
+        Assert.Equal("Map/Classroom", page.label.text);
+    }
+
+    [Fact]
+    public void ARoomNotOnTheMapPageShowsNoPlayerToken()
+    {
+        InLevel(room: 7);
+        OpenAt(1);
+        Assert.False(Page<BookMenuSectionMap>().playerToken.activeSelf);
+    }
+}
