@@ -155,7 +155,7 @@ public class BookMenuTests : BookTest
     }
 
     [Fact]
-    public void TheBookStaysShutWithoutTheRedBookInThePrologueOrDemoWhilePausedOrWithoutControl()
+    public void TheBookStaysShutWithoutTheRedBookInThePrologueOrDemoWhilePausedLoadingOrWithoutControl()
     {
         InLevel();
         var refusals = new (Action set, Action undo)[]
@@ -176,20 +176,28 @@ public class BookMenuTests : BookTest
             undo();
             Seconds(1);
         }
-        OpenBook();
-        Assert.True(Book.IsOpen);
+        SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "BaseCamp" });
+        Frames(2);
+        Assert.True(SceneLoad.Instance.IsLoading);
+        Run(Command<OpenBookMenu>());
+        Seconds(0.5f);
+        Assert.False(Book.IsOpen);
     }
 
     [Fact]
-    public void InChapterSixTheBookLeavesOutTheMapAndInventoryTabs()
+    public void InChapterSixTheBookLeavesOutTheMapAndInventoryTabsAndATrailerBuildItsTabKeyPrompts()
     {
         InLevel();
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 6;
+        GlobalVariableLibrary.Instance.general_isTrailerBuild.RuntimeValue = true;
         OpenBook();
+        Assert.False(Field<GameObject>(Book, "buttonLegendSelectionContainer").activeSelf);
         Assert.False(Book.mapSelectionButton.gameObject.activeSelf);
         Assert.False(Book.inventorySelectionButton.gameObject.activeSelf);
         Press(KeyCode.E);
         Settle();
         Assert.Equal(new[] { "Collectible" }, Pages());
+        Press(KeyCode.Tab);
+        Until(() => !Book.IsOpen, 5f);
     }
 }
