@@ -76,6 +76,8 @@ public abstract class BookTest : GameTest
         Until(() => Book.IsOpen && !Turning, 5f);
     }
 
+    protected static string Title() => Field<TMPro.TextMeshProUGUI>(Book, "sectionTitleText").text;
+
     protected static T Page<T>() where T : BookMenuSection => Book.mainContainer.GetComponentInChildren<T>();
 
     /// <summary>The event the last sound effect played.</summary>
@@ -103,12 +105,14 @@ public class BookMenuTests : BookTest
 
         OpenBook();
         Assert.Equal(new[] { "Quest" }, Pages());
+        Assert.Equal("OBJECTIVES", Title());
         Assert.Equal(0f, Time.timeScale);
         Assert.False(PlayerController.Instance.isControllable);
 
         Press(KeyCode.E);
         Settle();
         Assert.Equal(new[] { "Map" }, Pages());
+        Assert.Equal("MAP", Title());
         Press(KeyCode.Q);
         Settle();
         Press(KeyCode.Q);

@@ -14,7 +14,7 @@ public class CollectibleTests : BookTest
         Run(add);
         Assert.Equal(new[] { "OldPhoto" }, Session.collectedCollectibleList);
         Assert.Equal(new[] { "OldPhoto" }, Session.newCollectibleList);
-        Assert.Equal(new[] { "Global/collectibles: Collectible/OldPhoto" }, Notifications());
+        Assert.Equal(new[] { "Collectibles: Collectible/OldPhoto" }, Notifications());
         Run(add);
         Assert.Equal(new[] { "OldPhoto" }, Session.collectedCollectibleList);
         Assert.Single(Notifications());

@@ -10,7 +10,7 @@ public class FairyTaleTests : BookTest
         InLevel();
         Run(Command<AddFairyTale>("{\"storyIndex\":2}"));
         Assert.True(Session.collectedNirmalaStoryList[2]);
-        Assert.Equal(new[] { "Global/newFairyTale" }, Notifications());
+        Assert.Equal(new[] { "New fairy tale" }, Notifications());
         Run(Command<AddFairyTale>("{\"storyIndex\":2}"));
         Assert.Single(Notifications());
 

@@ -22,7 +22,7 @@ public class InventoryTests : BookTest
         Run(Add("Ladder"));
         Assert.Equal(new[] { "Baton", "Ladder", "Ladder" }, Session.currentItemList);
         Assert.Equal("event:/SFX/Generic/SFX_Item_Get_Short", LastSound());
-        Assert.Equal(new[] { "Global/inventory: Interaction/Ladder" }, Notifications());
+        Assert.Equal(new[] { "Inventory: Interaction/Ladder" }, Notifications());
 
         Run(Add("Baton", notify: false));
         Assert.Equal(new[] { "Baton", "Ladder", "Ladder", "Baton" }, Session.currentItemList);

@@ -12,16 +12,16 @@ public class MapPageTests : BookTest
         var page = Page<BookMenuSectionMap>();
         Assert.True(page.playerToken.activeSelf);
         Assert.Equal(page.rooms[1].transform.position, page.playerToken.transform.position);
-        Assert.Equal("Map/BaseCamp", page.label.text);
+        Assert.Equal("Base Camp", page.label.text);
 
         Press(KeyCode.RightArrow);
-        Assert.Equal("Map/Classroom", page.label.text);
+        Assert.Equal("Classroom", page.label.text);
         Assert.Equal(page.selectableRoom[1].transform.position, page.selectedToken.transform.position);
         Press(KeyCode.RightArrow);
         Press(KeyCode.RightArrow);
-        Assert.Equal("Map/Library", page.label.text);
+        Assert.Equal("Library", page.label.text);
         Press(KeyCode.LeftArrow);
-        Assert.Equal("Map/Classroom", page.label.text);
+        Assert.Equal("Classroom", page.label.text);
     }
 
     [Fact]

@@ -25,10 +25,10 @@ public class QuestTests : BookTest
         Run(With(Command<AddQuestToToDoList>(), cake), With(Command<AddQuestToToDoList>(), cake), With(Command<AddQuestToBucketList>(), movie));
         Assert.Equal(new[] { "BucketList_RayaEatCake" }, Session.activeTodoList.Select(q => q.key));
         Assert.Equal(new[] { "BucketList_RayaWatchMovie" }, Session.bucketList.Select(q => q.key));
-        Assert.Equal(new[] { "Global/newObjective" }, Notifications());
+        Assert.Equal(new[] { "New objective" }, Notifications());
 
         Run(With(Command<AddQuestProgress>(), cake), With(Command<AddQuestProgress>(), movie));
-        Assert.Equal(new[] { "Global/newObjective", "Global/objectiveCompleted", "Global/bucketListCompleted" }, Notifications());
+        Assert.Equal(new[] { "New objective", "Objective completed", "Bucket list goal completed" }, Notifications());
         Run(With(Command<AddQuestToToDoList>("{\"useNotification\":false}"), Quest("BucketList_RayaHavePet")));
 
         OpenAt(0);
@@ -52,7 +52,7 @@ public class QuestTests : BookTest
         Run(With(Command<AddQuestProgress>("{\"progress\":0.5}"), cake));
         Assert.Empty(Notifications());
         Run(With(Command<AddQuestProgress>("{\"progress\":0.5}"), cake), With(Command<AddQuestProgress>("{\"progress\":0.5}"), cake));
-        Assert.Equal(new[] { "Global/bucketListCompleted" }, Notifications());
+        Assert.Equal(new[] { "Bucket list goal completed" }, Notifications());
         Assert.Equal(1f, Session.bucketList[0].progress);
     }
 
