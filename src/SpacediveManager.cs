@@ -257,7 +257,7 @@ public class SpacediveManager : MonoBehaviour {
             playerControl = false,
         };
 
-        SpacediveBeforeData spacediveBeforeData = AsftuMainManager.CurrentSessionData.spacediveData.GetSpacediveBeforeData(targetScene);
+        SpacediveBeforeData spacediveBeforeData = AsftuMainManager.CurrentSessionData.spacediveData.GetSpacediveBeforeData(targetScene, false);
         // Without saved data the player keeps the spawn position that the scene load chooses.
         if (spacediveBeforeData != null)
         {
@@ -284,8 +284,8 @@ public class SpacediveManager : MonoBehaviour {
 
         // trigger completion event so npc trigger its dialog
         string targetNPCName = "";
-        // The second argument is passed as true here but not on the exit call; the NPC name stays
-        // empty when nothing is found.
+        // The exit call only read the entry; it is removed here. The NPC name stays empty when
+        // nothing is found.
         SpacediveBeforeData spacediveBeforeData = AsftuMainManager.CurrentSessionData.spacediveData.GetSpacediveBeforeData(SceneManager.GetActiveScene().name, true);
         if (spacediveBeforeData != null)
         {
