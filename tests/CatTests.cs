@@ -13,6 +13,8 @@ public class CatTests : GameTest
     static VariableStringScriptableObject KindercatName => Resources.Load<VariableStringScriptableObject>("GlobalVariable/PetAnimalSidequest_kindercatName");
     static string LastSfx => Field<string>(Field<object>(Field<FMOD.Studio.EventInstance>(AudioManager.Instance, "sfxInstance"), "state"), "path");
 
+    static bool PlayerAnimation(string state) => PlayerController.Instance.Anim.GetCurrentAnimatorStateInfo(0).IsName(state);
+
     FlowBlock pet, unnamed, named;
     Animator cat;
 
@@ -63,6 +65,7 @@ public class CatTests : GameTest
         Until(() => unnamed.Block.GetExecutionCount() == 1, 10);
         Assert.Equal(2.4f, PlayerController.Instance.transform.position.x, 2);
         Assert.True(cat.GetCurrentAnimatorStateInfo(0).IsName("sitlick"));
+        Assert.True(PlayerAnimation("crouchPetBack"));
         Assert.Equal(0, named.Block.GetExecutionCount());
         Assert.Equal(3, SpaceDialogMenuBox.Instance.NumOption);
 
@@ -89,13 +92,16 @@ public class CatTests : GameTest
     {
         Street();
         KindercatName.RuntimeValue = "Luna";
+        cat.transform.position = new Vector3(3, 1, 0); // up on a ledge: the player pets it standing
         pet.Run();
         Until(() => named.Block.GetExecutionCount() == 1, 10);
+        Assert.True(PlayerAnimation("petStandingLoop"));
         Assert.Equal("Luna", Cats.variableCatNameTemp.RuntimeValue);
         Assert.Equal(0, unnamed.Block.GetExecutionCount());
         Assert.False(PlayerController.Instance.isControllable);
         Seconds(3);
         Assert.True(PlayerController.Instance.isControllable);
+        Assert.True(PlayerAnimation("petStandingToIdle"));
         Assert.Equal(0, Cats.petCatCounter.RuntimeValue);
 
         Cats.SetVariableCatNameTaken(0, true);
