@@ -105,8 +105,10 @@ public class CatchAndPuzzleGameTests : GameTest
             scale.scaleSpriteList = Enumerable.Range(0, 7).Select(_ => new Sprite()).ToList();
             scale.notRotatedObjects = new Transform[0];
             scale.food0SpriteRenderer = GameScenes.Place<SpriteRenderer>("Food0", scale.transform);
+            scale.food0SpriteRenderer.gameObject.AddComponent<BoxCollider2D>();
             scale.food0SpriteRenderer.gameObject.AddComponent<InteractableObject_OpenInteractionMenu>();
             scale.food1SpriteRenderer = GameScenes.Place<SpriteRenderer>("Food1", scale.transform);
+            scale.food1SpriteRenderer.gameObject.AddComponent<BoxCollider2D>();
             scale.food1SpriteRenderer.gameObject.AddComponent<InteractableObject_OpenInteractionMenu>();
             scale.food0Variable = Resources.Load<VariableIntScriptableObject>("GlobalVariable/minigameChocoKidScale_food0");
             scale.food1Variable = Resources.Load<VariableIntScriptableObject>("GlobalVariable/minigameChocoKidScale_food1");

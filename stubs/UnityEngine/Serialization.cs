@@ -316,7 +316,7 @@ namespace UnityEngine
                 var existing = !IsSingleton(type) ? null : (root == null ? null : root.GetComponentsInChildren<Component>(true).FirstOrDefault(type.IsInstanceOfType))
                     ?? Engine.FindObjects(type, true).FirstOrDefault();
                 if (existing != null || type.IsAbstract || owner == null) return existing;
-                var c = Child(fieldName, owner, false).AddComponent(type);
+                var c = Child(fieldName, owner, typeof(UI.Graphic).IsAssignableFrom(type)).AddComponent(type);
                 queue.Add(c);
                 return c;
             }
