@@ -19,20 +19,13 @@ public class CatchAndPuzzleGameTests : GameTest
         return drop.gameObject;
     }
 
-    static void BootAndReset()
-    {
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
-    }
-
     [Fact]
     public void CatchingTheTargetCherriesWinsAndCatchingAnythingElseLoses()
     {
         MinigameGrandpaKersen game = null;
         FlowBlock success = null, fail = null;
         GameObject cherry = null, stone = null;
-        BootAndReset();
+        BootToSession();
         Scene("Orchard", () =>
         {
             success = new FlowBlock("MinigameGrandpaKersen_Success");
@@ -94,7 +87,7 @@ public class CatchAndPuzzleGameTests : GameTest
         MinigameChocoKidScale scale = null;
         FlowBlock balanced = null;
         Sprite apple = new Sprite(), cake = new Sprite(), bread = new Sprite();
-        BootAndReset();
+        BootToSession();
         Scene("Kitchen", () =>
         {
             balanced = new FlowBlock("Balanced");

@@ -13,9 +13,7 @@ public class CinemaTests : GameTest
     [Fact]
     public void ReachingWhileRayaWaitsEatsTheSnackAndTouchingHerHandCostsHpAndFails()
     {
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
+        BootToSession();
         MinigameCinema game = null;
         FlowBlock success = null, fail = null;
         Scene("Cinema", () =>
@@ -55,6 +53,29 @@ public class CinemaTests : GameTest
         Assert.Equal(1, Runs(fail));
         Assert.Equal(1, game.durationIncrease);
         Assert.Equal(1, Runs(success));
+    }
+
+    [Fact]
+    public void WithNoHpLeftRayasHandStopsReaching()
+    {
+        BootToSession();
+        MinigameCinema game = null;
+        Scene("Cinema", () =>
+        {
+            var fail = new FlowBlock("MinigameCinemaFail");
+            var hp = fail.Flowchart.gameObject.AddComponent<IntegerVariable>();
+            (hp.Key, hp.Value) = ("hp", 1);
+            game = GameScenes.Place<MinigameCinema>("Cinema");
+            (game.flowchart, game.playerHPVarName) = (fail.Flowchart, "hp");
+        });
+        game.StartMinigame();
+        Until(() => game.raya.state == MinigameCinemaRayaController.State.take, 3);
+        Press(KeyCode.Z);
+        Assert.Equal(0, game.flowchart.GetIntegerVariable("hp"));
+        Seconds(1.1f);
+        game.StartMinigame();
+        Seconds(5f);
+        Assert.Equal(MinigameCinemaRayaController.State.normal, game.raya.state);
     }
 
     [Fact]

@@ -9,20 +9,10 @@ public class EavesdropTests : GameTest
 {
     static int Runs(FlowBlock block) => block.Block.GetExecutionCount();
 
-    static void Hold(KeyCode key, int frames)
-    {
-        Engine.PressKey(key);
-        Frames(frames);
-        Engine.ReleaseKey(key);
-        Frames(1);
-    }
-
     [Fact]
     public void HoldingInteractFadesTheDialogInAndRunsTheWriterAndPretendingLongEnoughRunsTheNextBlock()
     {
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
+        BootToSession();
         MinigameEavesdrop game = null;
         FlowBlock next = null;
         Scene("Warung", () =>

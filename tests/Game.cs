@@ -135,13 +135,28 @@ public abstract class GameTest : IDisposable
         }
     }
 
-    /// <summary>Boots to a fresh session, keeping the choice menu (a root object in the start builder) across scene loads as
-    /// the game does, its panel in a frame of its own as in its prefab (Show hides the panel's parent until it animates in).</summary>
-    protected static void BootKeepingChoiceMenu()
+    /// <summary>The persistent managers (input, player, sound, menus) and a fresh session, as a level finds them.</summary>
+    protected static void BootToSession()
     {
         Boot();
         Frames(2);
         AsftuMainManager.ResetGame(true, false);
+    }
+
+    /// <summary>Holds a key for the given frames, then lets it go for one.</summary>
+    protected static void Hold(KeyCode key, int frames)
+    {
+        Engine.PressKey(key);
+        Frames(frames);
+        Engine.ReleaseKey(key);
+        Frames(1);
+    }
+
+    /// <summary>Boots to a fresh session, keeping the choice menu (a root object in the start builder) across scene loads as
+    /// the game does, its panel in a frame of its own as in its prefab (Show hides the panel's parent until it animates in).</summary>
+    protected static void BootKeepingChoiceMenu()
+    {
+        BootToSession();
         var menu = SpaceDialogMenuBox.Instance;
         UnityEngine.Object.DontDestroyOnLoad(menu.gameObject);
         Field<RectTransform>(menu, "dialogPanel").SetParent(GameScenes.Place<RectTransform>("Frame", menu.transform, true), false);

@@ -12,9 +12,7 @@ public class ReflexGameTests : GameTest
     /// <summary>The persistent managers (input, player, sound) and a fresh session, then the minigame's scene.</summary>
     static void BootInto(System.Action builder)
     {
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
+        BootToSession();
         Scene("Minigame", builder);
         Frames(1);
     }
@@ -25,14 +23,6 @@ public class ReflexGameTests : GameTest
         v.Key = key;
         v.Value = value;
         return v;
-    }
-
-    static void Hold(KeyCode key, int frames)
-    {
-        Engine.PressKey(key);
-        Frames(frames);
-        Engine.ReleaseKey(key);
-        Frames(1);
     }
 
     [Fact]

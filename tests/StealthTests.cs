@@ -19,9 +19,7 @@ public class StealthTests : GameTest
     [Fact]
     public void WalkingOrCrouchingInTheOpenWhileThePatrollerLooksBehindLosesAndHidingDoesNot()
     {
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
+        BootToSession();
         MinigameStealth game = null;
         MinigameStealthPatroller_LookBehind guard = null;
         FlowBlock lose = null;
@@ -81,6 +79,38 @@ public class StealthTests : GameTest
         Assert.Equal(1, lose.Block.GetExecutionCount());
         Until(() => lose.Block.GetExecutionCount() == 2, 5);
         Assert.True(atma.isTouchingExposedArea);
+    }
+
+    [Fact]
+    public void HidingTheStealthAtmaForACutsceneHandsItsPlaceToThePlayerAndBack()
+    {
+        BootToSession();
+        MinigameStealth game = null;
+        Scene("Corridor", () =>
+        {
+            GameScenes.Place<AsftuMainSoundListener>("SoundListener");
+            game = GameScenes.Place<MinigameStealth>("Stealth");
+            game.atma = GameScenes.Place<MinigameStealthAtmaController>("StealthAtma");
+            game.atma.animator = game.atma.gameObject.AddComponent<Animator>();
+            game.patrollerList = new MinigameStealthPatroller[0];
+        });
+        var player = PlayerController.Instance;
+        game.StartMinigame();
+        Assert.Same(game.atma.transform, Field<Transform>(AsftuMainSoundListener.Instance, "objectToFollow"));
+        game.atma.transform.position = new Vector3(3, 0, 0);
+        game.atma.sr.flipX = true;
+
+        game.HideMinigamePlayerCharacter();
+        Assert.False(game.atma.gameObject.activeSelf);
+        Assert.Equal(new Vector3(3, 0, 0), player.transform.position);
+        Assert.True(player.sr.flipX);
+        Assert.Null(Field<Transform>(AsftuMainSoundListener.Instance, "objectToFollow"));
+
+        player.transform.position = new Vector3(5, 0, 0);
+        game.ShowMinigamePlayerCharacter();
+        Assert.Equal(new Vector3(5, 0, 0), game.atma.transform.position);
+        Assert.True(game.atma.enableInput);
+        Assert.Equal(MinigameStealthAtmaController.State.Walk, game.atma.state);
     }
 
     [Fact]

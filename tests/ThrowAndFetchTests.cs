@@ -16,9 +16,7 @@ public class ThrowAndFetchTests : GameTest
     T BootInto<T>(System.Action<T> more) where T : MinigameThrow
     {
         T game = null;
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
+        BootToSession();
         Scene("Field", () =>
         {
             result = new FlowBlock("Won");
