@@ -243,10 +243,22 @@ public class ReflexGameTests : GameTest
         Assert.Equal(1, game.round);
         Assert.Equal("Win : 1", game.winCounterText.text);
 
-        // Round 1: the enemy plays 0, which beats 2.
+        // Round 1: the enemy plays 0, which beats 2: only the player's hand shrinks away.
         Press(KeyCode.Z);
-        Seconds(2f);
+        Seconds(1.4f);
+        Assert.Equal(Vector3.zero, game.playerHand.transform.localScale);
+        Assert.Equal(Vector3.one, game.enemyHand.transform.localScale);
+        Seconds(0.6f);
         Assert.Equal("Win : 1", game.winCounterText.text);
         Assert.Equal(2, game.round);
+
+        // Round 2: the enemy plays 1 again; 1 against 1 is a draw, and both hands shrink.
+        Press(KeyCode.LeftArrow);
+        Press(KeyCode.Z);
+        Seconds(1.4f);
+        Assert.Equal(Vector3.zero, game.enemyHand.transform.localScale);
+        Assert.Equal(Vector3.zero, game.playerHand.transform.localScale);
+        Seconds(0.6f);
+        Assert.Equal("Win : 1", game.winCounterText.text);
     }
 }

@@ -72,6 +72,24 @@ public class ThrowAndFetchTests : GameTest
     }
 
     [Fact]
+    public void ThePossessedDogRunsRightOntoTheStickAndFetchingRightWinsAtOrPastTheTarget()
+    {
+        MinigameFetchDog game = BootInto<MinigameFetchDog>(g =>
+        {
+            g.dogAnimator = Dog(-3);
+            g.targetPos = new GameObject("Target").transform;
+            g.Set("fetchRight", true).Set("DogHuman", true);
+        });
+        game.StartMinigame();
+        Frames(2);
+        Throw();
+        Until(() => game.dogAnimator.GetCurrentAnimatorStateInfo(0).IsName("possessedRun"), 5);
+        Until(() => Runs(result) == 1, 5);
+        Assert.Equal(game.stickAnimator.transform.position.x, game.dogAnimator.transform.position.x, 3);
+        Assert.True(game.dogAnimator.transform.position.x > 0);
+    }
+
+    [Fact]
     public void ErikWinsByReachingTheTargetAndOtherwiseTheRoundRepeats()
     {
         MinigameFetchErik game = BootInto<MinigameFetchErik>(g =>
