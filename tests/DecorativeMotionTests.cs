@@ -105,7 +105,7 @@ public class DecorativeMotionTests : GameTest
         Seconds(1);
         Engine.ReleaseKey(KeyCode.UpArrow);
         Assert.Equal(0.1f, wheel.motionVectorRenderer.material.GetFloat("_MotionAmount"), 2);
-        Assert.Equal(new Vector3(1, 6, 0.00006f), floating.position);
+        Assert.True(floating.position == new Vector3(1, 6, 0.00006f));
 
         Seconds(8);
         Assert.InRange(butterfly.transform.position.x, -1.5f, 1.5f);
