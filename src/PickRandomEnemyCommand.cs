@@ -30,9 +30,8 @@ public class PickRandomEnemyCommand : Command
 
         selectedEnemyID.Value = possibleEnemy[rnd];
 
-        // rnd indexes the filtered list, but the animator is taken from the full enemy list at the
-        // same index.
-        battleScript.ChangeEnemy(enemies[rnd].GetComponent<Animator>());
+        // rnd indexes the filtered list, so the animator is taken from the active enemies too.
+        battleScript.ChangeEnemy(enemies.FindAll(item => item.gameObject.activeSelf)[rnd].GetComponent<Animator>());
 
         Continue();
     }

@@ -36,12 +36,13 @@ public abstract class SequenceTest : GameTest
     }
 
     /// <summary>The minigame's object under a canvas seen by the UI camera, as the scene holds it.</summary>
-    protected static T PlaceSequence<T>(string name) where T : MinigameButtonSequence
+    protected static T PlaceSequence<T>(string name, System.Type ui = null) where T : MinigameButtonSequence
     {
         var canvas = Place<Canvas>(name + "Canvas");
         canvas.worldCamera = AsftuMainCamera.Instance.UICamera;
         var game = Place<T>(name, canvas.transform);
-        game.ui = Place<MinigameButtonSequenceUI>("UI", game.transform, true);
+        game.ui = (MinigameButtonSequenceUI)new GameObject("UI", typeof(RectTransform)).AddComponent(ui ?? typeof(MinigameButtonSequenceUI));
+        game.ui.transform.SetParent(game.transform, false);
         game.ui.iconContainer = Place<HorizontalLayoutGroup>("Icons", game.ui.transform, true).transform;
         return game;
     }

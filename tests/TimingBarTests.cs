@@ -18,10 +18,7 @@ public class TimingBarTests : GameTest
         Frames(2);
         Scene("Ch2", () =>
         {
-            bar = Place<MinigameTimingBar>("TimingBar");
-            bar.mainBar = Place<Image>("MainBar", bar.transform, true);
-            bar.mainBar.rectTransform.sizeDelta = new Vector2(204, 10);
-            bar.speedCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            bar = PlaceBar<MinigameTimingBar>();
             bar.blockSuccess = "Success";
             bar.blockFail = "Fail";
             setUp = new FlowBlock("SetUp");
@@ -38,14 +35,31 @@ public class TimingBarTests : GameTest
         Frames(1);
     }
 
-    /// <summary>The safe areas left, as (start, width) fractions of the bar.</summary>
-    (float start, float width)[] Areas() => Field<IList>(bar, "safeAreas").Cast<object>()
-        .Select(a => ((float)a.GetType().GetField("start").GetValue(a), (float)a.GetType().GetField("percentage").GetValue(a))).ToArray();
-
-    bool CursorInArea()
+    /// <summary>A timing bar 200 units wide between its ends, swept linearly.</summary>
+    internal static T PlaceBar<T>() where T : MinigameTimingBarBase
     {
-        float x = bar.cursor.rectTransform.anchoredPosition.x / 200f;
-        return Areas().Any(a => x >= a.start && x <= a.start + a.width);
+        var bar = Place<T>("TimingBar");
+        bar.mainBar = Place<Image>("MainBar", bar.transform, true);
+        bar.mainBar.rectTransform.sizeDelta = new Vector2(204, 10);
+        bar.speedCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        return bar;
+    }
+
+    /// <summary>The safe areas left, as (start, width) fractions of the bar.</summary>
+    static (float start, float width)[] Areas(MinigameTimingBarBase bar) => Field<IList>(bar, "safeAreas").Cast<object>()
+        .Select(a => ((float)a.GetType().GetField("start").GetValue(a), (float)a.GetType().GetField("percentage").GetValue(a))).ToArray();
+    (float start, float width)[] Areas() => Areas(bar);
+
+    static float Cursor(MinigameTimingBarBase bar) => bar.cursor.rectTransform.anchoredPosition.x / 200f;
+
+    static bool CursorInArea(MinigameTimingBarBase bar) => Areas(bar).Any(a => Cursor(bar) >= a.start && Cursor(bar) <= a.start + a.width);
+    bool CursorInArea() => CursorInArea(bar);
+
+    /// <summary>Presses Confirm when the cursor is inside a safe area, or well clear of all of them.</summary>
+    internal static void Confirm(MinigameTimingBarBase bar, bool hit)
+    {
+        Until(() => hit ? CursorInArea(bar) : Areas(bar).All(a => Cursor(bar) < a.start - 0.05f || Cursor(bar) > a.start + a.width + 0.05f), 3);
+        Press(KeyCode.Z);
     }
 
     [Fact]
@@ -60,8 +74,7 @@ public class TimingBarTests : GameTest
 
         for (int left = 2; left > 0; left--)
         {
-            Until(CursorInArea, 3);
-            Press(KeyCode.Z);
+            Confirm(bar, true);
             Assert.Equal(left - 1, Areas().Length);
             Seconds(1);
         }
@@ -74,9 +87,7 @@ public class TimingBarTests : GameTest
     public void AMissOrAnAreaShrinkingToNothingRunsTheFailBlock()
     {
         Build("0.2;0;0");
-        Until(() => !CursorInArea() && Mathf.Abs(bar.cursor.rectTransform.anchoredPosition.x / 200f - Areas()[0].start) > 0.05f
-            && Mathf.Abs(bar.cursor.rectTransform.anchoredPosition.x / 200f - Areas()[0].start - 0.2f) > 0.05f, 3);
-        Press(KeyCode.Z);
+        Confirm(bar, false);
         Assert.Single(Areas());
         Seconds(1);
         Assert.Equal(new[] { 0, 1 }, new[] { success.Block.GetExecutionCount(), fail.Block.GetExecutionCount() });
