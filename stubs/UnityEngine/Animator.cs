@@ -115,8 +115,8 @@ namespace UnityEngine
                     ? e.time > from && e.time <= to
                     : Mathf.Floor((to - e.time) / length) > Mathf.Floor((from - e.time) / length);
                 if (!passed || state == null) continue;
-                if (e.parameter == null) Engine.SendToLive(gameObject, e.function);
-                else Engine.SendToLive(gameObject, e.function, Parameter(e.parameter.Value));
+                // As in Unity, a disabled script on the object receives the event too.
+                Engine.SendMessage(new[] { gameObject }, e.function, e.parameter == null ? null : Parameter(e.parameter.Value), SendMessageOptions.DontRequireReceiver);
             }
         }
 
