@@ -111,10 +111,11 @@ public class BattleTests : SequenceTest
     public void TheFirstDefenceVariantOpensEachRoundAndEachEnemyAttackWithTheTimingBar()
     {
         var battle = Build<MinigameButtonSequence_BattleFirst>();
+        battle.Set("inputCollections", new[] { new MinigameButtonSequenceInputData(InputKeyType.Up) });
         battle.StartRound();
         Frames(1);
         Assert.True(bar.gameObject.activeSelf);
-        Press(Key(Prompts(battle)[0].Data.keyList[0]));
+        Press(KeyCode.UpArrow);
         Assert.Equal(0, Field<int>(battle, "currentSequenceIndex"));
 
         TimingBarTests.Confirm(bar, true);

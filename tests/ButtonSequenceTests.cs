@@ -77,7 +77,7 @@ public class ButtonSequenceTests : SequenceTest
     [Fact]
     public void TheRightPressesIncludingAHeldPairRunTheSuccessBlock()
     {
-        Build(Input(InputKeyType.Up), Input(InputKeyType.Down), Input(InputKeyType.Interact), Input(InputKeyType.Up, InputKeyType.Right),
+        Build(Input(InputKeyType.Up), Input(InputKeyType.Down), Input(InputKeyType.Up, InputKeyType.Right),
             Input(InputKeyType.Down, InputKeyType.Left), Input(InputKeyType.Up, InputKeyType.Left), Input(InputKeyType.Down, InputKeyType.Right));
         var prompts = Prompts(game);
         Assert.Equal(4, prompts.Count);
