@@ -7,6 +7,14 @@ using static GameScenes;
 // is open, and the StopMinigame command ends it; ShowMinigameTitleText shows the MinigameTitleText card.
 public class MinigameFrameTests : GameTest
 {
+    /// <summary>A plain minigame: its update keeps Atma's collider on the player.</summary>
+    static MinigameFallingDebris PlaceMinigame()
+    {
+        var game = Place<MinigameFallingDebris>("Minigame");
+        game.atmaCollider = Place<BoxCollider2D>("AtmaCollider", game.transform);
+        return game;
+    }
+
     [Fact]
     public void AMinigameStartsHiddenRunsOnlyWhileNoMenuIsOpenAndTheStopCommandEndsIt()
     {
@@ -16,8 +24,7 @@ public class MinigameFrameTests : GameTest
         FlowBlock stop = null;
         Scene("Ch4", () =>
         {
-            game = Place<MinigameFallingDebris>("Minigame");
-            game.atmaCollider = Place<BoxCollider2D>("AtmaCollider", game.transform);
+            game = PlaceMinigame();
             (stop = new FlowBlock("Stop")).Add<StopMinigame>().Set("minigame", game);
         });
         Assert.False(game.gameObject.activeSelf);
@@ -50,8 +57,7 @@ public class MinigameFrameTests : GameTest
         FlowBlock title = null;
         Scene("Ch4", () =>
         {
-            game = Place<MinigameFallingDebris>("Minigame");
-            game.atmaCollider = Place<BoxCollider2D>("AtmaCollider", game.transform);
+            game = PlaceMinigame();
             title = new FlowBlock("Title");
             title.Add<ShowMinigameTitleText>().textKey = Resources.Load<LocalizationKey>("LocalizationKey/LocalizationGlobalKey/exit");
             title.Add<StopMinigame>().Set("minigame", game);
