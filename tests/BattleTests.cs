@@ -149,6 +149,23 @@ public class BattleTests : SequenceTest
         Assert.Equal(0.75f, ui.playerHpBar.fillAmount, 3);
     }
 
+    [Fact]
+    public void ArcadeDifficultyLengthensTheSequenceShortensTheTimerAndNarrowsTheDefenceUpToTheirLimits()
+    {
+        var battle = Build<MinigameButtonSequence_Battle>(arcade: true);
+        for (int i = 0; i < 20; i++)
+        {
+            battle.AddSequenceDifficulty();
+            battle.DecreaseMaxTimer();
+            bar.AddDifficulty();
+        }
+        battle.StartRound();
+        Frames(1);
+        Assert.Equal(8, Prompts(battle).Count);
+        Assert.Equal(2f, Field<float>(battle, "timerInputMax"));
+        Assert.Equal(0.062f, bar.safeAreaPercentages[0]);
+    }
+
     static EnemyID Enemy(string name, int id) => Place<Animator>(name).gameObject.AddComponent<EnemyID>().Set("id", id);
 
     [Fact]
