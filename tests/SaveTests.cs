@@ -23,10 +23,7 @@ public class SaveTests : GameTest
     static void ToTitleMenu()
     {
         RegisterRooms();
-        Until(() => ActiveScene == "MainMenu" && !SceneLoad.Instance.IsLoading);
-        Frames(10);
-        Press(KeyCode.Z);
-        Frames(30);
+        GameTest.ToTitleMenu();
     }
 
     static void Arrive(string scene) => Until(() => ActiveScene == scene && !SceneLoad.Instance.IsLoading);
@@ -36,13 +33,7 @@ public class SaveTests : GameTest
         foreach (var key in keys) GameTest.Press(key);
     }
 
-    static void NewGame()
-    {
-        BootWithSavedLanguage();
-        ToTitleMenu();
-        Press(KeyCode.Z);
-        Arrive("BaseCamp");
-    }
+    static void NewGame() => GameTest.NewGame(RegisterRooms);
 
     /// <summary>Pauses and picks Save on the pause menu.</summary>
     static void OpenSavePage() => Press(KeyCode.Escape, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.Z);

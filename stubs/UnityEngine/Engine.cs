@@ -390,7 +390,6 @@ namespace UnityEngine
                 case WaitForFixedUpdate _: return phase == Phase.Fixed && co.lastFrame < Time.frameCount;
                 case Coroutine child: return child.done && phase != Phase.Fixed;
                 case AsyncOperation op: return op.isDone && phase == Phase.Frame;
-                case CustomYieldInstruction custom: return phase == Phase.Frame && !custom.keepWaiting;
                 case WaitForSeconds w: return phase == Phase.Frame && Time.time - co.waitStart >= w.seconds && co.lastFrame < Time.frameCount;
                 default: return phase == Phase.Frame && co.lastFrame < Time.frameCount;
             }
