@@ -13,7 +13,6 @@ public class FollowerTests : GameTest
 
     static void Spawn(FollowerManager.FollowerType type, string json = "\"positionType\":0")
     {
-        Companions.Configure();
         PlayerController.Instance.transform.position = Vector3.zero;
         Flow.Do<SpawnFollower>("{\"type\":" + (int)type + "," + json + "}");
     }
@@ -27,14 +26,14 @@ public class FollowerTests : GameTest
         Assert.Equal(FollowerManager.FollowerType.Lulu, AsftuMainManager.CurrentSessionData.currentFollower);
         Assert.Equal(-0.5f, Follower.transform.position.x);
         Seconds(0.5f);
-        Assert.Equal(("idleA", -0.5f), (State, Follower.transform.position.x));
+        Assert.Equal(("idle", -0.5f), (State, Follower.transform.position.x));
 
         player.transform.position = new Vector3(2f, 0f, 0f);
         Seconds(1f);
         Assert.Equal("walk", State);
         Assert.InRange(Follower.transform.position.x, 0.4f, 0.6f);
         Seconds(1.5f);
-        Assert.Equal(("idleA", 1.5f), (State, Follower.transform.position.x));
+        Assert.Equal(("idle", 1.5f), (State, Follower.transform.position.x));
 
         player.transform.position = new Vector3(7f, 0f, 0f);
         Seconds(0.5f);
@@ -47,7 +46,7 @@ public class FollowerTests : GameTest
         player.sr.flipX = true;
         Frames(1);
         float stopped = Follower.transform.position.x;
-        Assert.Equal("idleA", State);
+        Assert.Equal("idle", State);
         Seconds(0.5f);
         Assert.Equal(stopped, Follower.transform.position.x);
     }
@@ -58,7 +57,6 @@ public class FollowerTests : GameTest
         Rooms.BootInto("BaseCamp");
         var post = new GameObject("Post").transform;
         post.position = new Vector3(3f, 1f, 0f);
-        Companions.Configure();
         Flow.Do<SpawnFollower>("{\"positionType\":1,\"customPosition\":{\"x\":1,\"y\":0,\"z\":0}}", c => c.gameObjectTransform = post);
         Assert.Equal(FollowerManager.FollowerType.Admiral, Follower.FollowerType);
         Assert.Equal(new Vector3(4f, 1f, 0f), Follower.transform.position);

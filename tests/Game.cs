@@ -329,39 +329,6 @@ namespace JobScenes
         }
     }
 
-    /// <summary>
-    /// The companions the Initializer scene's NavigatorManager and FollowerManager hold, set up as there: each knows its
-    /// kind, its animator on its own object (the cat's transition clips call back into it); a navigator walks at one unit
-    /// a second and appears half a unit ahead of the player, a follower half a unit behind. The admiral is an AdmiralNavigator.
-    /// </summary>
-    public static class Companions
-    {
-        public static void Configure()
-        {
-            var navigators = NavigatorManager.Instance;
-            var admiral = new GameObject("AdmiralNavigator").AddComponent<AdmiralNavigator>();
-            admiral.transform.SetParent(navigators.transform, false);
-            navigators.Set("admiralNavigator", admiral);
-            admiral.Init();
-            foreach (NavigatorManager.NavigatorType type in Enum.GetValues(typeof(NavigatorManager.NavigatorType)))
-            {
-                var navigator = navigators.GetNavigator(type);
-                if (navigator == null) continue;
-                navigator.Set("navigatorType", type).Set("speed", 1f).Set("defaultRelativePosToPlayer", new Vector3(0.5f, 0f, 0f))
-                    .Set("anim", Own<Animator>(navigator)).Set("sr", Own<SpriteRenderer>(navigator));
-            }
-            foreach (FollowerManager.FollowerType type in Enum.GetValues(typeof(FollowerManager.FollowerType)))
-            {
-                var follower = FollowerManager.Instance.GetFollower(type);
-                if (follower == null) continue;
-                follower.Set("followerType", type).Set("animationNames", new[] { "idleA", "walk", "run" })
-                    .Set("defaultRelativePosToPlayer", new Vector3(-0.5f, 0f, 0f)).Set("anim", Own<Animator>(follower)).Set("sr", Own<SpriteRenderer>(follower));
-            }
-        }
-
-        static T Own<T>(Component c) where T : Component => c.GetComponent<T>() ?? c.gameObject.AddComponent<T>();
-    }
-
     /// <summary>Flowcharts as a scene holds them: blocks of commands, their inspector values as JSON.</summary>
     public static class Flow
     {

@@ -15,7 +15,6 @@ public class NavigatorTests : GameTest
     /// <summary>Boots into BaseCamp with the target room set by SetTargetRoom and the navigator spawned by SpawnNavigator at the player.</summary>
     static void Guide(NavigatorManager.NavigatorType type, int room = 2, string targetObject = "")
     {
-        Companions.Configure();
         Player = Vector3.zero;
         var block = Flow.Block("Guide");
         block.Add<SetTargetRoom>("{\"roomRef\":{\"roomCounterId\":" + room + "},\"targetObject\":\"" + targetObject + "\"}");
@@ -123,7 +122,6 @@ public class NavigatorTests : GameTest
     public void TheNavigatorCommandsTurnAnimatePauseAndMoveTheCurrentNavigator()
     {
         Rooms.BootInto("BaseCamp");
-        Companions.Configure();
         Player = Vector3.zero;
         NavigatorManager.Instance.SetTargetRoom(new RoomReference(2), "");
         Flow.Do<SpawnNavigatorRaya>("{\"type\":3,\"positionType\":2,\"customPosition\":{\"x\":2,\"y\":0,\"z\":0}}");

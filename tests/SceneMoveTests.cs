@@ -154,7 +154,6 @@ public class SceneMoveTests : GameTest
     public void TheSessionsCompanionsComeAlongIntoRoomsThatShowThem()
     {
         Rooms.BootInto("BaseCamp", () => Engine.RegisterScene("Library", () => { Rooms.Library(); var map = UnityEngine.Object.FindObjectOfType<MapInfo>(); map.showFollower = map.showNavigator = false; }));
-        Companions.Configure();
         NavigatorManager.Instance.SetTargetRoom(new RoomReference(2), "");
         NavigatorManager.Instance.ShowNavigator(NavigatorManager.NavigatorType.Lulu, null, PlayerController.Instance.transform.position, true);
         FollowerManager.Instance.ShowFollower(FollowerManager.FollowerType.Marin, null, PlayerController.Instance.transform.position, true);

@@ -12,15 +12,12 @@ public class SpacediveTests : GameTest
     FlowBlock start, entered, exit, prepare, finish;
     NPCController lulu;
 
-    /// <summary>The persistent managers with the spacedive manager's own animator and the player's flower sprite
-    /// (as their prefabs hold them); the classroom with Lulu and her flower, and her mind scene.</summary>
+    /// <summary>The classroom with Lulu and her flower, and her mind scene.</summary>
     void Classroom()
     {
         Boot();
         Frames(2);
         AsftuMainManager.ResetGame(true, false);
-        SpacediveManager.Instance.animator = SpacediveManager.Instance.gameObject.AddComponent<Animator>();
-        PlayerController.Instance.spacediveFlower.gameObject.AddComponent<SpriteRenderer>();
         Engine.RegisterScene("Classroom", () =>
         {
             Map(1);
