@@ -80,7 +80,6 @@ public class AudioTests : GameTest
     {
         AsftuSaveManager.Instance.mainData.masterSoundVolume = 0.3f;
         AsftuSaveManager.Instance.mainData.masterMusicVolume = 1.5f;
-        Transform listener = null;
         Room(f =>
         {
             var near = new GameObject("Fountain").AddComponent<FmodParameterVolumeModifierFromDistance>();
@@ -91,7 +90,6 @@ public class AudioTests : GameTest
             far.lowDistance = 2;
             far.highDistance = 8;
             far.Set("setting", 1); // nearest weakest: (8 - 2) / 8 clamped to 1
-            listener = new GameObject("Listener").AddComponent<AsftuMainSoundListener>().transform;
         });
         float Bus(string path)
         {
@@ -99,6 +97,7 @@ public class AudioTests : GameTest
             return volume;
         }
         Frames(2);
+        var listener = AsftuMainSoundListener.Instance.transform;
 
         Assert.Equal((0.3f, 0.3f, 1f, 1f), (AudioListener.volume, Bus("bus:/SFX"), Bus("bus:/MUSIC"), Bus("bus:/AMBN")));
         Assert.Equal(0.75f, Parameter(Sound("bgmInstance"), "Volume"));
@@ -116,9 +115,9 @@ public class AudioTests : GameTest
         Frames(1);
         Assert.Equal(raya.position, listener.position);
         AsftuMainSoundListener.Instance.SetToNotFollowObject(raya);
+        float gap = 30 - Camera.main.transform.position.x; // it rides with the camera
         Frames(1);
-        float camX = Camera.main.transform.position.x;
-        Assert.Equal(30 + (camX - 30) * 0.3f, listener.position.x, 2);
+        Assert.Equal(0.7f * gap, listener.position.x - Camera.main.transform.position.x, 2);
         Assert.Equal((0.25f + 0.375f) / 2, Parameter(Sound("bgmInstance"), "Volume"), 3); // the player moved to 5
     }
 

@@ -26,7 +26,6 @@ public class BottlecapCutsceneTests : GameTest
         Scene("Beach", () =>
         {
             var map = new GameObject("MapInfo").AddComponent<MapInfo>();
-            map.showDriftingCloud = false;
             map.showWeather = showWeather;
             fog = new GameObject("VFX_Fog", typeof(SpriteRenderer)).AddComponent<HorizontalMovingObject>().GetComponent<SpriteRenderer>();
             start = new FlowBlock("Start");

@@ -11,7 +11,6 @@ public class OtherCharacterTests : PlayerRoomTest
 {
     static T Walker<T>(string name, string animatorField, float x = 0) where T : Component
     {
-        new GameObject("SoundListener").AddComponent<AsftuMainSoundListener>();
         var go = new GameObject(name, typeof(Rigidbody2D), typeof(Animator), typeof(SpriteRenderer));
         go.transform.position = new Vector3(x, 0, 0);
         return go.AddComponent<T>().Set(animatorField, go.GetComponent<Animator>()).Set("rb", go.GetComponent<Rigidbody2D>());

@@ -76,7 +76,6 @@ public class PlayerTests : PlayerRoomTest
             wall.tag = "Obstacle";
             wall.transform.position = new Vector3(1.2f, 0, 0);
         });
-        Field<PlayerCollider>(player, "colliderRight").gameObject.AddComponent<BoxCollider2D>();
         Engine.PressKey(KeyCode.RightArrow);
         Seconds(1f);
         Assert.Equal(CharacterState.Idle, player.State);

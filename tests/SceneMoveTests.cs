@@ -213,12 +213,11 @@ public class SceneMoveTests : GameTest
             map.deactivatedObjectsWhenNotSunny = new[] { flowers };
             map.showAtma = false;
         }));
-        WeatherManager.Instance.RainAmbienceEvent = new FMODUnity.EventReference { Path = "event:/AMB/Rain" };
         GlobalVariableLibrary.Instance.general_weatherLevel.RuntimeValue = WeatherManager.WEATHER_LEVEL_RAINNORMAL;
         SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "Classroom", fadeType = SceneLoad.SceneLoadFadeType.None });
         Rooms.Arrive("Classroom");
         Assert.False(flowers.activeSelf);
-        Assert.Equal("event:/AMB/Rain", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentAmbience").Path);
+        Assert.Equal("event:/AMBN/Rain", Field<FMODUnity.EventReference>(AudioManager.Instance, "currentAmbience").Path);
         Assert.True(Field<FMODUnity.EventReference>(AudioManager.Instance, "currentBGM").IsNull);
         Assert.False(WeatherManager.Instance.gameObject.activeSelf);
         Assert.False(PlayerController.Instance.gameObject.activeSelf);

@@ -121,8 +121,6 @@ public class ScreenEffectTests : GameTest
     {
         Room(f => Block(f, "Spell", Command<ShowRayaSpellEffect>(f), Command<SetBorderVisibility>(f, "{\"visible\":false}")));
         var spell = Cam.rayaSpellCameraEffect;
-        spell.Set("targetSetting", new RayaSpellCameraEffect.Setting { redOffset = new Vector2(4, 0), alpha = 1, tint = Color.red })
-            .Set("tweenInDuration", 0.5f).Set("stayDuration", 1f).Set("tweenOutDuration", 0.5f).Set("shakeStrength", 0.1f).Set("shakeVibrato", 10);
         RayaSpellCameraEffect.Setting Current() => Field<RayaSpellCameraEffect.Setting>(spell, "currentSetting");
 
         flowchart.ExecuteBlock("Spell");
@@ -140,7 +138,6 @@ public class ScreenEffectTests : GameTest
         Assert.Equal(Vector2.zero, Current().redOffset);
 
         var rift = Cam.riftDetectedCameraEffect;
-        rift.rayaSpellCameraEffect = spell;
         rift.Show(false);
         Frames(1);
         Assert.True(rift.glitch.enabled && spell.enabled);

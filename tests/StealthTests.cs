@@ -25,7 +25,6 @@ public class StealthTests : GameTest
         FlowBlock lose = null;
         Scene("Corridor", () =>
         {
-            GameScenes.Place<AsftuMainSoundListener>("SoundListener");
             lose = new FlowBlock("Caught");
             guard = Trigger<MinigameStealthPatroller_LookBehind>("Guard", 4, 4); // watches 2 to 6
             Trigger<MinigameStealthExposedArea>("Window", 3.5f, 0.6f);
@@ -88,7 +87,6 @@ public class StealthTests : GameTest
         MinigameStealth game = null;
         Scene("Corridor", () =>
         {
-            GameScenes.Place<AsftuMainSoundListener>("SoundListener");
             game = GameScenes.Place<MinigameStealth>("Stealth");
             game.atma = GameScenes.Place<MinigameStealthAtmaController>("StealthAtma");
             game.atma.animator = game.atma.gameObject.AddComponent<Animator>();

@@ -12,45 +12,17 @@ public class WeatherTests : GameTest
     Flowchart flowchart;
     WeatherManager weather;
     SpriteRenderer sky;
-    readonly Sprite sunny = new Sprite { name = "Sunny" }, rain = new Sprite { name = "Rain" }, storm = new Sprite { name = "Storm" }, defaultRain = new Sprite { name = "DefaultRain" };
+    readonly Sprite sunny = new Sprite { name = "Sunny" }, rain = new Sprite { name = "Rain" }, storm = new Sprite { name = "Storm" };
 
-    static CloudManager Clouds(string name, Transform parent)
-    {
-        var manager = GameScenes.Place<CloudManager>(name, parent);
-        var cloud = new GameObject("Cloud", typeof(SpriteRenderer)).AddComponent<Cloud>();
-        cloud.transform.SetParent(manager.transform, false);
-        cloud.gameObject.SetActive(false);
-        manager.Set("m_prefab", cloud);
-        manager.spriteList = new System.Collections.Generic.List<Sprite> { new Sprite { name = "Puff" } };
-        manager.minY = 3;
-        manager.maxY = 4;
-        return manager;
-    }
-
-    /// <summary>A room 0 to 20 wide with a sky; the weather manager as its scene holds it, its parts under it.</summary>
+    /// <summary>A room 0 to 20 wide with a sky, entered with the weather manager the game booted with.</summary>
     void Room(int level, System.Action<Flowchart> blocks, bool customSky = true)
     {
         BootWithSavedLanguage();
         Frames(3);
         GlobalVariableLibrary.Instance.general_weatherLevel.RuntimeValue = level; // after the boot's game reset
+        weather = WeatherManager.Instance;
         Scene("Field", () =>
         {
-            weather = new GameObject("WeatherManager").AddComponent<WeatherManager>();
-            var t = weather.transform;
-            weather.rainAnimators = new[] { GameScenes.Place<Animator>("Rain", t) };
-            weather.rainGroundAnimators = new[] { GameScenes.Place<Animator>("RainGround", t) };
-            weather.skyRainNormal = defaultRain;
-            weather.cloudManagerNormal = Clouds("Clouds", t);
-            weather.cloudManagerRain = Clouds("RainClouds", t);
-            var birds = new GameObject("Birds").transform;
-            birds.SetParent(t, false);
-            GameScenes.Place<HorizontalMovingObject>("Bird", birds);
-            weather.Set("birdContainer", birds);
-            weather.RainAmbienceEvent = new EventReference { Path = "event:/AMBN/Rain" };
-            weather.lightningAnimator = GameScenes.Place<Animator>("Lightning", t);
-            weather.flashSpriteRenderer = GameScenes.Place<SpriteRenderer>("Flash", t);
-            weather.flashSpriteRenderer.color = Color.clear;
-            // After the manager, so that the room wakes it rather than the one the game booted with.
             var map = new GameObject("MapInfo").AddComponent<MapInfo>();
             map.cameraBoundRight = 20;
             map.Set("BGMEvent", new EventReference { Path = "event:/BGM/Field" });
@@ -97,7 +69,7 @@ public class WeatherTests : GameTest
             Assert.True(a.gameObject.activeSelf && a.GetCurrentAnimatorStateInfo(0).IsName("rainHeavy")));
         Assert.Same(storm, sky.sprite);
 
-        // The first flash comes 10 s after the manager woke, its thunder 0.65 s later, the next 15 to 30 s on.
+        // The first flash comes 10 s after the weather came on, its thunder 0.65 s later, the next 15 to 30 s on.
         Until(() => weather.flashSpriteRenderer.color.a > 0, 10.1f);
         Assert.True(weather.lightningAnimator.gameObject.activeSelf);
         var strike = weather.lightningAnimator.GetCurrentAnimatorStateInfo(0);
@@ -131,7 +103,7 @@ public class WeatherTests : GameTest
         sky = new GameObject("Sky").AddComponent<SpriteRenderer>();
         sky.gameObject.AddComponent<SkyBackground>().customSkyRainNormal = rain;
         flowchart.ExecuteBlock("Update");
-        Assert.Same(defaultRain, sky.sprite);
+        Assert.Same(weather.skyRainNormal, sky.sprite);
 
         // The cloud leaving past the left edge comes back beyond the right one.
         var cloud = Shown(weather.cloudManagerRain)[0];
