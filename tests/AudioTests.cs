@@ -80,7 +80,6 @@ public class AudioTests : GameTest
     {
         AsftuSaveManager.Instance.mainData.masterSoundVolume = 0.3f;
         AsftuSaveManager.Instance.mainData.masterMusicVolume = 1.5f;
-        Transform listener = null;
         Room(f =>
         {
             var near = new GameObject("Fountain").AddComponent<FmodParameterVolumeModifierFromDistance>();
@@ -91,7 +90,6 @@ public class AudioTests : GameTest
             far.lowDistance = 2;
             far.highDistance = 8;
             far.Set("setting", 1); // nearest weakest: (8 - 2) / 8 clamped to 1
-            listener = new GameObject("Listener").AddComponent<AsftuMainSoundListener>().transform;
         });
         float Bus(string path)
         {
@@ -99,6 +97,7 @@ public class AudioTests : GameTest
             return volume;
         }
         Frames(2);
+        var listener = AsftuMainSoundListener.Instance.transform;
 
         Assert.Equal((0.3f, 0.3f, 1f, 1f), (AudioListener.volume, Bus("bus:/SFX"), Bus("bus:/MUSIC"), Bus("bus:/AMBN")));
         Assert.Equal(0.75f, Parameter(Sound("bgmInstance"), "Volume"));
