@@ -202,8 +202,9 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
             }
             LocalizationManager.SetActiveLanguage(language);
         }
-        // Reopens without resetting the cursor so every label is read again in the new language.
-        OpenOverride(false);
+        // Reopens without resetting the cursor so every label is read again in the new language;
+        // Open hides the shown legends before they are shown again.
+        Open(false);
     }
     private void RefreshLanguageValue() {
         languageValueOption.text = LocalizationManager.GetLocalizedGlobalValue(LocalizationGlobalKey.languageName);

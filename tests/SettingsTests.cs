@@ -111,6 +111,9 @@ public class SettingsTests : GameTest
         Assert.Equal("English", LocalizationManager.ActiveLanguage);
         Press(KeyCode.LeftArrow);
         Assert.Equal("Japanese", LocalizationManager.ActiveLanguage);
+        Assert.Equal(2, PauseMenu.Instance.bottomButtonLegendArr.Count(l => l.gameObject.activeSelf));
+        Press(KeyCode.DownArrow);
+        Assert.True(Settings.resolutionOption.menuCursor.gameObject.activeSelf);
 
         Press(KeyCode.X);
         Assert.False(PauseMenu.Instance.isOpen);
