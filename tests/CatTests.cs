@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // J63: the pet-the-cat side quest: PetCat walks to the cat and raises its named or unnamed event, PickCatName offers
@@ -18,25 +17,13 @@ public class CatTests : GameTest
     FlowBlock pet, unnamed, named;
     Animator cat;
 
-    /// <summary>The persistent managers, a fresh session, the player's dialog anchor (the player prefab's),
-    /// and a street with the choice menu, the cat 3 units right of the player and the quest's blocks.</summary>
+    /// <summary>The persistent managers, a fresh session, and a street with the cat 3 units right of the player and the quest's blocks.</summary>
     void Street()
     {
-        Boot();
-        Frames(2);
-        AsftuMainManager.ResetGame(true, false);
-        PlayerController.Instance.gameObject.AddComponent<DialogPosition>();
+        BootToSession();
         PlayerController.Instance.transform.position = Vector3.zero;
         Scene("Street", () =>
         {
-            var menu = GameScenes.Place<SpaceDialogMenuBox>("SpaceDialogMenuBox");
-            var panel = new GameObject("DialogPanel", typeof(RectTransform));
-            panel.transform.SetParent(new GameObject("Container", typeof(RectTransform)).transform, false);
-            panel.transform.parent.SetParent(menu.transform, false);
-            menu.Set("dialogPanel", panel.GetComponent<RectTransform>());
-            var markers = new List<Image>();
-            for (int i = 0; i < 3; i++) markers.Add(GameScenes.Place<Image>("Marker" + i, menu.transform, true));
-            menu.Set("optionMarkerList", markers);
             var go = new GameObject("Kindercat", typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(Animator));
             go.transform.position = new Vector3(3, 0, 0);
             var touch = go.AddComponent<InteractableObject_FungusMessage>();

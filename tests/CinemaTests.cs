@@ -81,7 +81,7 @@ public class CinemaTests : GameTest
     [Fact]
     public void ThePosterFollowsTheHighlightedOptionOfTheOpenChoiceMenu()
     {
-        BootKeepingChoiceMenu();
+        BootToSession();
         MinigameMovieSelection selection = null;
         Scene("Lobby", () =>
         {

@@ -11,10 +11,9 @@ public class CourtroomAndZoomTests : GameTest
     [Fact]
     public void TheItemHighlightedInTheInteractionMenuOpensTheSideDialogAboveThePlayer()
     {
-        BootKeepingChoiceMenu();
+        BootToSession();
         MinigameCourtRoom court = null;
         Scene("Courtroom", () => court = GameScenes.Place<MinigameCourtRoom>("Court"));
-        PlayerController.Instance.gameObject.AddComponent<DialogPosition>(); // the player's dialog anchor
         PlayerController.Instance.transform.position = new Vector3(2, 1, 0);
         AsftuMainManager.CurrentSessionData.currentItemList.Add("Baton");
         court.StartMinigame();
@@ -27,7 +26,7 @@ public class CourtroomAndZoomTests : GameTest
         Seconds(1f);
         Assert.Same(court.dialogBox, SayDialog.ActiveSayDialog);
         Assert.True(court.dialogBox.GetComponent<CanvasGroup>().alpha > 0.5f);
-        Assert.Equal(1.5f, court.dialogBox.transform.position.y); // half a unit over the player's dialog anchor
+        Assert.Equal(3f, court.dialogBox.transform.position.y); // half a unit over the player's dialog anchor, 1.5 over its feet
         Assert.Equal(2f, court.dialogBox.transform.position.x);
 
         InteractionMenu.Instance.Close();
@@ -38,7 +37,7 @@ public class CourtroomAndZoomTests : GameTest
     [Fact]
     public void MrAgungsPhotoSlidesInOnTheStatementOfItsIndexUntilTheEvidenceIsFound()
     {
-        BootKeepingChoiceMenu();
+        BootToSession();
         MinigameCourtRoom_MrAgung court = null;
         Scene("Courtroom", () =>
         {
@@ -72,7 +71,7 @@ public class CourtroomAndZoomTests : GameTest
     [Fact]
     public void ThePyromaniacsPhotoShowsOnTheStatementsMarkedBeforeTheyWereAdded()
     {
-        BootKeepingChoiceMenu();
+        BootToSession();
         MinigameCourtRoom_Pyromaniac court = null;
         Scene("Courtroom", () =>
         {
@@ -116,7 +115,7 @@ public class CourtroomAndZoomTests : GameTest
     [Fact]
     public void TheExamineIconMovesToThePointOfTheHighlightedOptionAndHidesPastThem()
     {
-        BootKeepingChoiceMenu();
+        BootToSession();
         var (zoom, set, points) = Zoom<MinigameZoom>();
         Camera.main.transform.position = new Vector3(4, 5, -10);
         zoom.StartMinigame();
@@ -141,7 +140,7 @@ public class CourtroomAndZoomTests : GameTest
     [Fact]
     public void TheSignedFormSlidesUpOnlyWhileTheThirdOptionIsHighlighted()
     {
-        BootKeepingChoiceMenu();
+        BootToSession();
         var (zoom, set, points) = Zoom<MinigameZoomEvidence_SignedForm>();
         var form = (MinigameZoomEvidence_SignedForm)zoom;
         (form.targetY, form.initialY) = (1.5f, -0.5f);

@@ -13,25 +13,16 @@ public class DialogueTests : GameTest
 {
     GameObject flow;
 
-    /// <summary>Boots the game until its managers stand, then loads a story scene holding what the builder places.</summary>
-    void Story(Action builder, string language = "English")
+    /// <summary>Boots the game until its managers stand, then loads a story scene holding what the builder places; the player, Atma, stands at the given spot.</summary>
+    void Story(Action builder, string language = "English", Vector3 atma = default)
     {
         BootWithSavedLanguage(language);
         Frames(3);
         Scene("Story", builder);
-        // The box is a world-space canvas placed beside the speaker; its panel sits in a container the clamps shift.
-        Box.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
-        Box.dialogPanel.SetParent(Container(Box.transform), false);
+        Atma.transform.position = atma;
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 1;
         flow = new GameObject("Flowchart");
         flow.SetActive(false);
-    }
-
-    static Transform Container(Transform parent)
-    {
-        var container = new GameObject("Container", typeof(RectTransform)).transform;
-        container.SetParent(parent, false);
-        return container;
     }
 
     /// <summary>A block of the story flowchart; its commands are added as the editor leaves them: unset references stay null.</summary>
@@ -62,6 +53,7 @@ public class DialogueTests : GameTest
     }
 
     static DialogBox Box => DialogBox.mainDialogBox;
+    static PlayerController Atma => PlayerController.Instance;
     static string Written => (string)typeof(Writer).GetProperty("Text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Box.GetWriter());
     static string SpeakerName => Field<Text>(Box, "nameText").text;
     static Color BoxColor => Field<Image>(Box, "box").color;
@@ -78,14 +70,8 @@ public class DialogueTests : GameTest
     [Fact]
     public void ASpaceSayLineShowsBesideItsSpeakerInTheLanguageAndGoesOnWhenThePlayerConfirms()
     {
-        Animator atma = null;
-        Story(() =>
-        {
-            atma = Character("Atma", new Vector3(2.1f, 1, 0));
-            atma.gameObject.AddComponent<DialogPosition>().Set("customPos", new Vector2(0, 1.5f));
-            GameScenes.Place<Localization>("Localization").Set("localizationFile",
-                new TextAsset("Key,Description,Standard,English,Japanese\nSAY.Flowchart.0,,,,こんにちは、{$guest}。<ButtonInteract>を押してね。\n"));
-        }, "Japanese");
+        Story(() => GameScenes.Place<Localization>("Localization").Set("localizationFile",
+            new TextAsset("Key,Description,Standard,English,Japanese\nSAY.Flowchart.0,,,,こんにちは、{$guest}。<ButtonInteract>を押してね。\n")), "Japanese", new Vector3(2.1f, 1, 0));
         var talk = Block("Talk");
         Add<SpaceSay>(talk, "{\"storyText\":\"Hello {$guest}, press <ButtonInteract>.\",\"atmaState\":2,\"mainCharacterEndAnimation\":1,\"setCharDirection\":true,\"facingLeft\":true}");
         Add<HideDialog>(talk);
@@ -100,15 +86,15 @@ public class DialogueTests : GameTest
         Assert.Equal("アトマ", SpeakerName);
         Assert.Equal(BaseSpaceSay.COLOR_ATMA, BoxColor);
         Assert.Equal(new Vector3(2.1f, 2.5f, 0), Box.transform.position);
-        Assert.True(atma.GetCurrentAnimatorStateInfo(0).IsName("talk"));
-        Assert.True(atma.GetComponent<SpriteRenderer>().flipX);
+        Assert.True(Atma.Anim.GetCurrentAnimatorStateInfo(0).IsName("talk"));
+        Assert.True(Atma.sr.flipX);
         Assert.Equal("Story/SAY.Flowchart.0", LastLog.dID);
         Assert.Equal("Atma", LastLog.cID);
 
         Frames(30);
         Assert.True(Box.gameObject.activeSelf);
         Press(KeyCode.Z);
-        Assert.True(atma.GetCurrentAnimatorStateInfo(0).IsName("idle"));
+        Assert.True(Atma.Anim.GetCurrentAnimatorStateInfo(0).IsName("idle"));
         Frames(30);
         Assert.False(Box.gameObject.activeSelf);
     }
@@ -151,7 +137,7 @@ public class DialogueTests : GameTest
     [Fact]
     public void InChapterZeroTheSpeakerIsHiddenALineShownOnceIsSkippedAfterwardsAndACameraLineSitsByTheCameraWrittenWhole()
     {
-        Story(() => Character("Atma", Vector3.zero));
+        Story(() => { });
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 0;
         var once = Block("Once");
         Add<SpaceSay>(once, "{\"storyText\":\"Where am I?\",\"showAlways\":false,\"showCount\":1}");
@@ -184,17 +170,8 @@ public class DialogueTests : GameTest
     [Fact]
     public void TheChoiceMenuOffersTheOptionsBesideTheSpeakerAndConfirmRunsTheChosenBlock()
     {
-        SpaceDialogMenuBox menu = null;
-        Story(() =>
-        {
-            Character("Atma", new Vector3(2, 1, 0));
-            menu = GameScenes.Place<SpaceDialogMenuBox>("SpaceDialogMenuBox");
-            var panel = new GameObject("DialogPanel", typeof(RectTransform));
-            panel.transform.SetParent(Container(menu.transform), false);
-            menu.Set("dialogPanel", panel.GetComponent<RectTransform>()); // the panel shows once its container opens
-            menu.Set("optionMarkerList", new System.Collections.Generic.List<Image>
-                { GameScenes.Place<Image>("Marker0", menu.transform, true), GameScenes.Place<Image>("Marker1", menu.transform, true), GameScenes.Place<Image>("Marker2", menu.transform, true) });
-        });
+        Story(() => { }, atma: new Vector3(2, 1, 0));
+        var menu = SpaceDialogMenuBox.Instance;
         Block left = Block("Left"), visited = Block("Visited"), hidden = Block("Hidden"), right = Block("Right"), ask = Block("Ask");
         Add<SpaceDialogMenu>(ask, "{\"text\":\"Go left\",\"position\":{\"x\":0,\"y\":1}}").Set("targetBlock", left);
         Add<SpaceDialogMenu>(ask, "{\"text\":\"Again\",\"hideIfVisited\":true}").Set("targetBlock", visited);
@@ -211,11 +188,11 @@ public class DialogueTests : GameTest
         flowchart.ExecuteBlock("Ask");
         Frames(1);
         Assert.True(menu.IsShown);
-        Assert.Equal(new Vector3(2, 2, 0), menu.transform.position);
+        Assert.Equal(new Vector3(2, 3.5f, 0), menu.transform.position); // an offset of 1 over Atma's dialog anchor
         Assert.Equal(2, menu.NumOption);
         Assert.Equal(1, menu.IndexSelected);
         var markers = Field<System.Collections.Generic.List<Image>>(menu, "optionMarkerList");
-        Assert.Equal(new[] { true, true, false }, markers.ConvertAll(m => m.gameObject.activeSelf));
+        Assert.Equal(new[] { true, true, false, false }, markers.ConvertAll(m => m.gameObject.activeSelf));
         Assert.Equal(new[] { 0.5f, 1f }, new[] { markers[0].color.a, markers[1].color.a });
         Press(KeyCode.RightArrow); // ignored while the menu animates in
         Assert.Equal(1, menu.IndexSelected);
@@ -238,14 +215,9 @@ public class DialogueTests : GameTest
     [Fact]
     public void ThePasswordDialogTakesDigitsFromTheArrowsAndRunsTheCorrectWrongOrCancelBlock()
     {
-        PasswordDialogBox dialog = null;
-        TMPro.TextMeshProUGUI[] digits = null;
-        Story(() =>
-        {
-            dialog = GameScenes.Place<PasswordDialogBox>("PasswordDialogBox");
-            digits = new[] { 0, 1, 2, 3 }.Select(i => GameScenes.Place<TMPro.TextMeshProUGUI>("Digit" + i, dialog.transform, true)).ToArray();
-            dialog.Set("digitTexts", digits);
-        });
+        Story(() => { });
+        var dialog = PasswordDialogBox.Instance;
+        var digits = Field<TMPro.TextMeshProUGUI[]>(dialog, "digitTexts");
         Block correct = Block("Open"), wrong = Block("Wrong"), cancel = Block("Leave"), lockBlock = Block("Lock");
         var variable = Resources.Load<VariableIntScriptableObject>("GlobalVariable/ch4_timelineIndex");
         Add<ShowPasswordDialog>(lockBlock, "{\"password\":{\"integerVal\":307},\"positionType\":1,\"position\":{\"x\":1,\"y\":2}}")
@@ -291,11 +263,7 @@ public class DialogueTests : GameTest
     public void AnExpressionBalloonPopsOverTheCharacterWithItsSoundAndTheBlockGoesOnWhenItFades()
     {
         Animator guard = null;
-        Story(() =>
-        {
-            Character("Atma", new Vector3(2, 1, 0)).gameObject.AddComponent<DialogPosition>().Set("customPos", new Vector2(0, 1.5f));
-            guard = Character("Guard", new Vector3(5, 0, 0));
-        });
+        Story(() => guard = Character("Guard", new Vector3(5, 0, 0)), atma: new Vector3(2, 1, 0));
         var emote = Block("Emote");
         Add<ExpressionCommand>(emote, "{\"expressionBalloon\":12,\"customPosition\":{\"x\":0,\"y\":0.5}}");
         Add<ExpressionCommand>(emote, "{\"spaceCharacter\":6,\"expressionBalloon\":11,\"bigExpression\":true}").Set("charPos", guard.transform);

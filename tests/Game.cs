@@ -162,22 +162,10 @@ public abstract class GameTest : IDisposable
         Frames(1);
     }
 
-    /// <summary>Boots to a fresh session, keeping the choice menu (a root object in the start builder) across scene loads as
-    /// the game does, its panel in a frame of its own as in its prefab (Show hides the panel's parent until it animates in).</summary>
-    protected static void BootKeepingChoiceMenu()
-    {
-        BootToSession();
-        var menu = SpaceDialogMenuBox.Instance;
-        UnityEngine.Object.DontDestroyOnLoad(menu.gameObject);
-        Field<RectTransform>(menu, "dialogPanel").SetParent(GameScenes.Place<RectTransform>("Frame", menu.transform, true), false);
-    }
-
-    /// <summary>Opens the choice menu (J31) with the given options, each marked by its own marker, and waits until it takes keys.</summary>
+    /// <summary>Opens the choice menu (J31) with the given options and waits until it takes keys.</summary>
     protected static SpaceDialogMenuBox OpenChoiceMenu(params string[] options)
     {
         var menu = SpaceDialogMenuBox.Instance;
-        var markers = Field<System.Collections.Generic.List<UnityEngine.UI.Image>>(menu, "optionMarkerList");
-        for (int i = markers.Count; i < options.Length; i++) markers.Add(GameScenes.Place<UnityEngine.UI.Image>("Marker" + i, menu.transform, true));
         menu.Show(Vector2.zero, true, false);
         foreach (var option in options) menu.AddOption(option, () => { });
         Seconds(1f);

@@ -90,6 +90,7 @@ public class PlayerCommandTests : PlayerRoomTest
             Add<PlayAnimationPlayerString>(block, "{\"animation\":\"glance\"}");
         });
 
+        Assert.Same(player.atmaAnimator, player.Anim.runtimeAnimatorController);
         block.StartExecution();
         Frames(1);
         Assert.Same(player.rayaAnimator, player.Anim.runtimeAnimatorController);
