@@ -18,8 +18,6 @@ public class ExpoTests : GameTest
         Resources.Load<VariableBoolScriptableObject>("GlobalVariable/general_isExpoBuild").StartingValue = true;
         Boot();
         Until(() => ActiveScene == "MainMenu" && !SceneLoad.Instance.IsLoading, 10f);
-        Expo.expoVideo.clip.length = 30;
-        Expo.Set("confirmationTimer", 5f);
     }
 
     [Fact]

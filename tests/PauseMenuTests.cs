@@ -91,7 +91,6 @@ public class PauseMenuTests : GameTest
             Press(KeyCode.Escape);
             Assert.False(Menu.isOpen);
         }
-        ExpoManager.instance.expoVideo.clip = new UnityEngine.Video.VideoClip { length = 30 };
         ExpoManager.instance.expoVideoIsplayed = true;
         Refused();
         ExpoManager.instance.expoVideoIsplayed = false;
