@@ -168,8 +168,6 @@ public class FlowConditionTests : GameTest
         });
         Assert.Equal(2, Marks(story));
 
-        FollowerManager.Instance.GetFollower(FollowerManager.FollowerType.Lulu).Set("followerType", FollowerManager.FollowerType.Lulu)
-            .Set("animationNames", new[] { "idleA", "walk", "run" });
         FollowerManager.Instance.ShowFollower(FollowerManager.FollowerType.Lulu, null, Vector3.zero);
         Assert.Equal(1, Marks(story));
         AsftuMainManager.CurrentSessionData.currentFollower = FollowerManager.FollowerType.Marin;

@@ -302,7 +302,6 @@ namespace JobScenes
             scenes?.Invoke();
             Engine.LoadSceneNow(scene);
             Arrive(scene);
-            PlayerController.Instance.tag = "Player";
         }
 
         /// <summary>Steps until a move has ended in the scene.</summary>
