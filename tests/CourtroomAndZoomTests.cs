@@ -25,7 +25,8 @@ public class CourtroomAndZoomTests : GameTest
         Assert.Equal("Baton", InteractionMenu.Instance.CurrentInteraction.name);
         Seconds(1f);
         Assert.Same(court.dialogBox, SayDialog.ActiveSayDialog);
-        Assert.True(court.dialogBox.GetComponent<CanvasGroup>().alpha > 0.5f);
+        Assert.Equal(1f, court.dialogBox.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal("InteractionDesc/Baton", WrittenBy(court.dialogBox));
         Assert.Equal(3f, court.dialogBox.transform.position.y); // half a unit over the player's dialog anchor, 1.5 over its feet
         Assert.Equal(2f, court.dialogBox.transform.position.x);
 

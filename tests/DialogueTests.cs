@@ -54,7 +54,7 @@ public class DialogueTests : GameTest
 
     static DialogBox Box => DialogBox.mainDialogBox;
     static PlayerController Atma => PlayerController.Instance;
-    static string Written => (string)typeof(Writer).GetProperty("Text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Box.GetWriter());
+    static string Written => WrittenBy(Box);
     static string SpeakerName => Field<Text>(Box, "nameText").text;
     static Color BoxColor => Field<Image>(Box, "box").color;
     static LogDialogData LastLog => GlobalFlowchart.GetFlowchart().logDialogList[GlobalFlowchart.GetFlowchart().logDialogList.Count - 1];

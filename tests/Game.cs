@@ -88,6 +88,10 @@ public abstract class GameTest : IDisposable
 
     protected static string ActiveScene => SceneManager.GetActiveScene().name;
 
+    /// <summary>The text the dialog's writer has typed so far.</summary>
+    protected static string WrittenBy(Fungus.SayDialog dialog) =>
+        (string)typeof(Fungus.Writer).GetProperty("Text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog.GetWriter());
+
     /// <summary>Reads an inspector field, private ones included.</summary>
     protected static T Field<T>(object owner, string name)
     {

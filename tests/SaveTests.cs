@@ -92,7 +92,9 @@ public class SaveTests : GameTest
 
         OpenSavePage();
         Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
-        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        Press(KeyCode.DownArrow, KeyCode.Z);
+        Assert.Equal("Save", PauseMenu.Instance.childSaveLoad.saveLoadButton.Text.text);
+        Press(KeyCode.Z);
         Assert.True(File.Exists(SlotFile(1)));
         Assert.Equal("Chapter 1", Slot(1).chapterText.text);
 
@@ -195,7 +197,9 @@ public class SaveTests : GameTest
         Assert.False(PauseMenu.enableToOpen);
         Press(KeyCode.Z);
         Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
-        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
+        Press(KeyCode.DownArrow, KeyCode.Z);
+        Assert.Equal("Save", PauseMenu.Instance.childSaveLoad.saveLoadButton.Text.text);
+        Press(KeyCode.Z);
         Assert.True(File.Exists(SlotFile(1)));
         Assert.Equal(0, Chapter);
         Press(KeyCode.X);

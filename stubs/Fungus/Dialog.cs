@@ -1,5 +1,5 @@
 // Stand-in for Fungus (not rebuilt): the dialogue side. Say (a line of story text), SayDialog (the box that
-// shows it), Writer (types the text over time and waits for input), CustomTag and the text tag parser.
+// shows it), Writer (types the text over unscaled time and waits for input), CustomTag and the text tag parser.
 // Nothing is drawn: the writer keeps the text it has typed so far.
 using System;
 using System.Collections;
@@ -61,7 +61,7 @@ namespace Fungus
         protected virtual void UpdateAlpha()
         {
             var group = GetCanvasGroup();
-            group.alpha = fadeDuration <= 0 ? targetAlpha : Mathf.MoveTowards(group.alpha, targetAlpha, Time.deltaTime / fadeDuration);
+            group.alpha = fadeDuration <= 0 ? targetAlpha : Mathf.MoveTowards(group.alpha, targetAlpha, Time.unscaledDeltaTime / fadeDuration);
             if (group.alpha <= 0 && targetAlpha <= 0) SetActive(false);
         }
 
@@ -113,7 +113,7 @@ namespace Fungus
                 if (token.type == TokenType.Words) foreach (var ch in token.paramList[0]) pieces.Add(ch.ToString());
                 else pieces.Add(TextTagParser.RichText(token.type));
             }
-            float started = Time.time, budget = 0f;
+            float started = Time.unscaledTime, budget = 0f;
             int shown = 0;
             while (shown < pieces.Count)
             {
@@ -121,7 +121,7 @@ namespace Fungus
                 if (thisLine != line) yield break;
                 if (Paused) continue;
                 Poll();
-                budget = input ? float.MaxValue : budget + Time.deltaTime * writingSpeed;
+                budget = input ? float.MaxValue : budget + Time.unscaledDeltaTime * writingSpeed;
                 input = false;
                 for (; shown < pieces.Count && (pieces[shown].Length != 1 || budget >= 1f); shown++)
                 {
@@ -129,7 +129,7 @@ namespace Fungus
                     Text += pieces[shown];
                 }
             }
-            while (waitForInput && !input || voiceOver != null && Time.time < started + voiceOver.length)
+            while (waitForInput && !input || voiceOver != null && Time.unscaledTime < started + voiceOver.length)
             {
                 yield return null;
                 if (thisLine != line) yield break;
