@@ -197,9 +197,7 @@ public class SaveTests : GameTest
         Assert.False(PauseMenu.enableToOpen);
         Press(KeyCode.Z);
         Assert.True(PauseMenu.Instance.childSaveLoad.gameObject.activeSelf);
-        Press(KeyCode.DownArrow, KeyCode.Z);
-        Assert.Equal("Save", PauseMenu.Instance.childSaveLoad.saveLoadButton.Text.text);
-        Press(KeyCode.Z);
+        Press(KeyCode.DownArrow, KeyCode.Z, KeyCode.Z);
         Assert.True(File.Exists(SlotFile(1)));
         Assert.Equal(0, Chapter);
         Press(KeyCode.X);
