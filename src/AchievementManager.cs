@@ -41,7 +41,11 @@ public static class AchievementManager
     
     public static void UnlockAchievement(string achievementName)
     {
-        UnlockAchievement(GetAchievementData(achievementName));
+        AchievementData achievement = GetAchievementData(achievementName);
+        if (achievement != null)
+        {
+            UnlockAchievement(achievement);
+        }
     }
     
     private static void UnlockAchievementInternal(AchievementData achievement)

@@ -1,6 +1,8 @@
 using Fungus;
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -131,6 +133,7 @@ public class AsftuSaveManager
         if (File.Exists(mainFilePath))
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new MainDataBinder();
             FileStream file = File.Open(mainFilePath, FileMode.Open);
 
             try
@@ -230,7 +233,7 @@ public class AsftuSaveManager
         {
             if (fungusSaveDataList[i] != null && fungusSaveDataList[i].Key == key)
             {
-                fungusSaveDataList.RemoveAt(i);
+                fungusSaveDataList[i] = null;
                 break;
             }
         }
@@ -239,5 +242,21 @@ public class AsftuSaveManager
     private string AddFileExtension(string path)
     {
         return path + fileExtension;
+    }
+
+    /// <summary>
+    /// The main data file holds only these types; any other type named in it fails the load.
+    /// </summary>
+    private class MainDataBinder : SerializationBinder
+    {
+        private static readonly Type[] mainDataTypes = { typeof(AsftuSaveData), typeof(List<StringVar>), typeof(StringVar), typeof(List<string>) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(mainDataTypes, type) < 0)
+                throw new SerializationException("Unexpected type in main data: " + typeName);
+            return type;
+        }
     }
 }

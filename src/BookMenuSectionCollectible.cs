@@ -121,12 +121,13 @@ public class BookMenuSectionCollectible : BookMenuSection
 	}
 
 	/// <summary>
-	/// A horizontal move stops at the row edges instead of wrapping.
+	/// A horizontal move stops at the row edges instead of wrapping, and at the last item of a
+	/// partial final row.
 	/// </summary>
 	private void MoveX(int val)
 	{
 		int num = this.currentX + val;
-		if (num >= 5 || num < 0)
+		if (num >= 5 || num < 0 || this.GetItemObjectIndex(num, this.currentY) >= this.itemObjects.Count)
 		{
 			num = this.currentX;
 		}

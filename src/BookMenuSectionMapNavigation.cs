@@ -19,6 +19,6 @@ public class BookMenuSectionMapNavigation : MonoBehaviour, ISelectHandler, IEven
 
 	public void OnSelect(BaseEventData eventData)
 	{
-		this.menuSectionMap.SelectArea(this, true);
+		this.menuSectionMap.SelectArea(this, this.menuSectionMap.currentlySelectedArea != base.gameObject);
 	}
 }

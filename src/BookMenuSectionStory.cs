@@ -50,11 +50,15 @@ public class BookMenuSectionStory : BookMenuSection
             
 
         }
+        bulletList[0].GetComponent<Button>().onClick.AddListener(delegate ()
+        {
+            SelectPage(0);
+        });
 
         // Starting from -1 makes MovePageForward scan from page 0 and land on the first collected
         // page; if none is collected, currentPage stays -1.
         currentPage = -1;
-        MovePageForward();
+        MovePageForward(false);
 
         base.InitOverride();
     }
@@ -85,10 +89,11 @@ public class BookMenuSectionStory : BookMenuSection
         // page.
         if (currentPage < 0)
         {
-            MovePageForward();
+            MovePageForward(false);
         }
 
-        SelectPage(currentPage, false);
+        // With no page collected yet, the first page shows locked.
+        SelectPage(Mathf.Max(currentPage, 0), false);
 
     }
 
@@ -135,13 +140,13 @@ public class BookMenuSectionStory : BookMenuSection
     /// Steps to the next collected page after the current one; if none exists the page is left
     /// unchanged.
     /// </summary>
-    void MovePageForward()
+    void MovePageForward(bool playSFX = true)
     {
         for (int i = currentPage+1; i < bulletList.Length; i++)
         {
             if (AsftuMainManager.CurrentSessionData.collectedNirmalaStoryList[i] == true)
             {
-                SelectPage(i);
+                SelectPage(i, playSFX);
                 return;
             }
         }

@@ -140,6 +140,11 @@ public class BookMenuUI : MonoBehaviour
         {
             menuSelectionList = new List<BookMenuSelectionButton>() { questSelectionButton, collectibleSelectionButton, storySelectionButton };
         }
+        // The stored index can be past the end of the shortened list before a section opens.
+        if (indexSelected >= menuSelectionList.Count)
+        {
+            indexSelected = 0;
+        }
 
         EnableControl = true;
         StartCoroutine(OpenCoroutine());
@@ -151,11 +156,12 @@ public class BookMenuUI : MonoBehaviour
 
     /// <summary>
     /// Open only starts the coroutine, so the section is opened before the coroutine's first wait
-    /// has passed.
+    /// has passed; no section opens when opening was refused.
     /// </summary>
     public void Open(int indexSection)
     {
         Open(false);
+        if (!isOpen) return;
 
         OpenSection(indexSection);
     }
@@ -200,6 +206,7 @@ public class BookMenuUI : MonoBehaviour
     public void OpenSectionBucketList()
     {
         Open(false);
+        if (!isOpen) return;
 
         OpenSection(questSelectionButton.targetSection);
     }

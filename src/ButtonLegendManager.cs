@@ -105,12 +105,12 @@ public class ButtonLegendManager
                     }
                     else
                     {
-                        return @"<sprite name=" + string.Concat(@"""Keyboard_", keyboardKeyCode.ToString(), @">");
+                        return @"<sprite name=" + string.Concat(@"""Keyboard_", keyboardKeyCode.ToString(), @""">");
                     }
                 }
                 else
                 {
-                    return @"<sprite name=""" + GetControllerButtonName(b, InputManager.Instance.GetLastInputPlatform()) + @">";
+                    return @"<sprite name=""" + GetControllerButtonName(b, InputManager.Instance.GetLastInputPlatform()) + @""">";
                 }
             }
         }

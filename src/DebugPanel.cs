@@ -41,7 +41,7 @@ public class DebugPanel : MonoBehaviour
 
     private bool active = false;
 
-    string copyed;
+    string copyed = "";
 
     public static DebugPanel Instance
     {
@@ -236,14 +236,15 @@ public class DebugPanel : MonoBehaviour
                     else if(variableValue is IntegerVariable)
                     {
                         var intValue = variableValue as IntegerVariable;
-                        // Input that is not a number throws here, so typing a partial value like
-                        // "-" breaks that frame's GUI.
-                        intValue.Value = Int32.Parse(newValue);
+                        // A partial value like "-" is not a number yet and leaves the variable as it is.
+                        if (Int32.TryParse(newValue, out int parsedInt))
+                            intValue.Value = parsedInt;
                     }
                     else if(variableValue is FloatVariable)
                     {
                         var fltValue = variableValue as FloatVariable;
-                        fltValue.Value = float.Parse(newValue);
+                        if (float.TryParse(newValue, out float parsedFloat))
+                            fltValue.Value = parsedFloat;
                     }
                 }
 

@@ -82,8 +82,8 @@ public class ListView : MonoBehaviour
         this.selectedEntryIndex = index;
         if (updateScrollBar)
         {
-            // With a single entry this divides by zero and gives NaN.
-            this.scrollbar.value = (float)index / (this.entries.Count - 1);
+            // A single entry keeps the scrollbar at 0 rather than dividing by zero.
+            this.scrollbar.value = (float)index / Mathf.Max(1, this.entries.Count - 1);
         }
 
         LayoutRebuilder.ForceRebuildLayoutImmediate(entryContainer);

@@ -88,13 +88,14 @@ public class PasswordDialogBox : MonoBehaviour
         targetVariable = variable;
         if (targetVariable != null)
         {
-            // Pre-fills the digits from the variable's current value. The value must not have more
-            // digits than the password, and a negative sign fails to parse.
+            // Pre-fills the digits from the variable's current value, right-aligned so that leading
+            // zeros stay zero. The value must not have more digits than the password, and a
+            // negative sign fails to parse.
             var str = targetVariable.Value.ToString();
 
             for (int i = 0; i < str.Length; i++)
             {
-                digits[i] = int.Parse(str[i].ToString());
+                digits[digits.Count - str.Length + i] = int.Parse(str[i].ToString());
             }
         }
 

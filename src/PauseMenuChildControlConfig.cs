@@ -111,6 +111,7 @@ public class PauseMenuChildControlConfig : PauseMenuChild
                         break;
                     }
                 }
+                isWaitingForKeyInput = true;
             }
         }
         else
@@ -292,6 +293,9 @@ public class PauseMenuChildControlConfig : PauseMenuChild
             {
                 action.StopListeningForBinding();
             }
+            PauseMenuButtonControlConfigUI config = listView.SelectedEntry.GetGameObject().GetComponent<PauseMenuButtonControlConfigUI>();
+            config.pressAButtonText.gameObject.SetActive(false);
+            config.buttonIconAndLabelContainer.gameObject.SetActive(true);
             StopWaitingForKeyInput();
         }
     }

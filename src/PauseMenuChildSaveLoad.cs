@@ -137,8 +137,8 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
             saveSlot.dateText.text = slotTime.ToShortDateString();
             saveSlot.hourText.text = slotTime.ToLongTimeString();
             TimeSpan t = TimeSpan.FromSeconds(fungusSaveData.saveHistory.playTime);
-            // The hh format wraps past 24 hours, so 25 hours of play shows as 01:00.
-            saveSlot.playTimeText.text = t.ToString(@"hh\:mm");
+            // Whole hours, so 25 hours of play shows as 25:00.
+            saveSlot.playTimeText.text = ((int)t.TotalHours).ToString("00") + t.ToString(@"\:mm");
         }
         else
         {

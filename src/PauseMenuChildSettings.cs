@@ -248,8 +248,8 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
     private IEnumerator DoChangeDisplay(bool fullscreen) {
         AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Menu_Select", 0);
 
-        // Takes the size from the current resolution so that switching mode keeps the same size.
-        Resolution r = Screen.currentResolution;
+        // Takes the size from the chosen resolution so that switching mode keeps the same size.
+        Resolution r = ResolutionManager.Resolutions[ResolutionManager.indexResolution];
         int width = r.width;
         int height = r.height;
         Screen.fullScreen = fullscreen;

@@ -113,7 +113,7 @@ public class PopupUIController : MonoBehaviour {
     public void Update() {
         if(InputManager.Instance.CheckIfInputLeftWasPressed()) {
             SetSelectedButton(button1);
-        } else if(InputManager.Instance.CheckIfInputRightWasPressed()) {
+        } else if(InputManager.Instance.CheckIfInputRightWasPressed() && button2.gameObject.activeInHierarchy) {
             SetSelectedButton(button2);
         } else if(InputManager.Instance.CheckIfInputConfirmWasPressed()) {
             if(selectedButton == button1) {

@@ -192,9 +192,12 @@ public class BookMenuTests : BookTest
     public void InChapterSixTheBookLeavesOutTheMapAndInventoryTabsAndATrailerBuildItsTabKeyPrompts()
     {
         InLevel();
+        OpenAt(3);
+        Press(KeyCode.Tab);
+        Until(() => !Book.IsOpen, 5f);
         GlobalVariableLibrary.Instance.general_chapter.RuntimeValue = 6;
         GlobalVariableLibrary.Instance.general_isTrailerBuild.RuntimeValue = true;
-        OpenBook();
+        OpenAt(0);
         Assert.False(Field<GameObject>(Book, "buttonLegendSelectionContainer").activeSelf);
         Assert.False(Book.mapSelectionButton.gameObject.activeSelf);
         Assert.False(Book.inventorySelectionButton.gameObject.activeSelf);

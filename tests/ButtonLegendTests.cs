@@ -40,10 +40,10 @@ public class ButtonLegendTests : GameTest
 
         InControl.InputManager.AttachGamepad();
         Pad(InputControlType.LeftBumper);
-        Assert.Equal("Press <sprite name=\"Xbox_Action1> to talk, <sprite name=\"Xbox_Action2> to run.", Text());
+        Assert.Equal("Press <sprite name=\"Xbox_Action1\"> to talk, <sprite name=\"Xbox_Action2\"> to run.", Text());
 
         Press(KeyCode.UpArrow);
         AsftuMainManager.overridePlatform = AsftuMainManager.Platform.NintendoSwitch;
-        Assert.Equal("Press <sprite name=\"Switch_Action1> to talk, <sprite name=\"Switch_Action2> to run.", Text());
+        Assert.Equal("Press <sprite name=\"Switch_Action1\"> to talk, <sprite name=\"Switch_Action2\"> to run.", Text());
     }
 }

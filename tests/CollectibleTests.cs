@@ -31,6 +31,8 @@ public class CollectibleTests : BookTest
         Assert.Equal("Collectible/OldPhoto", page.nameText.text);
         Assert.Equal("CollectibleDesc/OldPhoto", page.descText.text);
         Assert.Same(photo.bigImage, page.image.sprite);
+        Press(KeyCode.RightArrow);
+        Assert.Equal(1, page.currentX);
         Press(KeyCode.DownArrow);
         Assert.Equal(1, page.currentX + page.currentY * 5);
     }

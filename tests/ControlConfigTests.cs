@@ -79,7 +79,12 @@ public class ControlConfigTests : GameTest
     public void AfterAPadWasUsedConfirmStartsNoListeningAndTheDefaultRowIsHidden()
     {
         var row = OpenControlConfigInGame();
+        Press(KeyCode.Z);
         InControl.InputManager.AttachGamepad();
+        Pad(InputControlType.DPadDown);
+        Press(KeyCode.V);
+        Assert.False(row.pressAButtonText.gameObject.activeSelf);
+        Assert.Equal(new[] { Key.Z, Key.Space, Key.Return }, Keys(Binding.Interact));
         Pad(InputControlType.Action1);
         Assert.False(row.pressAButtonText.gameObject.activeSelf);
 

@@ -33,5 +33,12 @@ public class FairyTaleTests : BookTest
         page.SelectPage(3);
         Assert.Null(page.imageContent.sprite);
         Assert.Equal("", page.descText.text);
+
+        Press(KeyCode.Tab);
+        Until(() => !Book.IsOpen, 5f);
+        Book.Reset();
+        System.Array.Clear(Session.collectedNirmalaStoryList);
+        OpenAt(4);
+        Assert.Equal("1 / 12", page.pageText.text);
     }
 }

@@ -115,6 +115,10 @@ public class SaveTests : GameTest
         Assert.Equal(1, Chapter);
         Assert.Equal(new[] { 2, 3 }, MapNodeCanvas.GetBlockedGateIdList());
         Assert.True(GlobalFlowchart.GetFlowchart().CheckIfEncounteredCommandOnce("Library.Common.TV_Interact.480"));
+
+        AsftuSaveManager.Instance.DeleteFungusSaveData("save_data1");
+        Assert.Null(AsftuSaveManager.Instance.GetFungusSaveDataFromSlot(1));
+        Assert.False(AsftuSaveManager.Instance.SaveDataExist(AsftuSaveManager.MAX_SAVE_SLOT - 1));
     }
 
     [Fact]

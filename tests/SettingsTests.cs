@@ -41,6 +41,7 @@ public class SettingsTests : GameTest
         Press(KeyCode.DownArrow);
         Press(KeyCode.LeftArrow);
         Assert.False(Screen.fullScreen);
+        Assert.Equal((1600, 900), (Screen.width, Screen.height));
         Assert.Equal("Windowed", Settings.displayValueOption.text);
 
         Press(KeyCode.DownArrow);

@@ -182,12 +182,13 @@ namespace UnityEngine
         public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
-    /// <summary>A stand-in display: a fixed list of resolutions; SetResolution and fullScreen are recorded.</summary>
+    /// <summary>A stand-in display: a fixed list of resolutions; SetResolution and fullScreen are recorded.
+    /// As in Unity, currentResolution is the display's own mode (2560x1440), which the window's size leaves as it is.</summary>
     public static class Screen
     {
         public static Resolution[] resolutions => new[] { (800, 600, 60), (1280, 720, 60), (1280, 1024, 60), (1600, 900, 60), (1920, 1080, 60), (1920, 1080, 144), (1920, 1200, 60), (2560, 1440, 60) }
             .Select(r => new Resolution { width = r.Item1, height = r.Item2, refreshRate = r.Item3 }).ToArray();
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution currentResolution => new Resolution { width = 2560, height = 1440, refreshRate = 60 };
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
