@@ -100,7 +100,7 @@ public class BattleHighscore : PauseMenuChild
         for (int j = 0; j < nameTexts.Length; j++)
         {
             //Comparing player score with high score
-            if (int.Parse(scoreTexts[j].text) <= playerScore)
+            if (GlobalFlowchart.GetFlowchart().GetIntegerVariable(scoreGlobalVar[j].Key) <= playerScore)
             {
                 playerRank = j;
                 break;
@@ -113,13 +113,13 @@ public class BattleHighscore : PauseMenuChild
         {
             if (x < playerRank)
             {
-                tempNewRankName[x] = nameTexts[x].text;
-                tempNewRankScore[x] = int.Parse(scoreTexts[x].text);
+                tempNewRankName[x] = GlobalFlowchart.GetFlowchart().GetVariable(nameGlobalVar[x].Key).GetValue() as string;
+                tempNewRankScore[x] = GlobalFlowchart.GetFlowchart().GetIntegerVariable(scoreGlobalVar[x].Key);
             }
             else
             {
-                tempNewRankName[x + 1] = nameTexts[x].text;
-                tempNewRankScore[x + 1] = int.Parse(scoreTexts[x].text);
+                tempNewRankName[x + 1] = GlobalFlowchart.GetFlowchart().GetVariable(nameGlobalVar[x].Key).GetValue() as string;
+                tempNewRankScore[x + 1] = GlobalFlowchart.GetFlowchart().GetIntegerVariable(scoreGlobalVar[x].Key);
             }  
         }
 

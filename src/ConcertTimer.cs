@@ -37,7 +37,9 @@ public class ConcertTimer : MonoBehaviour
     public void StartTimer(float dur)
     {
         isPerforming = true;
-        // timer is never reset, so a second StartTimer continues from the time already counted.
+        // Both counts start over, so a second concert runs its full duration.
+        timer = 0;
+        holdTimer = 0;
         StartCoroutine(Timer(dur));
     }
     IEnumerator Timer(float dur)

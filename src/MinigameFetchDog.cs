@@ -223,7 +223,7 @@ public class MinigameFetchDog : MinigameThrow
         else dogAnimator.Play("idleHappy");
 
         // Resets facing to the side the fetch goes toward.
-        dogAnimator.GetComponent<SpriteRenderer>().flipX = fetchRight;
+        dogAnimator.GetComponent<SpriteRenderer>().flipX = !fetchRight;
 
         while (!atmaStillCheckDown)
         {

@@ -62,8 +62,8 @@ public class MiniGameJankenpon : MonoBehaviour
         winCounterText.text = "Win : "+ numWin.ToString();
 
         // Overwritten by the switch for rounds 0 to 9; from round 10 on this random value stands,
-        // and Random.Range with ints excludes the upper bound, so it is only ever 0 or 1.
-        enemySelectedHand = Random.Range(0, 2);
+        // and Random.Range with ints excludes the upper bound, so it is 0, 1 or 2.
+        enemySelectedHand = Random.Range(0, 3);
 
         // Resets the slot counter so ShowEnemyHandIcon fills enemyHandIconArr from the first slot
         // again.

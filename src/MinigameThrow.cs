@@ -68,7 +68,9 @@ public class MinigameThrow : Minigame
         SetPowerUIVisibility(false);
         exclamationIcon.gameObject.SetActive(false);
 
-        // Shake loops forever on the icon; the icon is hidden here and by StartThrowCoroutine.
+        // Shake loops forever on the icon; the icon is hidden here and by StartThrowCoroutine, and
+        // DOKill first avoids stacking shakes across rounds.
+        exclamationIcon.transform.DOKill();
         exclamationIcon.transform.DOShakePosition(0.2f, 0.05f, 30, 90f, false, true).SetEase(Ease.Linear).SetLoops(-1);
         state = State.Preparing;
 

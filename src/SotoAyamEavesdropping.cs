@@ -114,7 +114,7 @@ public class SotoAyamEavesdropping : EventMainCharControl
                 toggleTalking();
                 
             }
-            else if (isPeeping)
+            else if (isPeeping || Input.GetButtonUp(Control.space))
             {
                 if (Input.GetButtonUp(Control.space))
                     timer = 3;

@@ -116,7 +116,7 @@ public class libraryEavesdrop : EventMainCharControl
                 toggleTalking();
                 
             }
-            else if (ispeeping)
+            else if (ispeeping || Input.GetButtonUp(Control.space))
             {
                 if (Input.GetButtonUp(Control.space))
                     timerRead = 3;

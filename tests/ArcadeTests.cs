@@ -94,5 +94,11 @@ public class ArcadeTests : GameTest
         Press(KeyCode.Z);
         Assert.False(highScoreUI.activeSelf);
         Assert.True(Field<GameObject>(table, "MainMenu").activeSelf);
+
+        table.AddScore(); // ranked twice more without showing the table: each keeps the last one's rows
+        table.ScoreCompare(false);
+        table.AddScore();
+        table.ScoreCompare(false);
+        Assert.Equal(new[] { "ATM", "RAY", "ATM", "MRN", "ATM" }, Enumerable.Range(1, 5).Select(i => global.GetVariable("MinigameArcade_HighscoreName" + i).GetValue()));
     }
 }

@@ -103,9 +103,9 @@ public class EavesdropTests : GameTest
 
         soto.toggleTalking(); // the flowchart: the talk has ended
         Seconds(2f);
-        Hold(KeyCode.Space, 30); // the wait stands still while Space is held
+        Hold(KeyCode.Space, 30); // the wait starts over once Space is let go
         Assert.True(soto.anim.GetCurrentAnimatorStateInfo(0).IsName("stirAuto"));
-        Seconds(0.9f);
+        Seconds(2.9f);
         Assert.False(soto.isTalking);
         Seconds(0.2f);
         Assert.True(soto.isTalking);
@@ -124,7 +124,7 @@ public class EavesdropTests : GameTest
         Hold(KeyCode.Space, 5);
         Assert.True(library.anim.GetCurrentAnimatorStateInfo(0).IsName("listenGasp"));
         Assert.Equal(0, Runs(second));
-        Seconds(1.2f);
+        Seconds(3.1f);
         Hold(KeyCode.Space, 5);
         Assert.Equal(1, Runs(second));
     }

@@ -75,6 +75,8 @@ public class FallingDebrisTests : GameTest
         Assert.True(game.enabled);
         Assert.Contains(pattern.Block, game.patternBlocks);
         Assert.Equal(2, Falling());
+        // Each shadow starts small at the landing spot and grows as its debris falls.
+        Assert.Equal(new[] { 0.5f, 0.5f }, Object.FindObjectsOfType<SpriteRenderer>().Where(s => s.name == "DebrisShadow").Select(s => System.MathF.Round(s.transform.localScale.x, 2)));
 
         Seconds(1);
         Assert.Equal(1, Runs(atmaHit));
