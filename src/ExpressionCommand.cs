@@ -29,11 +29,14 @@ public class ExpressionCommand : Command, SpreadsheetFungusCommandConverter
     public override void OnEnter()
     {
         // A main character is looked up by its enum name, so the scene object must have exactly
-        // that name.
+        // that name. With none found, the balloon is placed at the camera.
         if (!camPosition && spaceCharacter != SpaceSay.CharSay.Npc && charPos == null)
         {
             GameObject go = GameObject.Find(spaceCharacter.ToString());
-            charPos = go.transform;
+            if (go != null)
+            {
+                charPos = go.transform;
+            }
         }
 
         // When waiting, Continue is passed as the completion callback. Otherwise the flowchart

@@ -14,8 +14,11 @@ public class PickRandomEnemyCommand : Command
     {
         List<int> possibleEnemy = new List<int>();
 
-        // If every enemy is active this calls Continue, yet the method still runs on.
-        CheckIfAllInactive();
+        // If every enemy is inactive there is none to pick: the block goes on.
+        if (CheckIfAllInactive())
+        {
+            return;
+        }
 
         foreach (var item in enemies)
         {
@@ -36,12 +39,12 @@ public class PickRandomEnemyCommand : Command
         Continue();
     }
 
-    private void CheckIfAllInactive()
+    private bool CheckIfAllInactive()
     {
         int inactiveCounter = 0;
         foreach (var item in enemies)
         {
-            if (item.gameObject.activeSelf)
+            if (!item.gameObject.activeSelf)
             {
                 inactiveCounter += 1;
             }
@@ -50,6 +53,8 @@ public class PickRandomEnemyCommand : Command
         if(inactiveCounter >= enemies.Count)
         {
             Continue();
+            return true;
         }
+        return false;
     }
 }

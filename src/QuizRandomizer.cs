@@ -13,10 +13,11 @@ public class QuizRandomizer : Command
 
     public override void OnEnter()
     {
-        // One distinct question is drawn for each result variable name.
+        // One distinct question is drawn for each result variable name, as far as the range holds
+        // distinct values (an empty range still gives minInclusive).
         selectedQuestions = new int[resultVariablesName.Length];
 
-        int n = selectedQuestions.Length;
+        int n = Mathf.Min(selectedQuestions.Length, Mathf.Max(maxExclusive - minInclusive, 1));
         int idx = 0;
 
         //Randomize n number of questions within list

@@ -65,7 +65,11 @@ public class SpaceDialogMenu : Command, ILocalizable
 					{
 						// The found transform is stored in objectPos and is reused on later runs
 						// instead of searching again.
-						objectPos = GameObject.Find(spaceCharacter.ToString()).transform;
+						GameObject go = GameObject.Find(spaceCharacter.ToString());
+						if (go != null)
+						{
+							objectPos = go.transform;
+						}
 					}
 
 					// With no object found, the position falls back to the world origin plus the

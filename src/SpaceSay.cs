@@ -53,11 +53,15 @@ public class SpaceSay : BaseSpaceSay, SpreadsheetFungusCommandConverter
     {
         // The main character is only looked up, and its animation names only rebuilt, when no
         // camera position and no explicit charPos are set. Otherwise the stored animationName is
-        // used.
+        // used. A character not in the scene leaves charPos and anim unset.
         if (spaceCharacter != CharSay.Npc && !camPosition && charPos == null)
         {
-            charPos = GameObject.Find(spaceCharacter.ToString()).transform;
-            anim = charPos.GetComponent<Animator>();
+            GameObject go = GameObject.Find(spaceCharacter.ToString());
+            if (go != null)
+            {
+                charPos = go.transform;
+                anim = charPos.GetComponent<Animator>();
+            }
             AnimateCharacter();
         }
 

@@ -44,11 +44,11 @@ public class TweenScreen : Command
             return;
         }
 
-        // fromColor is always applied to the dialogue fader, even when the overlay layer is
-        // tweened.
+        // fromColor is applied to the layer that is tweened.
         if (setFromColor)
         {
-            AsftuMainCamera.Instance.dialogueFader.color = fromColor;
+            if (layerMode == MODE.belowDialog) AsftuMainCamera.Instance.dialogueFader.color = fromColor;
+            else AsftuMainCamera.Instance.screenOverlay.color = fromColor;
         }
         Tweener tween;
 

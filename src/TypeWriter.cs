@@ -57,9 +57,8 @@ public abstract class TypeWriter : MonoBehaviour
 			int num = Mathf.FloorToInt(this.timer / this.delayPerChar);
 			this.timer -= (float)num * this.delayPerChar;
 			this.index += num;
-			// The preceding line already adds num and this line adds it again, so the count
-			// advances by 2·num, capped at the string length.
-			this.index = Mathf.Min(this.index + num, this.targetString.Length);
+			// The count advances by num, capped at the string length.
+			this.index = Mathf.Min(this.index, this.targetString.Length);
 			this.SetText(this.targetString.Substring(0, this.index) + "<alpha=#00>" + this.targetString.Substring(this.index, this.targetString.Length - this.index));
 			if (this.index >= this.targetString.Length)
 			{

@@ -187,5 +187,9 @@ public class BattleTests : SequenceTest
         pick.Run();
         Assert.Equal(2, chosen.Value);
         Assert.Same(enemies[1].GetComponent<Animator>(), Field<Animator>(battle, "enemy"));
+
+        enemies[1].gameObject.SetActive(false);
+        pick.Run(); // no enemy is left to pick: the block goes on
+        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -160,5 +160,8 @@ public class CatchAndPuzzleGameTests : GameTest
             Assert.Equal(new[] { 0f, 1f, 2f }, cups.Select(c => c.transform.position.x).OrderBy(x => x));
             Assert.Equal(new[] { 10f, 11f, 12f }, cups.Select(c => c.transform.position.y));
         }
+        quiz.Block.CommandList[0].Set("maxExclusive", 4); // two questions for three names: the first two get them
+        quiz.Run();
+        Assert.Equal(new[] { 2, 3 }, new[] { "q0", "q1" }.Select(quiz.Flowchart.GetIntegerVariable).OrderBy(i => i));
     }
 }

@@ -176,6 +176,7 @@ public class DialogueTests : GameTest
         Add<SpaceDialogMenu>(ask, "{\"text\":\"Secret\",\"hideThisOption\":{\"booleanVal\":true}}").Set("targetBlock", hidden);
         Add<SpaceDialogMenu>(ask, "{\"text\":\"Go {$way}\"}").Set("targetBlock", right);
         Add<SpaceDialogMenuSelectOption>(ask, "{\"index\":{\"integerVal\":1}}");
+        Add<SpaceDialogMenu>(Block("Stranger"), "{\"spaceCharacter\":3,\"text\":\"Who?\",\"position\":{\"x\":1,\"y\":1}}").Set("targetBlock", left);
         var way = flow.AddComponent<StringVariable>();
         way.Key = "way";
         way.Value = "right";
@@ -201,6 +202,8 @@ public class DialogueTests : GameTest
         Press(KeyCode.LeftArrow);
         Assert.Equal(1, menu.IndexSelected);
         var typeWriter = Field<TypeWriterTextMeshProUGUI>(menu, "typeWriter");
+        Frames(3);
+        Assert.Equal("G<alpha=#00>o right", typeWriter.targetText.text); // a character each 0.06 s
         Press(KeyCode.Z); // the first confirm completes the typed option
         Assert.True(menu.IsShown);
         Assert.Equal("Go right", typeWriter.targetText.text);
@@ -208,6 +211,10 @@ public class DialogueTests : GameTest
         Assert.False(menu.IsShown);
         Assert.Equal(1, right.GetExecutionCount());
         Assert.Equal(0, left.GetExecutionCount() + hidden.GetExecutionCount());
+
+        flowchart.ExecuteBlock("Stranger"); // Erik is not in the scene: the offset from the origin
+        Frames(1);
+        Assert.Equal(new Vector3(1, 1, 0), menu.transform.position);
     }
 
     [Fact]
@@ -265,6 +272,7 @@ public class DialogueTests : GameTest
         var emote = Block("Emote");
         Add<ExpressionCommand>(emote, "{\"expressionBalloon\":12,\"customPosition\":{\"x\":0,\"y\":0.5}}");
         Add<ExpressionCommand>(emote, "{\"spaceCharacter\":6,\"expressionBalloon\":11,\"bigExpression\":true}").Set("charPos", guard.transform);
+        Add<ExpressionCommand>(emote, "{\"spaceCharacter\":3,\"expressionBalloon\":2}");
         Ready().ExecuteBlock("Emote");
         Frames(1);
 
@@ -283,6 +291,8 @@ public class DialogueTests : GameTest
         Assert.Equal(1f, balloon.sr.color.a);
         Seconds(0.3f);
         Assert.Equal(2f, balloon.transform.localScale.x);
+        Seconds(1.2f); // Erik is not in the scene: the third balloon sits by the camera
+        Assert.Equal((Vector2)AsftuMainCamera.Instance.transform.position, (Vector2)balloon.transform.position);
     }
 
     [Fact]

@@ -165,8 +165,9 @@ public class FlowConditionTests : GameTest
             Single(story, go.AddComponent<FollowerIf>().Set("followerType", FollowerManager.FollowerType.Lulu), 1);
             Single(story, go.AddComponent<FollowerIf>().Set("followerType", FollowerManager.FollowerType.None), 2);
             Single(story, go.AddComponent<FollowerIf>().Set("followerType", FollowerManager.FollowerType.Marin).Set("checkSessionData", true), 4);
+            Single(story, go.AddComponent<FollowerIf>().Set("followerType", FollowerManager.FollowerType.None).Set("checkSessionData", true), 8);
         });
-        Assert.Equal(2, Marks(story));
+        Assert.Equal(2 + 8, Marks(story));
 
         FollowerManager.Instance.ShowFollower(FollowerManager.FollowerType.Lulu, null, Vector3.zero);
         Assert.Equal(1, Marks(story));

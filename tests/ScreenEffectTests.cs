@@ -17,7 +17,7 @@ public class ScreenEffectTests : GameTest
     [Fact]
     public void ACutsceneBlockBringsInTheBarsDimsTheScreenAndPutsItAllBack()
     {
-        Room(f => Block(f, "Cutscene",
+        Room(f => { Block(f, "Flash", Command<TweenScreen>(f, "{\"time\":1,\"setFromColor\":true,\"fromColor\":{\"r\":1,\"g\":1,\"b\":1,\"a\":1},\"layerMode\":1}")); Block(f, "Cutscene",
             Command<ShowCinematicBar>(f, "{\"waitUntilFinished\":true}"),
             Command<TweenScreen>(f, "{\"time\":0.5,\"toColor\":{\"r\":0,\"g\":0,\"b\":0,\"a\":0.5},\"waitForCompletion\":true}"),
             Command<SetBorderVisibility>(f, "{\"visible\":false}"),
@@ -25,7 +25,7 @@ public class ScreenEffectTests : GameTest
             Command<HideCinematicBar>(f, "{\"waitUntilFinished\":true}"),
             Command<SetBorderVisibility>(f),
             Command<HideAllBorder>(f, "{\"waitUntilFinished\":true}"),
-            Command<TweenScreen>(f, "{\"time\":0,\"toColor\":{\"r\":0,\"g\":0,\"b\":0,\"a\":0}}")));
+            Command<TweenScreen>(f, "{\"time\":0,\"toColor\":{\"r\":0,\"g\":0,\"b\":0,\"a\":0}}")); });
         var load = SceneLoad.Instance;
         Seconds(0.3f);
         Assert.Equal(new Vector2(600, 25), load.borderTop.rectTransform.sizeDelta); // the game's reset hid them
@@ -51,6 +51,11 @@ public class ScreenEffectTests : GameTest
         Seconds(0.3f);
         Assert.Equal(0f, load.border.color.a);
         Assert.Equal(0f, load.borderTop.color.a);
+        Assert.Equal(0f, Cam.dialogueFader.color.a);
+
+        flowchart.ExecuteBlock("Flash"); // the overlay flashes from white; the fader stays clear
+        Frames(1);
+        Assert.InRange(Cam.screenOverlay.color.g, 0.9f, 1f);
         Assert.Equal(0f, Cam.dialogueFader.color.a);
     }
 

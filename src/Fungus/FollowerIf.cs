@@ -19,10 +19,10 @@ namespace Fungus
         protected override bool EvaluateCondition()
         {
             // Session data can differ from the live follower, for example before the follower is
-            // spawned.
+            // spawned. No recorded follower counts as None.
             if (checkSessionData) 
             {
-                return AsftuMainManager.CurrentSessionData.currentFollower == followerType;
+                return (AsftuMainManager.CurrentSessionData.currentFollower ?? FollowerManager.FollowerType.None) == followerType;
             }
 
             // With no current follower, only a condition set to None passes.
