@@ -80,6 +80,9 @@ public class ExpressionBalloonBox : MonoBehaviour
     /// </summary>
     public void Express(Expression expression, Transform objectTransform, Vector2 customPosition, TweenCallback finishedAction, bool bigger = false)
     {
+        // An earlier balloon's tweens are completed, so its callback still runs and none moves this one.
+        transform.DOKill(true);
+        sr.DOKill(true);
         anim.Play(expression.ToString(), 0, 0f);
 
         // Expressions without a sound (empty, think) leave this empty and play nothing.

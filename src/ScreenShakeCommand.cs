@@ -24,7 +24,7 @@ public class ScreenShakeCommand : Command
     {
         Cam = Camera.main.gameObject;
         // The start position is captured once and restored after the fade-out.
-        originalPos = Cam.transform.position;
+        originalPos = Cam.transform.localPosition;
         // The shake runs as a coroutine, and the flowchart continues immediately.
         StartCoroutine(Shake());
 

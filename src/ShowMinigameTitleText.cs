@@ -48,6 +48,7 @@ public class ShowMinigameTitleText : Command
         AsftuMainCamera.Instance.dialogueFader.DOColor(new Color(0, 0, 0, 0f), 0.3f).SetEase(Ease.OutQuad);
         textObject.GetComponent<TextMeshPro>().DOFade(0, .3f);
         yield return textObject.transform.DOScale(new Vector3(2, 2, 2), 0.3f).SetEase(Ease.OutBack).WaitForCompletion();
+        Destroy(textObject.gameObject);
 
         // A short pause after the exit tween before the block continues.
         yield return new WaitForSeconds(0.15f);

@@ -201,7 +201,7 @@ public class SpaceSay : BaseSpaceSay, SpreadsheetFungusCommandConverter
         {
             if (overrideName != null)
             {
-                return overrideName.ToString();
+                return overrideName.name;
             }
             if (charPos != null)
             {

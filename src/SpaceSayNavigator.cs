@@ -68,7 +68,7 @@ public class SpaceSayNavigator : BaseSpaceSay, SpreadsheetFungusCommandConverter
     {
         if (overrideName != null)
         {
-            return overrideName.ToString();
+            return overrideName.name;
         }
         return navigatorType.ToString();
     }

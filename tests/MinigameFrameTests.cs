@@ -66,14 +66,15 @@ public class MinigameFrameTests : GameTest
         title.Run();
         Seconds(1);
         var card = Object.FindObjectOfType<LocalizedTextMeshPro>();
-        Assert.Equal("Exit", card.GetComponent<TMPro.TextMeshPro>().text);
+        var text = card.GetComponent<TMPro.TextMeshPro>();
+        Assert.Equal("Exit", text.text);
         Assert.Equal(Vector3.one, card.transform.localScale);
         Assert.Equal(0.3f, AsftuMainCamera.Instance.dialogueFader.color.a, 3);
         Assert.True(game.enabled);
 
         Seconds(3);
         Assert.Equal(0f, AsftuMainCamera.Instance.dialogueFader.color.a, 3);
-        Assert.Equal(0f, card.GetComponent<TMPro.TextMeshPro>().color.a, 3);
+        Assert.Equal(0f, text.color.a, 3);
         Assert.False(game.enabled);
     }
 }

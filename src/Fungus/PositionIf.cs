@@ -175,7 +175,7 @@ namespace Fungus
                     break;
             }
 
-            return "";
+            return summary;
         }
     }
 }

@@ -173,12 +173,13 @@ namespace Fungus
                     }
                     else
                     {
-                        // Without waiting, the local branch calls OnEndMove straight away while
-                        // the tween is still moving. The world branch instead calls it from
-                        // OnComplete.
+                        // Continue runs now, and OnEndMove fires later when the tween finishes.
                         objTrans.DOLocalMove(targetPos, duration)
-                            .SetEase(ease);
-                        OnEndMove();
+                            .SetEase(ease)
+                            .OnComplete(() =>
+                            {
+                                OnEndMove();
+                            });
                         Continue();
                     }
                 }
