@@ -213,7 +213,7 @@ public class AsftuMainCamera : MonoBehaviour
     {
         float valueInPixels = UnityEngine.Screen.height / (UnityEngine.Camera.main.orthographicSize * 2) * unityUnits;
         valueInPixels = Mathf.Round(valueInPixels);
-        float roundedUnityValue = valueInPixels / (UnityEngine.Screen.height / (UnityEngine.Camera.main.orthographicSize));
+        float roundedUnityValue = valueInPixels / (UnityEngine.Screen.height / (UnityEngine.Camera.main.orthographicSize * 2));
         return roundedUnityValue;
     }
 

@@ -67,8 +67,9 @@ public class FollowerManager : MonoBehaviour
   }
 
   /// <summary>
-  /// The type is looked up first. None returns null and would fail on the next access. The chosen
-  /// follower is recorded in session data so it can be restored later.
+  /// A follower already shown is removed first. The type is looked up next. None returns null and
+  /// would fail on the next access. The chosen follower is recorded in session data so it can be
+  /// restored later.
   /// </summary>
   public void ShowFollower(
     FollowerManager.FollowerType type,
@@ -76,6 +77,7 @@ public class FollowerManager : MonoBehaviour
     Vector3 pos,
     bool addDefaultRelativePos = false)
   {
+    this.RemoveFollower();
     this.currentFollower = this.GetFollower(type);
     if (addDefaultRelativePos)
       pos += this.currentFollower.DefaultRelativePosToPlayer;

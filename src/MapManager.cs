@@ -17,7 +17,7 @@ public class MapManager : MonoBehaviour
 		// An object named "warung" stays active from its checkpoint onward; all other entries
 		// appear only at exactly TRto.
 		if (transform.name == "warung"){
-		    if (checkpoint < TRto)
+		    if (TRto < checkpoint)
 		    	gameObject.SetActive(false);		
 		}else{
 		    if (checkpoint != TRto)

@@ -20,6 +20,8 @@ public class PlayerAutomatedController : MonoBehaviour
     const float TURNINGTIME = 0.35f;
     public enum objPivotPoint { Up, Middle, Down};
     Coroutine lastCoroutine;
+    Tween lastMoveTween;
+    Action lastCompleteAction;
     const float PLAYER_DESTINATION_MARGIN_TO_WALK = .05f;
     public void Init(PlayerController player)
     {
@@ -68,11 +70,12 @@ public class PlayerAutomatedController : MonoBehaviour
     }
     /// <summary>
     /// Starting a new walk stops any walk still running, so two tweens never drive the player at
-    /// once.
+    /// once. The stopped walk's completeAction runs when the new walk ends, before the new one's.
     /// </summary>
     public void MovePlayerTo(float xPos, SetFacing setFacing, Action completeAction)
     {
         StopLastCoroutine();
+        lastCompleteAction = completeAction = lastCompleteAction + completeAction;
         lastCoroutine = StartCoroutine(processMoveTo(xPos, setFacing, completeAction));
     }
     /// <summary>
@@ -84,6 +87,7 @@ public class PlayerAutomatedController : MonoBehaviour
         if(lastCoroutine != null)
         {
             StopCoroutine(lastCoroutine);
+            lastMoveTween?.Kill();
             lastCoroutine = null;
         }
     }
@@ -119,7 +123,7 @@ public class PlayerAutomatedController : MonoBehaviour
         // For example, 3 units takes 3 seconds.
         float desiredTime = Mathf.Abs(xPos - player.transform.position.x);
         playerAnim.Play("walk");
-        player.transform.DOMoveX(xPos, desiredTime).SetEase(Ease.Linear);
+        lastMoveTween = player.transform.DOMoveX(xPos, desiredTime).SetEase(Ease.Linear);
         yield return new WaitForSeconds(desiredTime);
         playerAnim.Play("Idle");
         // After the walk the player turns to face back the way he came.
@@ -174,7 +178,7 @@ public class PlayerAutomatedController : MonoBehaviour
                 yield return new WaitForSeconds(TURNINGTIME);
             }
             playerAnim.Play("walk");
-            player.transform.DOMoveX(xPos, desiredTime).SetEase(Ease.Linear);
+            lastMoveTween = player.transform.DOMoveX(xPos, desiredTime).SetEase(Ease.Linear);
 
             print("desired time " + desiredTime);
             // The wait matches the tween length, so the idle animation starts as the move ends.
@@ -206,6 +210,7 @@ public class PlayerAutomatedController : MonoBehaviour
         endTurning();
         Fungus.Writer.Paused = false;
         //enable normal behavior of all walks
+        lastCompleteAction = null;
         completeAction?.Invoke();
         this.enabled = false;
         lastCoroutine = null;

@@ -73,10 +73,11 @@ public class RebirthManager : MonoBehaviour
 		}
 
 		//menampilkan credit list satu persatu
-		if(textIndex < creditTextList.Count)
+		if(textIndex < creditTextList.Count && lastText == null)
 		{
 			// With the defaults, entry 3 shows once atma's y minus 0.3 is at or below -1 - (-2 ×
-			// 3) = 5. At most one entry appears per frame.
+			// 3) = 5. At most one entry appears per frame, and only after the previous one has
+			// started to fade out.
 			float castedDeltaY = (textIndex == 0) ? 6 : creditTextDeltaY;
 			//wait until atma position when passing "wings"
 			if (atmaFlyAnimator.transform.position.y - 0.3f <= creditTextStartPosY - castedDeltaY * textIndex)

@@ -55,8 +55,10 @@ public class CreditTests : GameTest
         var producer = Assert.Single(Shown());
         Assert.Equal("RebirthSite/producer", producer.text);
         Assert.Equal("Left(Clone)", producer.name);
+        FallTo(-9);
+        Assert.Same(rebirth.creditTextContainer, producer.transform.parent);
 
-        for (float y = -5; y > -45; y -= 1) FallTo(y);
+        for (float y = -10; y > -45; y -= 1) FallTo(y);
         Assert.True(atma.GetCurrentAnimatorStateInfo(0).IsName("ball"));
         Assert.Equal(11, lines.GetComponentsInChildren<TextMeshProUGUI>().Count(t => t.gameObject.activeSelf) + rebirth.creditTextContainer.childCount);
     }

@@ -49,6 +49,10 @@ public class FollowerTests : GameTest
         Assert.Equal("idle", State);
         Seconds(0.5f);
         Assert.Equal(stopped, Follower.transform.position.x);
+
+        var lulu = Follower;
+        Spawn(FollowerManager.FollowerType.Marin);
+        Assert.False(lulu.gameObject.activeSelf);
     }
 
     [Fact]

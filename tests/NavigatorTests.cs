@@ -163,7 +163,10 @@ public class NavigatorTests : GameTest
     public void SetCurrentRoomReplansClearTargetRoomForgetsTheTargetAndRemoveNavigatorForgetsTheNavigator()
     {
         Rooms.BootInto("BaseCamp");
+        Guide(NavigatorManager.NavigatorType.Lulu);
+        var lulu = Navigator;
         Guide(NavigatorManager.NavigatorType.Marin);
+        Assert.False(lulu.gameObject.activeSelf);
         Flow.Do<SetCurrentRoom>("{\"roomRef\":{\"roomCounterId\":1}}");
         Assert.Equal(new[] { "g2" }, Field<List<NodeEditorFramework.GateConnectionKnob>>(NavigatorManager.Instance, "path").Select(g => g.name));
         Assert.Null(Navigator.target);

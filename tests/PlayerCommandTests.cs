@@ -108,7 +108,7 @@ public class PlayerCommandTests : PlayerRoomTest
     }
 
     [Fact]
-    public void ATweenBySpeedTakesDistanceOverSpeedAndAWalkToWhereThePlayerStandsOnlyTurnsIt()
+    public void ATweenBySpeedTakesDistanceOverSpeedAWalkToWhereThePlayerStandsOnlyTurnsItAndANewWalkTakesOverARunningOne()
     {
         Block block = null;
         var player = InRoom(() =>
@@ -134,5 +134,15 @@ public class PlayerCommandTests : PlayerRoomTest
         Assert.Equal(-6f, player.transform.position.x);
         Assert.Equal(Direction.Left, player.CurrentDirection);
         Assert.False(player.automatedController.enabled);
+
+        bool first = false;
+        player.automatedController.MovePlayerTo(-4f, PlayerAutomatedController.SetFacing.Right, () => first = true);
+        Seconds(1f);
+        player.automatedController.MovePlayerTo(-6f, PlayerAutomatedController.SetFacing.Left, () => arrived = first);
+        float x = player.transform.position.x;
+        Seconds(0.3f);
+        Assert.Equal(x, player.transform.position.x);
+        Seconds(2f);
+        Assert.True(first && arrived);
     }
 }

@@ -61,4 +61,14 @@ public class WorldMapTests : GameTest
         Assert.False(Gate(2).Blocked);
         Rooms.Arrive("Library");
     }
+
+    [Fact]
+    public void TheWarungStaysFromItsCheckpointOnward()
+    {
+        MapManager.TRto = 2;
+        MapManager warung = null;
+        Scene("Warung", () => (warung = new UnityEngine.GameObject("warung").AddComponent<MapManager>()).checkpoint = 1);
+        Frames(1);
+        Assert.True(warung.gameObject.activeSelf);
+    }
 }

@@ -219,6 +219,7 @@ namespace com.alvaren.asftu
 		{
 			if (!CheckOnDestination() && targetRoom != null)
 			{
+				RemoveNavigator();
 				currentNavigator = GetNavigator(type);
 				if (addDefaultRelativePos)
 				{
