@@ -161,6 +161,7 @@ public class AudioManager : MonoBehaviour
                 if (!currentBGM.IsNull)
                 {
                     bgmInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+                    bgmInstance.release();
                     currentBGM = new EventReference();
                 }
 
@@ -184,6 +185,7 @@ public class AudioManager : MonoBehaviour
         if (!currentBGM.IsNull)
         {
             bgmInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            bgmInstance.release();
             currentBGM = new EventReference();
         }
 
@@ -219,6 +221,7 @@ public class AudioManager : MonoBehaviour
         if (!currentAmbience.IsNull)
         {
             ambInstance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            ambInstance.release();
             currentAmbience = new EventReference();
         }
 
@@ -255,6 +258,7 @@ public class AudioManager : MonoBehaviour
         sfxInstance.setVolume(volume);
 
         sfxInstance.start();
+        sfxInstance.release();
         return sfxInstance;
     }
 
@@ -265,6 +269,7 @@ public class AudioManager : MonoBehaviour
         sfxInstance.setParameterByName("", value);
 
         sfxInstance.start();
+        sfxInstance.release();
         return sfxInstance;
     }
 
@@ -343,6 +348,7 @@ public class AudioManager : MonoBehaviour
         if (!currentBGM.IsNull)
         {
             bgmInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            bgmInstance.release();
             currentBGM = new EventReference();
         }
 

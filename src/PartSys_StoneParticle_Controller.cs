@@ -17,6 +17,6 @@ public class PartSys_StoneParticle_Controller : MonoBehaviour {
 		// Needs a camera tagged main in the scene.
 		cameraPosition = Camera.main.transform.position;
 		var shape = particle.shape;
-		shape.position = new Vector3(cameraPosition.x, cameraPosition.y, transform.position.z);
+		shape.position = transform.InverseTransformPoint(new Vector3(cameraPosition.x, cameraPosition.y, transform.position.z));
 	}
 }

@@ -60,6 +60,15 @@ public class RayaSpellCameraEffect:MonoBehaviour
 		currentSetting.alpha = targetSetting.alpha;
 	}
 
+	// Each Start makes a new material, so it goes with this component; edit mode needs DestroyImmediate.
+	private void OnDestroy()
+	{
+		if(material != null)
+		{
+			DestroyImmediate(material);
+		}
+	}
+
 	private void KillTween()
 	{
 		if(tweener != null)

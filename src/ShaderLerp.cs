@@ -17,8 +17,8 @@ public class ShaderLerp : MonoBehaviour {
     public void DoLerp(float target, float dur) {
         doLerp = true;
         // The tween drives the field, and the flag keeps Update copying it to the material only
-        // while the tween runs.
-        DOTween.To(() => desintegrateVal, x => desintegrateVal = x, target, dur).OnComplete(() => doLerp = false);
+        // while the tween runs; its last value is copied as it completes.
+        DOTween.To(() => desintegrateVal, x => desintegrateVal = x, target, dur).OnComplete(() => { Update(); doLerp = false; });
     }
 
     private void Update() {

@@ -50,13 +50,13 @@ public class VFX_Butterfly_controller : MonoBehaviour {
             ay = UnityEngine.Random.Range(-accelerationLimit, accelerationLimit);
         }
 
-        // TrueTime is 1 at 60 fps; the scaling is applied several times, so motion speed still
-        // depends on frame rate.
+        // TrueTime is 1 at 60 fps; the acceleration is scaled twice, so the drift still depends on
+        // frame rate.
         ax = ax * TrueTime();
         ay = ay * TrueTime();
 
         speed += new Vector3(ax, ay, 0) * TrueTime();
-        speed = Vector3.ClampMagnitude(speed, speedLimit) * TrueTime();
+        speed = Vector3.ClampMagnitude(speed, speedLimit);
 
         transform.position += speed * TrueTime();
         // Faces the sprite in the direction of travel along x.

@@ -150,6 +150,7 @@ public class AudioTests : GameTest
         silent.PlaySound(); // no event path: nothing plays
         Assert.Same(Field<object>(first, "state"), Field<object>(Sound("sfxInstance"), "state"));
         Assert.Equal("event:/SFX/Chime", EventPath(first));
+        Assert.True(Field<bool>(Field<object>(first, "state"), "released")); // freed by FMOD when it ends
 
         flowchart.ExecuteBlock("Radio");
         Assert.True(Playing(radio.EventInstance));

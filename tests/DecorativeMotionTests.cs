@@ -84,7 +84,7 @@ public class DecorativeMotionTests : GameTest
             exhaust.transform.localPosition = new Vector3(-1, 0.5f, 0);
             exhaust.gameObject.AddComponent<VFX_motorbike_controller>().Set("objectToFollow", bike);
             stones = new GameObject("Stones").AddComponent<ParticleSystem>();
-            stones.transform.position = new Vector3(0, 0, 3);
+            stones.transform.position = new Vector3(1, 0, 3);
             stones.gameObject.AddComponent<PartSys_StoneParticle_Controller>();
             butterfly = new GameObject("Butterfly").AddComponent<VFX_Butterfly_controller>();
             butterfly.speedLimit = 0.02f;
@@ -100,7 +100,7 @@ public class DecorativeMotionTests : GameTest
 
         Frames(2);
         Assert.Equal(new Vector3(9, 0.5f, 0.01f), exhaust.shape.position);
-        Assert.Equal(new Vector3(4, 5, 3), stones.shape.position);
+        Assert.Equal(new Vector3(3, 5, 0), stones.shape.position); // local: under the camera at the object's depth
         Engine.PressKey(KeyCode.UpArrow);
         Seconds(1);
         Engine.ReleaseKey(KeyCode.UpArrow);
@@ -114,5 +114,11 @@ public class DecorativeMotionTests : GameTest
         Camera.main.transform.position = new Vector3(4, 9, -10);
         Frames(1);
         Assert.True(floating == null);
+        for (int i = 0; i < 30; i++) // at 30 fps a frame moves it at most twice the speed limit
+        {
+            var from = butterfly.transform.position;
+            Engine.Step(1f / 30f);
+            Assert.True((butterfly.transform.position - from).magnitude <= 0.0401f);
+        }
     }
 }

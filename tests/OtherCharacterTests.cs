@@ -88,6 +88,8 @@ public class OtherCharacterTests : PlayerRoomTest
         var large = Object.FindObjectsOfType<RayaWorldStaircase_FloatingGround>().Where(g => g.transform.position.z < 0.105f && g.transform.position.z > 0).ToList();
         Assert.Equal(6, large.Count); // at x 11, 9 and 7 (after 1.5 of reach), one piece above and one below the slope, risen into place
         Assert.All(large, g => Assert.InRange(g.transform.position.y - Mathf.Min(10f, g.transform.position.x + 0.05f) / 2, -0.5f, -0.15f));
+        Hold(KeyCode.LeftArrow, 8f); // past the last ground x: the queues run out
+        Assert.InRange(pair.transform.position.x, 0f, 2.4f);
     }
 
     [Fact]

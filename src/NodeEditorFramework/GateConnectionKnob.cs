@@ -71,7 +71,7 @@ namespace NodeEditorFramework
             }
             else if (side == NodeSide.Right)
             {
-                return body.rect.position + new Vector2(body.rect.width, sidePosition);
+                return body.rect.position + new Vector2(body.rect.width + sideOffset, sidePosition);
             }
             else if (side == NodeSide.Bottom)
             {

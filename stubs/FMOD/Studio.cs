@@ -11,7 +11,7 @@ namespace FMOD.Studio
     internal sealed class EventState
     {
         public readonly string path;
-        public bool playing, paused;
+        public bool playing, paused, released;
         public float volume = 1f, played, since;
         public ATTRIBUTES_3D attributes;
         public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
@@ -35,8 +35,8 @@ namespace FMOD.Studio
             state.since = Time.unscaledTime;
         }
         public void stop(STOP_MODE mode) { if (state == null) return; state.Fold(); state.playing = false; }
-        /// <summary>Nothing to free: an instance no one holds is collected.</summary>
-        public void release() { }
+        /// <summary>Marks the instance to be freed once it stops; a playing one plays on.</summary>
+        public void release() { if (state != null) state.released = true; }
         public void setPaused(bool paused) { if (state == null) return; state.Fold(); state.paused = paused; }
         public void getPlaybackState(out PLAYBACK_STATE playbackState) =>
             playbackState = state != null && state.playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;

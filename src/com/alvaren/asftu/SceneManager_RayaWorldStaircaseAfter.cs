@@ -58,7 +58,7 @@ namespace com.alvaren.asftu
 			while (currentX > endX)
 			{
 				smallFloatingGroundsX.Enqueue(currentX);
-				currentX -= Random.Range(minDistanceBetweenSmallFloatingGround, distanceBetweenFloatingGround);
+				currentX -= Random.Range(minDistanceBetweenSmallFloatingGround, maxDistanceBetweenSmallFloatingGround);
 			}
 		}
 
@@ -73,7 +73,7 @@ namespace com.alvaren.asftu
 			Vector3 atmaRayaPos = GetPlayerTransform().position;
 			// A piece is spawned once Atma Raya comes within 1.5 units of the next x, and only one
 			// large and one small x is taken per frame.
-			if (atmaRayaPos.x < floatingGroundsX.Peek() + 1.5f)
+			if (floatingGroundsX.Count > 0 && atmaRayaPos.x < floatingGroundsX.Peek() + 1.5f)
 			{
 				float floatingGroundX = floatingGroundsX.Dequeue();
 				
@@ -83,7 +83,7 @@ namespace com.alvaren.asftu
 				SpawnFloatingGround(floatingGroundX - Random.Range(0f, 0.1f), GetPlayerPosYAtX(floatingGroundX) - 0.32f + Random.Range(-0.05f, -0.1f), 0.1f);
 			}
 
-			if (atmaRayaPos.x < smallFloatingGroundsX.Peek() + 1f)
+			if (smallFloatingGroundsX.Count > 0 && atmaRayaPos.x < smallFloatingGroundsX.Peek() + 1f)
 			{
 				float smallFloatingGroundX = smallFloatingGroundsX.Dequeue();
 				

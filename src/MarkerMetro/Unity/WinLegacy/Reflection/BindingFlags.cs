@@ -11,11 +11,11 @@ namespace MarkerMetro.Unity.WinLegacy.Reflection
         Default = 0,
         Public = 1,
         Instance = 2,
-        InvokeMethod = 3,
-        NonPublic = 4,
-        Static = 5,
-        FlattenHierarchy = 6,
-        DeclaredOnly = 7,
-        IgnoreCase = 8
+        InvokeMethod = 4,
+        NonPublic = 8,
+        Static = 16,
+        FlattenHierarchy = 32,
+        DeclaredOnly = 64,
+        IgnoreCase = 128
     }
 }
