@@ -254,7 +254,7 @@ public class BookMenuUI : MonoBehaviour
             closeBtn.DOAnchorPosX(10, 0.15f).SetUpdate(true);
         }
 
-        // The index can be past the end when the list was shortened for chapter 6.
+        // Open has already brought an index past the end of the chapter 6 list back to 0.
         if(indexSelected>= menuSelectionList.Count)
         {
             indexSelected = 0;
