@@ -3,7 +3,7 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// J46: achievements, recorded once in the main data and set on Steam (the stand-in keeps them in memory).
+// Achievements, recorded once in the main data and set on Steam (the stand-in keeps them in memory).
 public class AchievementTests : GameTest
 {
     static bool OnSteam(string id) => SteamUserStats.GetAchievement(id, out var achieved) && achieved;

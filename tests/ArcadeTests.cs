@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameScenes;
 
-// J53: the arcade — its menu's Up/Down/Confirm broadcast the start, reset-score and exit messages; the high-score
+// The arcade — its menu's Up/Down/Confirm broadcast the start, reset-score and exit messages; the high-score
 // table adds 100 a point and re-ranks the global name and score variables with "ATM", its new row blinking.
 public class ArcadeTests : GameTest
 {

@@ -5,7 +5,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J41: the audio manager plays the room's music and ambience on the FMOD stand-in; flowchart commands change,
+// The audio manager plays the room's music and ambience on the FMOD stand-in; flowchart commands change,
 // fade and stop them; the bus volumes come from the main data.
 public class AudioTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameScenes;
 
-// J52: the battles — attack sequences and timing-bar defence run the configured attack and defence blocks, the
+// The battles — attack sequences and timing-bar defence run the configured attack and defence blocks, the
 // damage they lead to changes both HP bars; the first-defence and PNS variants; PickRandomEnemyCommand.
 public class BattleTests : SequenceTest
 {

@@ -93,7 +93,7 @@ public abstract class BookTest : GameTest
     }
 }
 
-// J28: the book menu's shell — opening, flipping tabs, closing, and the book commands.
+// The book menu's shell — opening, flipping tabs, closing, and the book commands.
 public class BookMenuTests : BookTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J64: the bottle-cap ending cutscene: CutsceneBottlecap_Start parts 1-3 and CutsceneBottlecap_SetAnimation drive
+// The bottle-cap ending cutscene: CutsceneBottlecap_Start parts 1-3 and CutsceneBottlecap_SetAnimation drive
 // BottlecapCutsceneManager, which pauses and resumes the music, ambience and weather and broadcasts its dialogue messages.
 public class BottlecapCutsceneTests : GameTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J14: key prompts: the legends along the pause menu's edge, and button tags in text.
+// Key prompts: the legends along the pause menu's edge, and button tags in text.
 public class ButtonLegendTests : GameTest
 {
     [Fact]

@@ -48,7 +48,7 @@ public abstract class SequenceTest : GameTest
     }
 }
 
-// J51: the button sequence — the right presses (two-key holds too) in time run the success block, a wrong press
+// The button sequence — the right presses (two-key holds too) in time run the success block, a wrong press
 // starts the sequence over, and running out of time runs the fail block.
 public class ButtonSequenceTests : SequenceTest
 {

@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J38: the persistent camera follows the player within the room bounds; the camera commands move, zoom and retarget it.
+// The persistent camera follows the player within the room bounds; the camera commands move, zoom and retarget it.
 public class CameraTests : GameTest
 {
     Flowchart flowchart;

@@ -4,7 +4,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J63: the pet-the-cat side quest: PetCat walks to the cat and raises its named or unnamed event, PickCatName offers
+// The pet-the-cat side quest: PetCat walks to the cat and raises its named or unnamed event, PickCatName offers
 // untaken names and stores the pick, PetCatFinish hands control back; CatNaming broadcasts pick<name>.
 public class CatTests : GameTest
 {

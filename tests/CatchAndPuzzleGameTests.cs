@@ -4,7 +4,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J62: the cherry-catching game, the chocolate scale puzzle, and the quiz and shuffle commands.
+// The cherry-catching game, the chocolate scale puzzle, and the quiz and shuffle commands.
 public class CatchAndPuzzleGameTests : GameTest
 {
     static int Runs(FlowBlock block) => block.Block.GetExecutionCount();

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J59: the cinema snack game (Interact reaches for the snack while Raya's hand reaches on its own) and the poster
+// The cinema snack game (Interact reaches for the snack while Raya's hand reaches on its own) and the poster
 // following the choice menu.
 public class CinemaTests : GameTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J25: AddCollectible records a first find with a notification; the Collectibles page shows found and missing ones.
+// AddCollectible records a first find with a notification; the Collectibles page shows found and missing ones.
 public class CollectibleTests : BookTest
 {
     [Fact]

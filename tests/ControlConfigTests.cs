@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Binding = PlayerKeybinding.KeyBindingType;
 
-// J13: the control configuration page: Confirm on an action row, then a new key.
+// The control configuration page: Confirm on an action row, then a new key.
 public class ControlConfigTests : GameTest
 {
     static PauseMenuChildControlConfig Page => (PauseMenuChildControlConfig)PauseMenu.Instance.childControlConfig;

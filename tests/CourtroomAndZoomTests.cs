@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J60: the courtroom's testimony photos and the evidence zoom, both following the highlighted option of the choice menu.
+// The courtroom's testimony photos and the evidence zoom, both following the highlighted option of the choice menu.
 public class CourtroomAndZoomTests : GameTest
 {
     static bool Shown(SpriteRenderer photo) => photo.gameObject.activeSelf;

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// J65: the credits and endings (the CreditSongTime blocks are in GameEventTests): RebirthManager fades the credit
+// The credits and endings (the CreditSongTime blocks are in GameEventTests): RebirthManager fades the credit
 // lines in and out as Atma falls, FinalCutsceneEnd broadcasts its message at the end of the final cutscene,
 // UItextColorSlider fades texts with the player's x.
 public class CreditTests : GameTest

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J48: the developer panel of a debug build, and the F2/F3 hotkeys.
+// The developer panel of a debug build, and the F2/F3 hotkeys.
 public class DebugPanelTests : GameTest
 {
     static void Click(string label)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J67: decorative motion, each piece driven by its own Start/Update.
+// Decorative motion, each piece driven by its own Start/Update.
 public class DecorativeMotionTests : GameTest
 {
     [Fact]

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J30–J34: dialogue lines, the choice menu, the password dialog, expression balloons and the spreadsheet import,
+// Dialogue lines, the choice menu, the password dialog, expression balloons and the spreadsheet import,
 // each started from its Fungus command on a story scene loaded after the game booted.
 public class DialogueTests : GameTest
 {

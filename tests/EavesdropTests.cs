@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J58: eavesdropping — Interact held to listen in the minigame, and the scenes on the legacy "Space" button.
+// Eavesdropping — Interact held to listen in the minigame, and the scenes on the legacy "Space" button.
 public class EavesdropTests : GameTest
 {
     static int Runs(FlowBlock block) => block.Block.GetExecutionCount();

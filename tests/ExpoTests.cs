@@ -2,7 +2,7 @@ using com.alvaren.asftu;
 using UnityEngine;
 using Xunit;
 
-// J47: the trade-show build: idle time plays the promo video on the title and counts down to it in game.
+// The trade-show build: idle time plays the promo video on the title and counts down to it in game.
 public class ExpoTests : GameTest
 {
     static ExpoManager Expo => ExpoManager.instance;

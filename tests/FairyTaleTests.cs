@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J27: AddFairyTale unlocks a story page; the Story page shows unlocked pages and skips locked ones.
+// AddFairyTale unlocks a story page; the Story page shows unlocked pages and skips locked ones.
 public class FairyTaleTests : BookTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameScenes;
 
-// J55: falling debris — a flowchart pattern spawns falling objects, thorns and the giant hand; what hits Atma (or
+// Falling debris — a flowchart pattern spawns falling objects, thorns and the giant hand; what hits Atma (or
 // Marin) runs the fail block, and the limited-debris variant runs its win block once its pieces have all fallen.
 public class FallingDebrisTests : GameTest
 {

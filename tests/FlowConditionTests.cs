@@ -2,7 +2,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J17 (flow conditions): a block branches with the game's If/ElseIf conditions on a global story variable, quests,
+// Flow conditions: a block branches with the game's If/ElseIf conditions on a global story variable, quests,
 // the inventory, positions, the follower, the input device, and Once.
 public class FlowConditionTests : GameTest
 {

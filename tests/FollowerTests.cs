@@ -5,7 +5,7 @@ using UnityEngine;
 using JobScenes;
 using Xunit;
 
-// J36: the follower companion trails the player; the follower commands.
+// The follower companion trails the player; the follower commands.
 public class FollowerTests : GameTest
 {
     static CharacterFollower Follower => FollowerManager.Instance.CurrentFollower;

@@ -166,7 +166,7 @@ public abstract class GameTest : IDisposable
         Frames(1);
     }
 
-    /// <summary>Opens the choice menu (J31) with the given options and waits until it takes keys.</summary>
+    /// <summary>Opens the choice menu with the given options and waits until it takes keys.</summary>
     protected static SpaceDialogMenuBox OpenChoiceMenu(params string[] options)
     {
         var menu = SpaceDialogMenuBox.Instance;

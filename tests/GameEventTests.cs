@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J18: the game's Fungus event handlers (Fungus/ThemisEventDeclarations.cs) start their blocks when the game raises
+// The game's Fungus event handlers (Fungus/ThemisEventDeclarations.cs) start their blocks when the game raises
 // their events, and the RaiseEvent command raises a FungusEventScriptableObject.
 public class GameEventTests : GameTest
 {

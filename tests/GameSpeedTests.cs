@@ -2,7 +2,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J43: game speed is the main multiplier times the secondary one a flowchart sets.
+// Game speed is the main multiplier times the secondary one a flowchart sets.
 public class GameSpeedTests : GameTest
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using JobScenes;
 using Xunit;
 
-// J07: walking into a gate, or pressing its key, moves to the scene of the gate it leads to.
+// Walking into a gate, or pressing its key, moves to the scene of the gate it leads to.
 public class GateTests : GameTest
 {
     static Gate GateIn(string name) => GameObject.Find(name).GetComponent<Gate>();

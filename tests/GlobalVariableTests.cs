@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J16: the global story variables (one Fungus variable per Resources/GlobalVariable asset on the GlobalFlowchart),
+// The global story variables (one Fungus variable per Resources/GlobalVariable asset on the GlobalFlowchart),
 // their typed handles, the universal ones kept in MainData, and the commands that set and copy them.
 public class GlobalVariableTests : GameTest
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J15: the dialogue history: lines said through the Say commands are logged and shown on the pause menu's History page.
+// The dialogue history: lines said through the Say commands are logged and shown on the pause menu's History page.
 public class HistoryTests : GameTest
 {
     static PauseMenuChildHistory History => (PauseMenuChildHistory)PauseMenu.Instance.childHistory;

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameScenes;
 
-// J23: the interaction menu opened from an interactable: Left/Right move over its options and the held items,
+// The interaction menu opened from an interactable: Left/Right move over its options and the held items,
 // Confirm broadcasts <message>_<Option>, Cancel closes it; the interaction commands.
 public class InteractionMenuTests : PlayerRoomTest
 {

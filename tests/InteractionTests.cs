@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameScenes;
 
-// J22: the player overlapping an interactable gets its prompt balloon; touch or its key sends its Fungus message,
+// The player overlapping an interactable gets its prompt balloon; touch or its key sends its Fungus message,
 // starting the handler's block.
 public class InteractionTests : PlayerRoomTest
 {

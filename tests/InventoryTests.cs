@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J24: the inventory commands change the session's items; the book's Inventory page lists them.
+// The inventory commands change the session's items; the book's Inventory page lists them.
 public class InventoryTests : BookTest
 {
     static InteractionItemObject Item(string name) => Resources.Load<InteractionItemObject>("Interaction/Item/" + name);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J29: the book's map page marks the current room and the arrows move a cursor over the rooms.
+// The book's map page marks the current room and the arrows move a cursor over the rooms.
 public class MapPageTests : BookTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameScenes;
 
-// J49: the minigame frame — a minigame starts hidden, StartMinigame shows and runs it, it stands still while a menu
+// The minigame frame — a minigame starts hidden, StartMinigame shows and runs it, it stands still while a menu
 // is open, and the StopMinigame command ends it; ShowMinigameTitleText shows the MinigameTitleText card.
 public class MinigameFrameTests : GameTest
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using JobScenes;
 using Xunit;
 
-// J35: the navigator companion leads the player to the target room, gate by gate; the navigator commands.
+// The navigator companion leads the player to the target room, gate by gate; the navigator commands.
 public class NavigatorTests : GameTest
 {
     static CharacterNavigator Navigator => NavigatorManager.Instance.CurrentNavigator;

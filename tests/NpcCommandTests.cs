@@ -3,7 +3,7 @@ using UnityEngine;
 using JobScenes;
 using Xunit;
 
-// J37: the NPC commands patrol, turn and mark NPCController NPCs; the automated facing controller.
+// The NPC commands patrol, turn and mark NPCController NPCs; the automated facing controller.
 public class NpcCommandTests : GameTest
 {
     static NPCController Npc(float x)

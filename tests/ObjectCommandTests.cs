@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J40: flowchart commands that move, shake, flip objects and swap their sprites.
+// Flowchart commands that move, shake, flip objects and swap their sprites.
 public class ObjectCommandTests : GameTest
 {
     Flowchart flowchart;

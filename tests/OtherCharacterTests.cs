@@ -5,7 +5,7 @@ using Xunit;
 using static com.alvaren.asftu.PlayerController;
 using static GameScenes;
 
-// J21: Raya and the Atma-Raya pair walk with the move keys in place of the hidden player; the staircase scenes keep
+// Raya and the Atma-Raya pair walk with the move keys in place of the hidden player; the staircase scenes keep
 // the walker on the slope between their markers.
 public class OtherCharacterTests : PlayerRoomTest
 {

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// J11: the pause menu opened with the Pause key, its main page, its confirmation popup and SetPauseEnability.
+// The pause menu opened with the Pause key, its main page, its confirmation popup and SetPauseEnability.
 public class PauseMenuTests : GameTest
 {
     static PauseMenu Menu => PauseMenu.Instance;

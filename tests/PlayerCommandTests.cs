@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static com.alvaren.asftu.PlayerController;
 
-// J20: flowchart commands take the player out of the player's hands: show, control, facing, animation, tweens and walks.
+// Flowchart commands take the player out of the player's hands: show, control, facing, animation, tweens and walks.
 public class PlayerCommandTests : PlayerRoomTest
 {
     [Fact]

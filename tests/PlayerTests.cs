@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static com.alvaren.asftu.PlayerController;
 
-// J19: the player walks, turns, runs and brakes with the move keys; footsteps follow the ground underfoot.
+// The player walks, turns, runs and brakes with the move keys; footsteps follow the ground underfoot.
 public class PlayerTests : PlayerRoomTest
 {
     static float Velocity => PlayerController.Instance.GetComponent<Rigidbody2D>().velocity.x;

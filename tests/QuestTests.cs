@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J26: the to-do list and the bucket list, their commands, the Quest page and the bucket-list writing scene.
+// The to-do list and the bucket list, their commands, the Quest page and the bucket-list writing scene.
 public class QuestTests : BookTest
 {
     static QuestData Quest(string key) => QuestManager.GetQuestData(key);

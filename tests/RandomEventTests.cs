@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J44: after its wait the scene's random event manager runs one of its flowchart's blocks, each once before any repeats.
+// After its wait the scene's random event manager runs one of its flowchart's blocks, each once before any repeats.
 public class RandomEventTests : GameTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J61: the reflex minigames, each driven by its keys from StartMinigame (or its own Start).
+// The reflex minigames, each driven by its keys from StartMinigame (or its own Start).
 public class ReflexGameTests : GameTest
 {
     static int Runs(FlowBlock block) => block.Block.GetExecutionCount();

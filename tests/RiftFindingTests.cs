@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameScenes;
 
-// J54: rift finding — Special near a rift reveals it (RiftFound_<id>), the found block starts its sequences, each
+// Rift finding — Special near a rift reveals it (RiftFound_<id>), the found block starts its sequences, each
 // cracks it a level and the last opens it (RiftActivated_<id>, its variable set); entering raises
 // EnterDimensionalRift. Running out of time closes it again and runs the fail block.
 public class RiftFindingTests : SequenceTest

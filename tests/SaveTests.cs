@@ -5,7 +5,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J09: save to a slot from the pause menu's Save page, load it back, delete it. J10: the save commands.
+// Save to a slot from the pause menu's Save page, load it back, delete it; and the save commands.
 public class SaveTests : GameTest
 {
     /// <summary>The rooms of the map as scenes: each holds its MapInfo, so arriving makes a save point.</summary>

@@ -7,7 +7,7 @@ using UnityEngine;
 using JobScenes;
 using Xunit;
 
-// J06: moving between scenes with SceneLoad.MoveScene and the MoveScene, FungusUnbound commands; MapInfo; InitializerChecker.
+// Moving between scenes with SceneLoad.MoveScene and the MoveScene, FungusUnbound commands; MapInfo; InitializerChecker.
 public class SceneMoveTests : GameTest
 {
     [Fact]

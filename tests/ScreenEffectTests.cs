@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J39: screen effect commands and behaviours: letterbox bars, borders, full-screen tints, shakes, dissolves,
+// Screen effect commands and behaviours: letterbox bars, borders, full-screen tints, shakes, dissolves,
 // the spell effect, particles, materials and grayscale.
 public class ScreenEffectTests : GameTest
 {

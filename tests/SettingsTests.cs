@@ -4,7 +4,7 @@ using FMODUnity;
 using UnityEngine;
 using Xunit;
 
-// J12: the settings page of the pause menu: resolution, window mode, volumes and language, kept in the main data.
+// The settings page of the pause menu: resolution, window mode, volumes and language, kept in the main data.
 public class SettingsTests : GameTest
 {
     static PauseMenuChildSettings Settings => (PauseMenuChildSettings)PauseMenu.Instance.childSettings;

@@ -4,7 +4,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J45: spacedive: StartSpacedive blooms the NPC's flower and dives into the mind scene, ExitSpacedive brings the player
+// Spacedive: StartSpacedive blooms the NPC's flower and dives into the mind scene, ExitSpacedive brings the player
 // back to where they stood and raises the NPC's exit events; AddSpacediveBeforeData; the chapter-5 room and the claw.
 public class SpacediveTests : GameTest
 {

@@ -5,7 +5,7 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-// J01–J05: the start chain from the scene "Initializer" to a new game, through the game's own code.
+// The start chain from the scene "Initializer" to a new game, through the game's own code.
 public class StartTests : GameTest
 {
     static string[] MenuButtons() =>

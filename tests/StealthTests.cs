@@ -3,7 +3,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J56: the stealth minigame — Atma sneaks right past a look-behind patroller, crouching to hide; being seen
+// The stealth minigame — Atma sneaks right past a look-behind patroller, crouching to hide; being seen
 // walking, or crouched in an exposed spot, runs the lose block, which resets the minigame.
 public class StealthTests : GameTest
 {

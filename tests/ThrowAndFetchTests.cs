@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J57: the throw minigames (Confirm fixes the swinging angle, the held Confirm fills the power, release throws) and
+// The throw minigames (Confirm fixes the swinging angle, the held Confirm fills the power, release throws) and
 // the parabola command.
 public class ThrowAndFetchTests : GameTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using static GameScenes;
 
-// J50: the timing bar — Confirm while the cursor is in a safe area removes it; all hit runs the success block, a miss
+// The timing bar — Confirm while the cursor is in a safe area removes it; all hit runs the success block, a miss
 // or an area shrunk to nothing the fail block. The set-up commands give the areas, their drift and their shrinking.
 public class TimingBarTests : GameTest
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// J66: the on-screen touch buttons, read by the input facade like keys.
+// The on-screen touch buttons, read by the input facade like keys.
 public class TouchControlTests : GameTest
 {
     [Fact]

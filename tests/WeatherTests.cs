@@ -6,7 +6,7 @@ using Fungus;
 using UnityEngine;
 using Xunit;
 
-// J42: the weather manager shows clouds, birds, rain and the sky for the weather level, with lightning and thunder.
+// The weather manager shows clouds, birds, rain and the sky for the weather level, with lightning and thunder.
 public class WeatherTests : GameTest
 {
     Flowchart flowchart;

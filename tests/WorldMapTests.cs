@@ -4,7 +4,7 @@ using NodeEditorFramework;
 using JobScenes;
 using Xunit;
 
-// J08: the world map asset's rooms and gates, and gates blocked from flowcharts.
+// The world map asset's rooms and gates, and gates blocked from flowcharts.
 public class WorldMapTests : GameTest
 {
     static GateConnectionKnob Gate(int id) => MapNodeCanvas.GetGate(new GateReference { gateCounterId = id });
