@@ -1,4 +1,4 @@
-// Shared set-up for the job tests: a fresh engine, a temporary persistentDataPath, the start program's scene
+// Shared set-up for the tests: a fresh engine, a temporary persistentDataPath, the start program's scene
 // builders, and ways to build a scene, press keys and step frames.
 using System;
 using System.IO;

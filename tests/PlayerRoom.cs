@@ -1,4 +1,4 @@
-// Set-up shared by the player and interaction job tests: the booted game with its persistent player standing in a
+// Set-up shared by the player and interaction tests: the booted game with its persistent player standing in a
 // level, and flowchart blocks built from commands.
 using System;
 using com.alvaren.asftu;
