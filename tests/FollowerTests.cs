@@ -2,7 +2,7 @@ using System.Linq;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
 // The follower companion trails the player; the follower commands.

@@ -225,7 +225,7 @@ public abstract class GameTest : IDisposable
 }
 
 // The world of the scene-move, gate, map, companion and NPC tests: rooms of the map asset, companions, flowcharts.
-namespace JobScenes
+namespace TestWorld
 {
     using com.alvaren.asftu;
     using Fungus;

@@ -2,7 +2,7 @@ using System.IO;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
 // Walking into a gate, or pressing its key, moves to the scene of the gate it leads to.

@@ -3,7 +3,7 @@ using System.Linq;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
 // The navigator companion leads the player to the target room, gate by gate; the navigator commands.

@@ -1,6 +1,6 @@
 using com.alvaren.asftu;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
 // The NPC commands patrol, turn and mark NPCController NPCs; the automated facing controller.

@@ -1,7 +1,7 @@
 using System.Linq;
 using com.alvaren.asftu;
 using NodeEditorFramework;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
 // The world map asset's rooms and gates, and gates blocked from flowcharts.
