@@ -169,7 +169,7 @@ public class SaveTests : GameTest
         File.Delete(Path.Combine(DataPath, "MainData.sav"));
         Run();
         Assert.True(File.Exists(Path.Combine(DataPath, "MainData.sav")));
-        var autosave = JsonUtility.FromJson<FungusSaveData>(File.ReadAllText(SlotFile(0)));
+        var autosave = JsonUtility.FromJson<FungusSaveData>(File.ReadAllText(SlotFile(AsftuSaveManager.AUTO_SAVE_SLOT_INDEX)));
         Assert.Equal(("save_data0", "Library", "0"), (autosave.Key, autosave.saveHistory.key, autosave.saveHistory.chapter));
         var latest = FungusManager.Instance.SaveManager.GetSaveHistory();
         Assert.Equal(("BaseCamp", "1"), (latest.key, latest.chapter));

@@ -56,7 +56,7 @@ public class WorldMapTests : GameTest
         Rooms.Arrive("Library");
         MapNodeCanvas.ResetBlockedGates();
 
-        AsftuSaveManager.Instance.LoadSlot(0);
+        AsftuSaveManager.Instance.LoadSlot(AsftuSaveManager.AUTO_SAVE_SLOT_INDEX);
         Assert.True(Gate(0).Blocked && Gate(1).Blocked);
         Assert.False(Gate(2).Blocked);
         Rooms.Arrive("Library");
