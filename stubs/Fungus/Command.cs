@@ -74,7 +74,7 @@ namespace Fungus
                 if (c.IndentLevel > IndentLevel) continue;
                 bool sameLevel = c.IndentLevel == IndentLevel;
                 if (sameLevel && c is Else) { Continue(i + 1); return; }
-                if (sameLevel && c is Condition k && k.IsElseIf) ParentBlock.branchTarget = i;
+                if (sameLevel && c is Condition condition && condition.IsElseIf) ParentBlock.branchTarget = i;
                 Continue(i);
                 return;
             }
