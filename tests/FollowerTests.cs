@@ -2,10 +2,10 @@ using System.Linq;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
-// J36: the follower companion trails the player; the follower commands.
+// The follower companion trails the player; the follower commands.
 public class FollowerTests : GameTest
 {
     static CharacterFollower Follower => FollowerManager.Instance.CurrentFollower;

@@ -1,4 +1,4 @@
-// Shared set-up for the job tests: a fresh engine, a temporary persistentDataPath, the start program's scene
+// Shared set-up for the tests: a fresh engine, a temporary persistentDataPath, the start program's scene
 // builders, and ways to build a scene, press keys and step frames.
 using System;
 using System.IO;
@@ -166,7 +166,7 @@ public abstract class GameTest : IDisposable
         Frames(1);
     }
 
-    /// <summary>Opens the choice menu (J31) with the given options and waits until it takes keys.</summary>
+    /// <summary>Opens the choice menu with the given options and waits until it takes keys.</summary>
     protected static SpaceDialogMenuBox OpenChoiceMenu(params string[] options)
     {
         var menu = SpaceDialogMenuBox.Instance;
@@ -225,7 +225,7 @@ public abstract class GameTest : IDisposable
 }
 
 // The world of the scene-move, gate, map, companion and NPC tests: rooms of the map asset, companions, flowcharts.
-namespace JobScenes
+namespace TestWorld
 {
     using com.alvaren.asftu;
     using Fungus;

@@ -2,10 +2,10 @@ using System.IO;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
-// J07: walking into a gate, or pressing its key, moves to the scene of the gate it leads to.
+// Walking into a gate, or pressing its key, moves to the scene of the gate it leads to.
 public class GateTests : GameTest
 {
     static Gate GateIn(string name) => GameObject.Find(name).GetComponent<Gate>();

@@ -3,10 +3,10 @@ using System.Linq;
 using com.alvaren.asftu;
 using Fungus;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
-// J35: the navigator companion leads the player to the target room, gate by gate; the navigator commands.
+// The navigator companion leads the player to the target room, gate by gate; the navigator commands.
 public class NavigatorTests : GameTest
 {
     static CharacterNavigator Navigator => NavigatorManager.Instance.CurrentNavigator;

@@ -1,9 +1,9 @@
 using com.alvaren.asftu;
 using UnityEngine;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
-// J37: the NPC commands patrol, turn and mark NPCController NPCs; the automated facing controller.
+// The NPC commands patrol, turn and mark NPCController NPCs; the automated facing controller.
 public class NpcCommandTests : GameTest
 {
     static NPCController Npc(float x)

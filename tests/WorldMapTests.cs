@@ -1,10 +1,10 @@
 using System.Linq;
 using com.alvaren.asftu;
 using NodeEditorFramework;
-using JobScenes;
+using TestWorld;
 using Xunit;
 
-// J08: the world map asset's rooms and gates, and gates blocked from flowcharts.
+// The world map asset's rooms and gates, and gates blocked from flowcharts.
 public class WorldMapTests : GameTest
 {
     static GateConnectionKnob Gate(int id) => MapNodeCanvas.GetGate(new GateReference { gateCounterId = id });
@@ -56,7 +56,7 @@ public class WorldMapTests : GameTest
         Rooms.Arrive("Library");
         MapNodeCanvas.ResetBlockedGates();
 
-        AsftuSaveManager.Instance.LoadSlot(0);
+        AsftuSaveManager.Instance.LoadSlot(AsftuSaveManager.AUTO_SAVE_SLOT_INDEX);
         Assert.True(Gate(0).Blocked && Gate(1).Blocked);
         Assert.False(Gate(2).Blocked);
         Rooms.Arrive("Library");
