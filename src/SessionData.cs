@@ -48,19 +48,19 @@ public class SessionData
     // to 11 are rederived from story flags. This assumes the library has at least 12 images.
     if (this.collectedNirmalaStoryList.Length < NirmalaStoryManager.library.imageArr.Length)
     {
-      List<bool> boolList = new List<bool>((IEnumerable<bool>) this.collectedNirmalaStoryList);
+      List<bool> boolList = new List<bool>(this.collectedNirmalaStoryList);
       for (int count = boolList.Count; count < NirmalaStoryManager.library.imageArr.Length; ++count)
         boolList.Add(false);
       this.collectedNirmalaStoryList = boolList.ToArray();
       this.collectedNirmalaStoryList[0] = GlobalVariableLibrary.Instance.ch5_nirmalaSequence.RuntimeValue >= 2.1f;
       // Collected in chapter 2 once chapterState reaches about 5.85, or in any later chapter.
-      this.collectedNirmalaStoryList[1] = GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 2 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 2 && (double) GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 5.8499999046325684;
-      this.collectedNirmalaStoryList[2] = (int) GlobalVariableLibrary.Instance.ch3_luluSpacedive_step.RuntimeValue >= 7;
-      this.collectedNirmalaStoryList[3] = GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 4 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 4 && (double) GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 7.0;
-      this.collectedNirmalaStoryList[4] = (int) GlobalVariableLibrary.Instance.ch1_cinemaStep.RuntimeValue >= 6;
+      this.collectedNirmalaStoryList[1] = GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 2 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 2 && GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 5.85f;
+      this.collectedNirmalaStoryList[2] = GlobalVariableLibrary.Instance.ch3_luluSpacedive_step.RuntimeValue >= 7;
+      this.collectedNirmalaStoryList[3] = GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 4 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 4 && GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 7f;
+      this.collectedNirmalaStoryList[4] = GlobalVariableLibrary.Instance.ch1_cinemaStep.RuntimeValue >= 6;
       this.collectedNirmalaStoryList[5] = GlobalVariableLibrary.Instance.ch1_crashToMarinInFrontOfClass.RuntimeValue;
       // Entry 11 needs chapter 5 or later and chapterState of at least about 0.1.
-      if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue >= 5 && (double) GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 0.099999994039535522)
+      if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue >= 5 && GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 0.099999994f)
         this.collectedNirmalaStoryList[11] = true;
       this.collectedNirmalaStoryList[6] = GlobalVariableLibrary.Instance.YomanSidequest_SQYomanDone.RuntimeValue;
       this.collectedNirmalaStoryList[7] = GlobalVariableLibrary.Instance.ConcertSidequest_SQConcertDone.RuntimeValue;
@@ -70,7 +70,7 @@ public class SessionData
     }
     // Bucket-list goals are rebuilt only when the list is empty and the story is past chapter 1,
     // state 1. Each goal is marked done (progress 1) from the flag that completes it.
-    if ((GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 1 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 1 && (double) GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 1.0) && this.bucketList.Count == 0)
+    if ((GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 1 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 1 && GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 1f) && this.bucketList.Count == 0)
     {
       QuestSaveData questSaveData1 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaThrowParty"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue >= 5)
@@ -99,7 +99,7 @@ public class SessionData
       QuestSaveData questSaveData7 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaHavePet"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 1)
       {
-        if ((double) GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 4.0)
+        if (GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 4f)
           questSaveData7.progress = 1f;
       }
       else if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 1)
