@@ -72,51 +72,51 @@ public class SessionData
     // state 1. Each goal is marked done (progress 1) from the flag that completes it.
     if ((GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 1 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 1 && GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 1f) && this.bucketList.Count == 0)
     {
-      QuestSaveData questSaveData1 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaThrowParty"));
+      QuestSaveData throwParty = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaThrowParty"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue >= 5)
-        questSaveData1.progress = 1f;
-      this.bucketList.Add(questSaveData1);
-      QuestSaveData questSaveData2 = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaCollectBottleCap"));
+        throwParty.progress = 1f;
+      this.bucketList.Add(throwParty);
+      QuestSaveData collectBottleCap = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaCollectBottleCap"));
       if (GlobalVariableLibrary.Instance.MinigameBottlecap_SQBottleCapDone.RuntimeValue)
-        questSaveData2.progress = 1f;
-      this.bucketList.Add(questSaveData2);
-      QuestSaveData questSaveData3 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaEatCake"));
+        collectBottleCap.progress = 1f;
+      this.bucketList.Add(collectBottleCap);
+      QuestSaveData eatCake = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaEatCake"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue >= 3)
-        questSaveData3.progress = 1f;
-      this.bucketList.Add(questSaveData3);
-      QuestSaveData questSaveData4 = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaPetAnimal"));
+        eatCake.progress = 1f;
+      this.bucketList.Add(eatCake);
+      QuestSaveData petAnimal = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaPetAnimal"));
       if (GlobalVariableLibrary.Instance.PetAnimalSidequest_SQPetAnimalDone.RuntimeValue)
-        questSaveData4.progress = 1f;
-      this.bucketList.Add(questSaveData4);
-      QuestSaveData questSaveData5 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaWatchMovie"));
+        petAnimal.progress = 1f;
+      this.bucketList.Add(petAnimal);
+      QuestSaveData watchMovie = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaWatchMovie"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 1)
-        questSaveData5.progress = 1f;
-      this.bucketList.Add(questSaveData5);
-      QuestSaveData questSaveData6 = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmatListenMusic"));
+        watchMovie.progress = 1f;
+      this.bucketList.Add(watchMovie);
+      QuestSaveData listenMusic = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmatListenMusic"));
       if (GlobalVariableLibrary.Instance.ConcertSidequest_SQConcertDone.RuntimeValue)
-        questSaveData6.progress = 1f;
-      this.bucketList.Add(questSaveData6);
-      QuestSaveData questSaveData7 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaHavePet"));
+        listenMusic.progress = 1f;
+      this.bucketList.Add(listenMusic);
+      QuestSaveData havePet = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaHavePet"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 1)
       {
         if (GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 4f)
-          questSaveData7.progress = 1f;
+          havePet.progress = 1f;
       }
       else if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 1)
-        questSaveData7.progress = 1f;
-      this.bucketList.Add(questSaveData7);
-      QuestSaveData questSaveData8 = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaUltraFighter"));
+        havePet.progress = 1f;
+      this.bucketList.Add(havePet);
+      QuestSaveData ultraFighter = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaUltraFighter"));
       if (GlobalVariableLibrary.Instance.MinigameArcade_SQArcadeDone.RuntimeValue)
-        questSaveData8.progress = 1f;
-      this.bucketList.Add(questSaveData8);
-      QuestSaveData questSaveData9 = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaLaunchFirework"));
+        ultraFighter.progress = 1f;
+      this.bucketList.Add(ultraFighter);
+      QuestSaveData launchFirework = new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaLaunchFirework"));
       if (GlobalVariableLibrary.Instance.general_chapter.RuntimeValue >= 4)
-        questSaveData9.progress = 1f;
-      this.bucketList.Add(questSaveData9);
-      QuestSaveData questSaveData10 = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaYoman"));
+        launchFirework.progress = 1f;
+      this.bucketList.Add(launchFirework);
+      QuestSaveData yoman = new QuestSaveData(QuestManager.GetQuestData("BucketList_AtmaYoman"));
       if (GlobalVariableLibrary.Instance.YomanSidequest_SQYomanDone.RuntimeValue)
-        questSaveData10.progress = 1f;
-      this.bucketList.Add(questSaveData10);
+        yoman.progress = 1f;
+      this.bucketList.Add(yoman);
       // This goal is never pre-completed here.
       this.bucketList.Add(new QuestSaveData(QuestManager.GetQuestData("BucketList_RayaFindTreasure")));
     }
