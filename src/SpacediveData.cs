@@ -34,6 +34,6 @@ public class SpacediveData
         return spacediveBeforeData;
       }
     }
-    return (SpacediveBeforeData) null;
+    return null;
   }
 }
