@@ -105,9 +105,9 @@ public class SpacediveManager : MonoBehaviour {
         InitSpaceDiveAnimation();
         
         // duplicate fade in / out
-        Color newColor1 = duplicatedMainChar.GetComponent<SpriteRenderer>().color;
-        newColor1.a = 0;
-        duplicatedMainChar.color = newColor1;
+        Color mainCharColor = duplicatedMainChar.GetComponent<SpriteRenderer>().color;
+        mainCharColor.a = 0;
+        duplicatedMainChar.color = mainCharColor;
         duplicatedMainChar.DOFade(1, .6f);
 
         duplicatedTargetNPC.gameObject.SetActive(true);
