@@ -70,13 +70,13 @@ public class ShowPasswordDialog : Command
 				worldPos = true;
 			}
 
-            IntegerVariable var = null;
+            IntegerVariable flowchartVariable = null;
             if (variable != null)
             {
-                var = GlobalFlowchart.GetFlowchart().GetVariable<IntegerVariable>(variable.Key);
+                flowchartVariable = GlobalFlowchart.GetFlowchart().GetVariable<IntegerVariable>(variable.Key);
             }
 
-			passwordDialog.Show(password, var, targetBlockCorrect, targetBlockWrong, pos, worldPos, true, targetBlockCancel);
+			passwordDialog.Show(password, flowchartVariable, targetBlockCorrect, targetBlockWrong, pos, worldPos, true, targetBlockCancel);
         }
         Continue();
 	}
