@@ -41,10 +41,10 @@ public static class UniversalVariableManager
         GlobalFlowchart globalFlowChart = GlobalFlowchart.GetFlowchart();
         foreach (var item in AsftuSaveManager.Instance.mainData.UniversalVariables)
         {
-            Fungus.Variable var = globalFlowChart.GetVariable(item.Key);
+            Fungus.Variable variable = globalFlowChart.GetVariable(item.Key);
             // Assumes every saved key exists in the global flowchart; a missing variable gives
             // null here.
-            item.Value = var.GetStartValue().ToString();
+            item.Value = variable.GetStartValue().ToString();
         }
     }
 }

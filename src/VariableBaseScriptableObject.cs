@@ -24,9 +24,9 @@ public abstract class VariableBaseScriptableObject<T> : VariableScriptableObject
   /// <summary>
   /// The variable is made public so other flowcharts can reach it by key.
   /// </summary>
-  public override void InitComponent(Fungus.Variable var)
+  public override void InitComponent(Fungus.Variable variable)
   {
-    Fungus.VariableBase<T> variableBase = (Fungus.VariableBase<T>) var;
+    Fungus.VariableBase<T> variableBase = (Fungus.VariableBase<T>) variable;
     variableBase.IsConst = this.isConst;
     variableBase.StartValue = this.StartingValue;
     variableBase.Value = this.StartingValue;

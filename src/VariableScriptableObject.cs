@@ -17,7 +17,7 @@ public abstract class VariableScriptableObject : ScriptableObject
   [SerializeField]
   private string desc;
 
-  public abstract void InitComponent(Variable var);
+  public abstract void InitComponent(Variable variable);
 
   public abstract Type VariableType { get; }
 
