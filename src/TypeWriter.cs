@@ -54,10 +54,10 @@ public abstract class TypeWriter : MonoBehaviour
 		{
 			// Several characters can be revealed in one long frame; for example, a 0.2 s frame at
 			// 0.06 s per character reveals 3 and carries 0.02 s forward.
-			int num = Mathf.FloorToInt(this.timer / this.delayPerChar);
-			this.timer -= (float)num * this.delayPerChar;
-			this.index += num;
-			// The count advances by num, capped at the string length.
+			int revealCount = Mathf.FloorToInt(this.timer / this.delayPerChar);
+			this.timer -= revealCount * this.delayPerChar;
+			this.index += revealCount;
+			// The count advances by revealCount, capped at the string length.
 			this.index = Mathf.Min(this.index, this.targetString.Length);
 			this.SetText(this.targetString.Substring(0, this.index) + "<alpha=#00>" + this.targetString.Substring(this.index, this.targetString.Length - this.index));
 			if (this.index >= this.targetString.Length)
