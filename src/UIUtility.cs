@@ -13,9 +13,9 @@ public static class UIUtility
         {
             return;
         }
-        foreach (RectTransform obj in transform)
+        foreach (RectTransform child in transform)
         {
-            RefreshContentFitter(obj);
+            RefreshContentFitter(child);
         }
         LayoutGroup layoutGroup = transform.GetComponent<LayoutGroup>();
         ContentSizeFitter contentFitter = transform.GetComponent<ContentSizeFitter>();
