@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -125,6 +124,5 @@ public class SplashScreen : MonoBehaviour
 		this.skipable = false;
 		yield return new WaitForSeconds(0.3f);
 		this.completeAction();
-		yield break;
 	}
 }
