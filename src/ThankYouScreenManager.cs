@@ -34,12 +34,10 @@ public class ThankYouScreenManager : MonoBehaviour
         // starts one move.
         if (!com.alvaren.asftu.SceneLoad.Instance.IsLoading && InputManager.Instance.CheckIfInputConfirmWasPressed())
         {
-            com.alvaren.asftu.SceneLoad.SceneLoadFadeType fade = com.alvaren.asftu.SceneLoad.SceneLoadFadeType.Fade;
-
             com.alvaren.asftu.SceneLoad.MoveScene(new SceneLoadSetting()
             {
                 sceneName = "MainMenu",
-                fadeType = fade,
+                fadeType = com.alvaren.asftu.SceneLoad.SceneLoadFadeType.Fade,
                 fadeColor = Color.black,
                 waitTimer = 3
             });
@@ -51,8 +49,8 @@ public class ThankYouScreenManager : MonoBehaviour
     /// </summary>
     public void UpdateHover()
     {
-        Vector3 vector = hoverObject.transform.position;
-        vector.y = hoverTarget[hoverIndex].transform.position.y;
-        hoverObject.transform.position = vector;
+        Vector3 position = hoverObject.transform.position;
+        position.y = hoverTarget[hoverIndex].transform.position.y;
+        hoverObject.transform.position = position;
     }
 }
