@@ -147,11 +147,11 @@ public class WeatherManager : MonoBehaviour
                 cloudRain2.gameObject.SetActive(false);
 
                 birdContainer.gameObject.SetActive(mapInfo.showBird);
-                var bird = birdContainer.GetComponentsInChildren<HorizontalMovingObject>();
-                foreach (var item in bird)
+                var birds = birdContainer.GetComponentsInChildren<HorizontalMovingObject>();
+                foreach (var item in birds)
                 {
-                    item.minX = mapInfo.cameraBoundLeft - 5;
-                    item.maxX = mapInfo.cameraBoundRight + 5;
+                    item.minX = mapInfo.cameraBoundLeft - weatherValidAreaMargin;
+                    item.maxX = mapInfo.cameraBoundRight + weatherValidAreaMargin;
                 }
 
                 break;
