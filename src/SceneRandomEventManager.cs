@@ -35,7 +35,7 @@ public class SceneRandomEventManager : MonoBehaviour
     /// Prepare the event child to start a random event in the chapter, wait until the timer is up
     /// </summary>
     public void SetReadyToCallRandomEvent(float waitTimer) {
-        this.waitTimer = (waitTimer);
+        this.waitTimer = waitTimer;
     }
     
     /// <summary>
