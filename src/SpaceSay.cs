@@ -177,20 +177,20 @@ public class SpaceSay : BaseSpaceSay, SpreadsheetFungusCommandConverter
 
     public override string GetSummary()
     {
-        string summory = "";
+        string summary = "";
         // An Npc with no charPos gets no prefix, only the quoted text.
         if (spaceCharacter == CharSay.Npc)
         {
             if (charPos != null)
             {
-                summory = charPos.name + ":";
+                summary = charPos.name + ":";
             }
         }
         else
         {
-            summory = spaceCharacter.ToString() + ":";
+            summary = spaceCharacter.ToString() + ":";
         }
-        return summory + "\""+storyText+"\"";
+        return summary + "\""+storyText+"\"";
     }
 
     public override string GetDescription()
