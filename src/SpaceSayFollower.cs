@@ -64,7 +64,7 @@ public class SpaceSayFollower : BaseSpaceSay, SpreadsheetFungusCommandConverter
     public override void Continue()
     {
         // An index of 0 means no end animation is played.
-        if ((bool)anim && animationEndEnumIndex != 0)
+        if (anim && animationEndEnumIndex != 0)
         {
             anim.Play(animationEndName, 0, 0f);
         }
