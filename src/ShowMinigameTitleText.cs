@@ -27,7 +27,7 @@ public class ShowMinigameTitleText : Command
     {
 
         //fade to black
-        AsftuMainCamera.Instance.dialogueFader.DOColor(new Color(0, 0, 0, .3f), 0.3f).SetEase(Ease.OutQuad); ;
+        AsftuMainCamera.Instance.dialogueFader.DOColor(new Color(0, 0, 0, .3f), 0.3f).SetEase(Ease.OutQuad);
 
         // The title prefab is loaded from Resources by name and placed at the camera's x and y
         // with z set to 0.
