@@ -48,10 +48,10 @@ public class SessionData
     // to 11 are rederived from story flags. This assumes the library has at least 12 images.
     if (this.collectedNirmalaStoryList.Length < NirmalaStoryManager.library.imageArr.Length)
     {
-      List<bool> boolList = new List<bool>(this.collectedNirmalaStoryList);
-      for (int count = boolList.Count; count < NirmalaStoryManager.library.imageArr.Length; ++count)
-        boolList.Add(false);
-      this.collectedNirmalaStoryList = boolList.ToArray();
+      List<bool> paddedStoryList = new List<bool>(this.collectedNirmalaStoryList);
+      for (int index = paddedStoryList.Count; index < NirmalaStoryManager.library.imageArr.Length; ++index)
+        paddedStoryList.Add(false);
+      this.collectedNirmalaStoryList = paddedStoryList.ToArray();
       this.collectedNirmalaStoryList[0] = GlobalVariableLibrary.Instance.ch5_nirmalaSequence.RuntimeValue >= 2.1f;
       // Collected in chapter 2 once chapterState reaches about 5.85, or in any later chapter.
       this.collectedNirmalaStoryList[1] = GlobalVariableLibrary.Instance.general_chapter.RuntimeValue > 2 || GlobalVariableLibrary.Instance.general_chapter.RuntimeValue == 2 && GlobalVariableLibrary.Instance.general_chapterState.RuntimeValue >= 5.85f;
