@@ -205,10 +205,10 @@ public class SpaceSay : BaseSpaceSay, SpreadsheetFungusCommandConverter
             }
             if (charPos != null)
             {
-                AsftuCharacter npcName = charPos.GetComponent<AsftuCharacter>();
-                if (npcName != null && npcName.characterName != null)
+                AsftuCharacter npcCharacter = charPos.GetComponent<AsftuCharacter>();
+                if (npcCharacter != null && npcCharacter.characterName != null)
                 {
-                    return npcName.characterName.name.ToString();
+                    return npcCharacter.characterName.name.ToString();
                 }
                 return charPos.name;
             }
