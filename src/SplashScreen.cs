@@ -62,10 +62,10 @@ public class SplashScreen : MonoBehaviour
 	/// </summary>
 	private IEnumerator DoSplash()
 	{
-		SplashObject[] componentsInChildren = base.transform.GetComponentsInChildren<SplashObject>();
-		for (int j = 0; j < componentsInChildren.Length; j++)
+		SplashObject[] splashObjects = base.transform.GetComponentsInChildren<SplashObject>();
+		for (int j = 0; j < splashObjects.Length; j++)
 		{
-			componentsInChildren[j].gameObject.SetActive(false);
+			splashObjects[j].gameObject.SetActive(false);
 		}
 		yield return new WaitForSeconds(2f);
 		SplashObject splashObject = null;
