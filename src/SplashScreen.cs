@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -63,10 +62,10 @@ public class SplashScreen : MonoBehaviour
 	/// </summary>
 	private IEnumerator DoSplash()
 	{
-		SplashObject[] componentsInChildren = base.transform.GetComponentsInChildren<SplashObject>();
-		for (int j = 0; j < componentsInChildren.Length; j++)
+		SplashObject[] splashObjects = base.transform.GetComponentsInChildren<SplashObject>();
+		for (int j = 0; j < splashObjects.Length; j++)
 		{
-			componentsInChildren[j].gameObject.SetActive(false);
+			splashObjects[j].gameObject.SetActive(false);
 		}
 		yield return new WaitForSeconds(2f);
 		SplashObject splashObject = null;
@@ -125,6 +124,5 @@ public class SplashScreen : MonoBehaviour
 		this.skipable = false;
 		yield return new WaitForSeconds(0.3f);
 		this.completeAction();
-		yield break;
 	}
 }
