@@ -46,7 +46,7 @@ public class MinigameButtonMashing : Minigame
 
     protected override void StopMinigameOverride()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     protected override void UpdateDefault(float deltaTime)
@@ -79,7 +79,7 @@ public class MinigameButtonMashing : Minigame
     void UpdateBar()
     {
         // targetPress must be nonzero or the fill becomes NaN or infinity.
-        bar.fillAmount = (float)counter / targetPress;
+        bar.fillAmount = counter / targetPress;
     }
 
     public void SetTargetPress(int val)
