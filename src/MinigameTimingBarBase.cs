@@ -259,11 +259,11 @@ public class MinigameTimingBarBase : Minigame
         resultIcon.gameObject.SetActive(false);
     }
 
-    private string soundGeneric2 = "event:/SFX/Generic/SFX_Emote_GetIdea";
+    private string sfxSuccess = "event:/SFX/Generic/SFX_Emote_GetIdea";
 
     private IEnumerator PlaySuccessAnimation()
     {
-        AudioManager.Instance.PlaySFX(soundGeneric2);
+        AudioManager.Instance.PlaySFX(sfxSuccess);
         resultIcon.sprite = spriteResulSuccess;
 
         // Play continues until every area has been hit; the last hit ends the game with Success.
@@ -287,11 +287,11 @@ public class MinigameTimingBarBase : Minigame
 
     }
 
-    private string soundGeneric3 = "event:/SFX/Generic/SFX_FightCommand_Wrong";
+    private string sfxFail = "event:/SFX/Generic/SFX_FightCommand_Wrong";
     private IEnumerator PlayFailAnimation()
     {
 
-        AudioManager.Instance.PlaySFX(soundGeneric3);
+        AudioManager.Instance.PlaySFX(sfxFail);
         resultIcon.sprite = spriteResulFail;
         yield return StartCoroutine(PlayResultAnimation(0.5f));
         StopMinigame();
