@@ -326,16 +326,16 @@ public class MinigameTimingBarBase : Minigame
     {
         barReductionSpeed = speed;
     }
-    public void ChangeSafeAreaPercentage(float safeArea)
+    public void ChangeSafeAreaPercentage(float percentage)
     {
-        safeAreaPercentages = new float[] { safeArea };
+        safeAreaPercentages = new float[] { percentage };
     }
     /// <summary>
     /// Each value is a fraction of the bar; their sum plus 0.025 per area should stay within 1 or
     /// the placement range turns negative.
     /// </summary>
-    public void ChangeSafeAreaPercentages(params float[] safeAreas)
+    public void ChangeSafeAreaPercentages(params float[] percentages)
     {
-        safeAreaPercentages = safeAreas;
+        safeAreaPercentages = percentages;
     }
 }
