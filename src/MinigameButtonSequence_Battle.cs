@@ -139,14 +139,14 @@ public class MinigameButtonSequence_Battle : MinigameButtonSequence
             {
                 // The flag is set when any input that must be held has been let go. Releasing a
                 // held input counts as a wrong press.
-                bool inputStayPressed = false;
+                bool heldInputReleased = false;
                 foreach (var input in inputNeedToStayPressedList)
                 {
                     if (!checkInputIsPressedDict[input]())
-                        inputStayPressed = true;
+                        heldInputReleased = true;
                 }
 
-                if (inputStayPressed)
+                if (heldInputReleased)
                     InputFalse();
                 else
                 {
