@@ -85,8 +85,6 @@ public class MinigameRiftFinding : MinigameButtonSequence
 
                 if (PlayerController.Instance.isControllable)
                 {
-                    Vector3 posRiftNearest = PlayerController.Instance.transform.position;
-                    posRiftNearest.y += 0.7f;
                     if (!AsftuMainManager.NeedToPauseGame && PlayerController.Instance.isControllable && PlayerController.Instance.IsReadyToInteract &&  InputManager.Instance.CheckIfInputSpeciallWasPressed())
                     {
                         ActivateWand();
