@@ -311,8 +311,8 @@ public class MinigameRiftFinding : MinigameButtonSequence
        
         // If some Fungus block handles the rift-found message, that block is expected to start the
         // sequence; otherwise it starts right away.
-        bool stringExist = Flowchart.BroadcastFungusMessage(currentTargetRift.GetRiftFoundFungusMessage());
-        if (!stringExist)
+        bool messageHandled = Flowchart.BroadcastFungusMessage(currentTargetRift.GetRiftFoundFungusMessage());
+        if (!messageHandled)
         {
             // PLAY FMOD SFX 
             AudioManager.Instance.PlaySFX(riftFoundSFX);
