@@ -243,11 +243,11 @@ public class MinigameGrandpaKersen : Minigame {
 
         // Roughly 40% of drops are non-cherry items; both prefab arrays must be non-empty for
         // whichever branch is taken.
-        GameObject originalCherry = UnityEngine.Random.value < 0.4f ? notKersenPrefab[UnityEngine.Random.Range(0, notKersenPrefab.Length)] : kersenPrefabs[UnityEngine.Random.Range(0, kersenPrefabs.Length)];
+        GameObject prefab = UnityEngine.Random.value < 0.4f ? notKersenPrefab[UnityEngine.Random.Range(0, notKersenPrefab.Length)] : kersenPrefabs[UnityEngine.Random.Range(0, kersenPrefabs.Length)];
 
         // The prefab must carry a DroppedObject component, or GetComponent returns null and Init
         // throws.
-        MinigameGrandpaKersen_DroppedObject droppedObject = Instantiate(originalCherry,transform).GetComponent<MinigameGrandpaKersen_DroppedObject>();
+        MinigameGrandpaKersen_DroppedObject droppedObject = Instantiate(prefab,transform).GetComponent<MinigameGrandpaKersen_DroppedObject>();
         droppedObject.Init(pos);
 
         droppedObjectList.Add(droppedObject);
