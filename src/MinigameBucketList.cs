@@ -60,7 +60,7 @@ public class MinigameBucketList : Minigame
     {
         QuestManager.AddQuestIntoBucketList(quest);
 
-        TypeWriterTextMeshPro temp;
+        TypeWriterTextMeshPro line;
         Vector3 pos;
         if (texts.Count > 0)
         {
@@ -73,12 +73,12 @@ public class MinigameBucketList : Minigame
             pos = textPrefab.transform.localPosition;
         }
 
-        temp = Instantiate(textPrefab.gameObject, textPrefab.transform.parent).GetComponent<TypeWriterTextMeshPro>();
-        temp.gameObject.SetActive(true);
-        temp.transform.localPosition = pos;
-        temp.SetText("");
-        texts.Add(temp);
-        temp.StartAnimate("- "+quest.GetText(), 0.06f);
+        line = Instantiate(textPrefab.gameObject, textPrefab.transform.parent).GetComponent<TypeWriterTextMeshPro>();
+        line.gameObject.SetActive(true);
+        line.transform.localPosition = pos;
+        line.SetText("");
+        texts.Add(line);
+        line.StartAnimate("- "+quest.GetText(), 0.06f);
 
         //SFX
         AudioManager.Instance.PlaySFX(sfxWrite, 0);
