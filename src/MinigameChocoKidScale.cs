@@ -132,7 +132,7 @@ public class MinigameChocoKidScale : Minigame
 
         // Maps the weight onto the sprite steps. For example, 7 sprites, weight 4 and max 8 give
         // floor(4*6/8) = 3.
-        var result = Mathf.FloorToInt(totalWeight * (scaleSpriteList.Count - 1) / GetMaxWeight());
+        var spriteIndex = Mathf.FloorToInt(totalWeight * (scaleSpriteList.Count - 1) / GetMaxWeight());
         GlobalFlowchart.GetFlowchart().SetIntegerVariable(foodWeightVariable.Key, totalWeight);
 
         if (totalWeight == targetWeight)
@@ -147,12 +147,12 @@ public class MinigameChocoKidScale : Minigame
         }
         else
         {
-            scaleSpriteRenderer.sprite = scaleSpriteList[result];
-            var posY = GetFoodPositionY(result);
+            scaleSpriteRenderer.sprite = scaleSpriteList[spriteIndex];
+            var posY = GetFoodPositionY(spriteIndex);
             SetSpriteFoodPosY(food0SpriteRenderer, posY);
             SetSpriteFoodPosY(food1SpriteRenderer, posY);
             // The chocolate sits on the other pan, so it uses the mirrored step index.
-            SetSpriteFoodPosY(chocolateSpriteRenderer, GetFoodPositionY(scaleSpriteList.Count - (result + 1)));
+            SetSpriteFoodPosY(chocolateSpriteRenderer, GetFoodPositionY(scaleSpriteList.Count - (spriteIndex + 1)));
         }
     }
 
