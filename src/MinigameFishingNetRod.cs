@@ -33,9 +33,9 @@ public class MinigameFishingNetRod : Minigame
         // or this throws.
         safeAreaPercentage = safeAreaPercentages[flowchart.GetIntegerVariable(currentRoundVariableName)];
         state = State.WaitingForInput;
-        var safeAreaRT = safeArea.rectTransform.sizeDelta;
-        safeAreaRT.x = mainBar.rectTransform.sizeDelta.x * safeAreaPercentage;
-        safeArea.rectTransform.sizeDelta = safeAreaRT;
+        var safeAreaSize = safeArea.rectTransform.sizeDelta;
+        safeAreaSize.x = mainBar.rectTransform.sizeDelta.x * safeAreaPercentage;
+        safeArea.rectTransform.sizeDelta = safeAreaSize;
 
         cursor.rectTransform.DOKill();
         cursor.rectTransform.anchoredPosition = Vector2.zero;
