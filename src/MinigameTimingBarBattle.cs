@@ -35,13 +35,13 @@ public class MinigameTimingBarBattle : MinigameTimingBarBase
     {
         for(int i = 0; i < safeAreaPercentages.Length; i++)
         {
-            float safeAreaPercentage = this.safeAreaPercentages[i];
-            safeAreaPercentage -= 0.05f;
-            if(safeAreaPercentage <= minSafeAreaPercentage)
+            float percentage = safeAreaPercentages[i];
+            percentage -= 0.05f;
+            if(percentage <= minSafeAreaPercentage)
             {
-                safeAreaPercentage = minSafeAreaPercentage;
+                percentage = minSafeAreaPercentage;
             }
-            this.safeAreaPercentages[i] = safeAreaPercentage;
+            safeAreaPercentages[i] = percentage;
         }
     }
 }
