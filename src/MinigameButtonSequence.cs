@@ -286,9 +286,9 @@ public class MinigameButtonSequence : Minigame
             // intact.
             Dictionary<InputKeyType, System.Func<bool>> tempDict = new Dictionary<InputKeyType, System.Func<bool>>(checkInputWasPressedDict);
 
-            foreach (InputKeyType data in input.Data.keyList)
+            foreach (InputKeyType key in input.Data.keyList)
             {
-                tempDict.Remove(data);
+                tempDict.Remove(key);
             }
             foreach (var keyPair in tempDict)
             {
@@ -298,12 +298,12 @@ public class MinigameButtonSequence : Minigame
             // Each prompt key pressed now is struck off the required set and must then stay held.
             // The first such press opens a 0.15 s window in which the rest of a two-key prompt
             // must follow, or UpdateDefault counts it as wrong.
-            foreach (InputKeyType data in input.Data.keyList)
+            foreach (InputKeyType key in input.Data.keyList)
             {
-                if (checkInputWasPressedDict[data]())
+                if (checkInputWasPressedDict[key]())
                 {
-                    requiredInputDict.Remove(data);
-                    inputNeedToStayPressedList.Add(data);
+                    requiredInputDict.Remove(key);
+                    inputNeedToStayPressedList.Add(key);
                     // Only the first key starts the window, so a second key pressed later does not
                     // extend it.
                     if (waitingForInputTimer == 0)
@@ -374,9 +374,9 @@ public class MinigameButtonSequence : Minigame
             // key passes it.
             if (!currentInput.Not)
             {
-                foreach (InputKeyType data in currentInput.Data.keyList)
+                foreach (InputKeyType key in currentInput.Data.keyList)
                 {
-                    requiredInputDict[data] = false;
+                    requiredInputDict[key] = false;
                 }
             }
         }
