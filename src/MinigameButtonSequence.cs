@@ -284,13 +284,13 @@ public class MinigameButtonSequence : Minigame
             // Any key pressed this frame that is not part of the prompt fails the check, so
             // mashing several directions cannot pass a prompt. The copy keeps the shared lookup
             // intact.
-            Dictionary<InputKeyType, System.Func<bool>> tempDict = new Dictionary<InputKeyType, System.Func<bool>>(checkInputWasPressedDict);
+            Dictionary<InputKeyType, System.Func<bool>> otherKeys = new Dictionary<InputKeyType, System.Func<bool>>(checkInputWasPressedDict);
 
             foreach (InputKeyType key in input.Data.keyList)
             {
-                tempDict.Remove(key);
+                otherKeys.Remove(key);
             }
-            foreach (var keyPair in tempDict)
+            foreach (var keyPair in otherKeys)
             {
                 if (keyPair.Value())
                     return false;
