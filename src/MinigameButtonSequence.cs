@@ -127,8 +127,8 @@ public class MinigameButtonSequence : Minigame
         foreach (MinigameButtonSequenceInputData data in inputCollections)
             data.InitIcon();
 
-        Canvas[] canvass = this.GetComponentsInChildren<Canvas>();
-        foreach (Canvas canvas in canvass)
+        Canvas[] canvases = this.GetComponentsInChildren<Canvas>();
+        foreach (Canvas canvas in canvases)
             canvas.gameObject.AddComponent<SetCanvasToCamera>().CameraType = AsftuMainCamera.CameraType.UI;
     }
 
