@@ -723,9 +723,9 @@ public class MinigameButtonSequenceUI : MonoBehaviour
     public void Reset()
     {
         RectTransform iconRect = iconContainer.GetComponent<RectTransform>();
-        Vector2 offsetMax = iconRect.sizeDelta;
-        offsetMax.x = 10000; 
-        iconRect.sizeDelta = offsetMax;
+        Vector2 size = iconRect.sizeDelta;
+        size.x = 10000; 
+        iconRect.sizeDelta = size;
         // Destroy is deferred to the end of the frame, so childCount does not shrink during this
         // loop.
         for (int i = 0; i < iconContainer.childCount; i++)
