@@ -71,9 +71,9 @@ public class MapNodeCanvas : NodeCanvas
         {
             Standard.RoomNode node = mapCanvas.nodes[i] as Standard.RoomNode;
 
-            for (int gateId = 0; gateId < node.dynamicConnectionPorts.Count; gateId++)
+            for (int gateIndex = 0; gateIndex < node.dynamicConnectionPorts.Count; gateIndex++)
             {
-                GateConnectionKnob gate = node.dynamicConnectionPorts[gateId] as GateConnectionKnob;
+                GateConnectionKnob gate = node.dynamicConnectionPorts[gateIndex] as GateConnectionKnob;
 
                 if (gate.CounterId == counterId)
                 {
@@ -99,9 +99,9 @@ public class MapNodeCanvas : NodeCanvas
         {
             Standard.RoomNode node = mapCanvas.nodes[i] as Standard.RoomNode;
 
-            for (int gateId = 0; gateId < node.dynamicConnectionPorts.Count; gateId++)
+            for (int gateIndex = 0; gateIndex < node.dynamicConnectionPorts.Count; gateIndex++)
             {
-                GateConnectionKnob gate = node.dynamicConnectionPorts[gateId] as GateConnectionKnob;
+                GateConnectionKnob gate = node.dynamicConnectionPorts[gateIndex] as GateConnectionKnob;
 
                 if (gate.Blocked)
                 {
@@ -124,9 +124,9 @@ public class MapNodeCanvas : NodeCanvas
         {
             Standard.RoomNode node = mapCanvas.nodes[i] as Standard.RoomNode;
 
-            for (int gateId = 0; gateId < node.dynamicConnectionPorts.Count; gateId++)
+            for (int gateIndex = 0; gateIndex < node.dynamicConnectionPorts.Count; gateIndex++)
             {
-                GateConnectionKnob gate = node.dynamicConnectionPorts[gateId] as GateConnectionKnob;
+                GateConnectionKnob gate = node.dynamicConnectionPorts[gateIndex] as GateConnectionKnob;
 
                 if (idList.Contains(gate.CounterId))
                 {
@@ -148,9 +148,9 @@ public class MapNodeCanvas : NodeCanvas
         {
             Standard.RoomNode node = mapCanvas.nodes[i] as Standard.RoomNode;
 
-            for (int gateId = 0; gateId < node.dynamicConnectionPorts.Count; gateId++)
+            for (int gateIndex = 0; gateIndex < node.dynamicConnectionPorts.Count; gateIndex++)
             {
-                GateConnectionKnob gate = node.dynamicConnectionPorts[gateId] as GateConnectionKnob;
+                GateConnectionKnob gate = node.dynamicConnectionPorts[gateIndex] as GateConnectionKnob;
                 gate.Blocked = false;
             }
         }
