@@ -31,9 +31,9 @@ public class MinigameAtmaWalkingInPlace : MonoBehaviour
         playerT = player.GetComponent<Transform>();
     }
 
-    public void LockAtmaPos(bool yes)
+    public void LockAtmaPos(bool locked)
     {
-        lockActive = yes;
+        lockActive = locked;
     }
 
     public void StartDialogueTimer(int i)
