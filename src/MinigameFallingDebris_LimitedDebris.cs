@@ -26,7 +26,7 @@ public class MinigameFallingDebris_LimitedDebris : MinigameFallingDebrisRandom
         [SerializeField]
         private float timerMax;        
 
-        float spawnT;
+        float spawnTimer;
         
         protected override void StartMinigameOverride()
         {
@@ -50,10 +50,10 @@ public class MinigameFallingDebris_LimitedDebris : MinigameFallingDebrisRandom
             if (keepSpawning == true)
             {
                 // DebrisSpawning
-                    spawnT -= deltaTime;
-                    if (spawnT <= 0f)
+                    spawnTimer -= deltaTime;
+                    if (spawnTimer <= 0f)
                     {
-                        spawnT += Random.Range(timerMin, timerMax);
+                        spawnTimer += Random.Range(timerMin, timerMax);
 
                         // When every position is in use the slot is skipped, but the timer still
                         // restarts, so this spawn is lost rather than delayed.
