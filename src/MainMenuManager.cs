@@ -202,12 +202,11 @@ public class MainMenuManager : MonoBehaviour
         // Ambience stops 2 seconds in, independent of the scene load started below.
         StartCoroutine(MoveSceneCoroutine());
         PauseMenu.enableToOpen = true;
-        SceneLoad.SceneLoadFadeType fade = SceneLoad.SceneLoadFadeType.Fade;
 
         SceneLoad.MoveScene(new SceneLoadSetting()
         {
             sceneName = sceneName,
-            fadeType = fade,
+            fadeType = SceneLoad.SceneLoadFadeType.Fade,
             fadeColor = Color.black,
             waitTimer = 3
         });
