@@ -75,7 +75,7 @@ public class MinigameFallingDebris_DebrisController : MinigameFallingDebris_Obst
 
     private void UpdateShadow()
     {
-        // Shadow scale goes from 0.5 at the start to about 1.25 on landing, and alpha from 0.95 to
+        // Shadow scale goes from 0.5 at the start to about 1.25 on landing, and alpha from 0.92 to
         // 0.8.
         var scale = 0.5f + (transform.position.y - startPos.y) * shadowScaleMultiplier;
         shadow.SetAlpha(0.8f + ((1.25f - scale) / 1.25f) * 0.2f);
