@@ -356,8 +356,8 @@ public class MinigameButtonSequence_Battle : MinigameButtonSequence
 
     public void DecreaseMaxTimer()
     {
-        // Cuts 0.2 s from the time limit per call and never goes below 2 s. For example, 3.0
-        // becomes 2.8.
+        // Cuts 0.2 s from the time limit per call; a limit already at or below 2 s is set to 2 s,
+        // so 2.1 still drops to 1.9. For example, 3.0 becomes 2.8.
         timerInputMax = timerInputMax <= 2f ? 2f : timerInputMax - 0.2f;
     }
 
