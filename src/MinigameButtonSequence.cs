@@ -127,8 +127,8 @@ public class MinigameButtonSequence : Minigame
         foreach (MinigameButtonSequenceInputData data in inputCollections)
             data.InitIcon();
 
-        Canvas[] canvass = this.GetComponentsInChildren<Canvas>();
-        foreach (Canvas canvas in canvass)
+        Canvas[] canvases = this.GetComponentsInChildren<Canvas>();
+        foreach (Canvas canvas in canvases)
             canvas.gameObject.AddComponent<SetCanvasToCamera>().CameraType = AsftuMainCamera.CameraType.UI;
     }
 
@@ -284,13 +284,13 @@ public class MinigameButtonSequence : Minigame
             // Any key pressed this frame that is not part of the prompt fails the check, so
             // mashing several directions cannot pass a prompt. The copy keeps the shared lookup
             // intact.
-            Dictionary<InputKeyType, System.Func<bool>> tempDict = new Dictionary<InputKeyType, System.Func<bool>>(checkInputWasPressedDict);
+            Dictionary<InputKeyType, System.Func<bool>> otherKeys = new Dictionary<InputKeyType, System.Func<bool>>(checkInputWasPressedDict);
 
-            foreach (InputKeyType data in input.Data.keyList)
+            foreach (InputKeyType key in input.Data.keyList)
             {
-                tempDict.Remove(data);
+                otherKeys.Remove(key);
             }
-            foreach (var keyPair in tempDict)
+            foreach (var keyPair in otherKeys)
             {
                 if (keyPair.Value())
                     return false;
@@ -298,12 +298,12 @@ public class MinigameButtonSequence : Minigame
             // Each prompt key pressed now is struck off the required set and must then stay held.
             // The first such press opens a 0.15 s window in which the rest of a two-key prompt
             // must follow, or UpdateDefault counts it as wrong.
-            foreach (InputKeyType data in input.Data.keyList)
+            foreach (InputKeyType key in input.Data.keyList)
             {
-                if (checkInputWasPressedDict[data]())
+                if (checkInputWasPressedDict[key]())
                 {
-                    requiredInputDict.Remove(data);
-                    inputNeedToStayPressedList.Add(data);
+                    requiredInputDict.Remove(key);
+                    inputNeedToStayPressedList.Add(key);
                     // Only the first key starts the window, so a second key pressed later does not
                     // extend it.
                     if (waitingForInputTimer == 0)
@@ -374,9 +374,9 @@ public class MinigameButtonSequence : Minigame
             // key passes it.
             if (!currentInput.Not)
             {
-                foreach (InputKeyType data in currentInput.Data.keyList)
+                foreach (InputKeyType key in currentInput.Data.keyList)
                 {
-                    requiredInputDict[data] = false;
+                    requiredInputDict[key] = false;
                 }
             }
         }
@@ -723,9 +723,9 @@ public class MinigameButtonSequenceUI : MonoBehaviour
     public void Reset()
     {
         RectTransform iconRect = iconContainer.GetComponent<RectTransform>();
-        Vector2 offsetMax = iconRect.sizeDelta;
-        offsetMax.x = 10000; 
-        iconRect.sizeDelta = offsetMax;
+        Vector2 size = iconRect.sizeDelta;
+        size.x = 10000; 
+        iconRect.sizeDelta = size;
         // Destroy is deferred to the end of the frame, so childCount does not shrink during this
         // loop.
         for (int i = 0; i < iconContainer.childCount; i++)

@@ -85,8 +85,6 @@ public class MinigameRiftFinding : MinigameButtonSequence
 
                 if (PlayerController.Instance.isControllable)
                 {
-                    Vector3 posRiftNearest = PlayerController.Instance.transform.position;
-                    posRiftNearest.y += 0.7f;
                     if (!AsftuMainManager.NeedToPauseGame && PlayerController.Instance.isControllable && PlayerController.Instance.IsReadyToInteract &&  InputManager.Instance.CheckIfInputSpeciallWasPressed())
                     {
                         ActivateWand();
@@ -313,8 +311,8 @@ public class MinigameRiftFinding : MinigameButtonSequence
        
         // If some Fungus block handles the rift-found message, that block is expected to start the
         // sequence; otherwise it starts right away.
-        bool stringExist = Flowchart.BroadcastFungusMessage(currentTargetRift.GetRiftFoundFungusMessage());
-        if (!stringExist)
+        bool messageHandled = Flowchart.BroadcastFungusMessage(currentTargetRift.GetRiftFoundFungusMessage());
+        if (!messageHandled)
         {
             // PLAY FMOD SFX 
             AudioManager.Instance.PlaySFX(riftFoundSFX);
