@@ -105,11 +105,11 @@ public class PauseMenuChildMain : PauseMenuChildVerticalList
         else if (option == mainMenuOption)
         {
             // The no callback only plays the cancel sound and the menu stays open.
-            pauseMenu.popup.Show(LocalizationGlobalKey.backToMainMenuConfirmationDialog, null, LocalizationGlobalKey.yes, BackToMenu, LocalizationGlobalKey.no, (System.Action)(() => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel")));
+            pauseMenu.popup.Show(LocalizationGlobalKey.backToMainMenuConfirmationDialog, null, LocalizationGlobalKey.yes, BackToMenu, LocalizationGlobalKey.no, () => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel"));
         }
         else if (option == exitOption)
         {
-            pauseMenu.popup.Show(LocalizationGlobalKey.exitToDesktopConfirmationDialog, null, LocalizationGlobalKey.yes, ExitGame, LocalizationGlobalKey.no, (System.Action)(() => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel")));
+            pauseMenu.popup.Show(LocalizationGlobalKey.exitToDesktopConfirmationDialog, null, LocalizationGlobalKey.yes, ExitGame, LocalizationGlobalKey.no, () => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel"));
         }
 
 

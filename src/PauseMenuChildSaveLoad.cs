@@ -355,7 +355,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
             //ask confirmation if data already exist
             if (AsftuSaveManager.Instance.GetFungusSaveDataFromSlot(listView.SelectedEntryIndex) != null)
             {
-                pauseMenu.popup.Show(LocalizationGlobalKey.overwriteConfirmation, null, LocalizationGlobalKey.yes, SaveCurrentSlot, LocalizationGlobalKey.no, (System.Action)(() => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel")));
+                pauseMenu.popup.Show(LocalizationGlobalKey.overwriteConfirmation, null, LocalizationGlobalKey.yes, SaveCurrentSlot, LocalizationGlobalKey.no, () => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel"));
             }
             else
                 SaveCurrentSlot();
@@ -366,7 +366,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
     public void DeleteButtonDown()
     {
         AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Menu_OK");
-        pauseMenu.popup.Show(LocalizationGlobalKey.deleteConfirmation, null, LocalizationGlobalKey.yes, DeleteCurrentSlot, LocalizationGlobalKey.no, (System.Action)(() => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel")));
+        pauseMenu.popup.Show(LocalizationGlobalKey.deleteConfirmation, null, LocalizationGlobalKey.yes, DeleteCurrentSlot, LocalizationGlobalKey.no, () => AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel"));
     }
 
 
