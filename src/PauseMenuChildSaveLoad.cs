@@ -39,7 +39,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
 
     protected override void InitOverride()
     {
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < AsftuSaveManager.MAX_SAVE_SLOT; i++)
         {
             // A copy of the loop variable, so each slot's click selects its own index and not the
             // last value.
@@ -114,7 +114,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
         PauseMenuChildSaveSlot saveSlot = listView.entries[index] as PauseMenuChildSaveSlot;
 
         //Slot Index
-        if (index == 0)
+        if (index == AsftuSaveManager.AUTO_SAVE_SLOT_INDEX)
         {
             // Slot 0 is shown as the autosave; the other slots are shown by number.
             saveSlot.SetAuto(true);
@@ -271,7 +271,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
         {
 
             // The autosave offers only delete in save mode, and an empty autosave offers nothing.
-            if (slot.index == 0)
+            if (slot.index == AsftuSaveManager.AUTO_SAVE_SLOT_INDEX)
             {
                 saveLoadVisibility = false;
 
@@ -345,7 +345,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
         {
             // Refuses to save to the autosave even if it is reached by a path other than the
             // buttons.
-            if (listView.SelectedEntryIndex == 0)
+            if (listView.SelectedEntryIndex == AsftuSaveManager.AUTO_SAVE_SLOT_INDEX)
             {
                 AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel");
 
