@@ -72,7 +72,7 @@ public class PauseMenuChildSaveLoad : PauseMenuChild
     public void OpenSave()
     {
         state = State.Save;
-        pauseMenu.SetTitleText(LocalizationGlobalKey.save); ;
+        pauseMenu.SetTitleText(LocalizationGlobalKey.save);
         Open();
     }
 
