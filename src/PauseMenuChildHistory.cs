@@ -32,8 +32,8 @@ public class PauseMenuChildHistory : PauseMenuChild
     {
         // A fixed pool of 50 boxes; OpenOverride indexes into it, so a log with more than 50 lines
         // would throw.
-        logDialogBoxArr = new LogDialogBoxUI[50];
-        for (int i = 0; i < 50; i++)
+        logDialogBoxArr = new LogDialogBoxUI[AsftuMainManager.LOG_DIALOG_LIMIT];
+        for (int i = 0; i < AsftuMainManager.LOG_DIALOG_LIMIT; i++)
         {
             LogDialogBoxUI logDialogBox = Instantiate(logDialogBoxPrefab, logDialogBoxContainer).GetComponent<LogDialogBoxUI>();
             logDialogBoxArr[i] = logDialogBox;
@@ -52,7 +52,7 @@ public class PauseMenuChildHistory : PauseMenuChild
         {
             logDialogBoxArr[i].Show(globalFlowchart.logDialogList[i]);
         }
-        for (; i < 50; i++)
+        for (; i < AsftuMainManager.LOG_DIALOG_LIMIT; i++)
         {
             logDialogBoxArr[i].Hide();
         }
