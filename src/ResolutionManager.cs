@@ -56,11 +56,11 @@ public class ResolutionManager
     /// <returns>List of resolutions on the screen</returns>
     private static List<Resolution> GetScreenResolutions()
     {
-        Resolution[] savedResolutions = Screen.resolutions;
+        Resolution[] screenResolutions = Screen.resolutions;
         List<Resolution> targetResolutions = new List<Resolution>();
         List<Resolution> allResolution = new List<Resolution>();
 
-        foreach (var res in savedResolutions)
+        foreach (var res in screenResolutions)
         {
             // Screen.resolutions can list one size several times at different refresh rates; only
             // the first entry per width and height is kept.
