@@ -162,7 +162,7 @@ public class ResolutionManager
 
     public static bool CheckSupportedAspectRatio(int width, int height)
     {
-        float aspectRatio = (float)width / (float)height;
+        float aspectRatio = (float)width / height;
         // Both bounds are exclusive; 16:10 (1.6 exactly) is rejected while 1.777 is accepted.
         return aspectRatio > 1.6f && aspectRatio < 1.78f;
     }
@@ -172,6 +172,6 @@ public class ResolutionManager
         // Screen.currentResolution is the display mode, which can differ from the window size that
         // Screen.width and Screen.height report.
         Resolution curRes = Screen.currentResolution;
-        return (float)curRes.width / (float)curRes.height;
+        return (float)curRes.width / curRes.height;
     }
 }
