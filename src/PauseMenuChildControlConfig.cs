@@ -285,7 +285,7 @@ public class PauseMenuChildControlConfig : PauseMenuChild
 
     }
 
-    void OnInputTypeChanged(BindingSourceType solurceType)
+    void OnInputTypeChanged(BindingSourceType sourceType)
     {
         if (isWaitingForKeyInput)
         {
