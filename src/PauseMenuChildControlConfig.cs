@@ -153,9 +153,9 @@ public class PauseMenuChildControlConfig : PauseMenuChild
         // BoundTo is set so the binding can be compared with other actions below, and it is
         // cleared again before returning true.
         binding.BoundTo = action;
-        PauseMenuButtonControlConfigUI otherConfig = listView.SelectedEntry.GetGameObject().GetComponent<PauseMenuButtonControlConfigUI>();
-        otherConfig.pressAButtonText.gameObject.SetActive(false);
-        otherConfig.buttonIconAndLabelContainer.gameObject.SetActive(true);
+        PauseMenuButtonControlConfigUI selectedConfig = listView.SelectedEntry.GetGameObject().GetComponent<PauseMenuButtonControlConfigUI>();
+        selectedConfig.pressAButtonText.gameObject.SetActive(false);
+        selectedConfig.buttonIconAndLabelContainer.gameObject.SetActive(true);
 
         bool rejectedKey = false;
 
