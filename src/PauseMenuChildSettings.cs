@@ -176,7 +176,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         AsftuSaveManager.Instance.SaveMainData();
         base.Close();
     }
-    private void ChangeLanguage(int val) {
+    private void ChangeLanguage(int step) {
         AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Menu_Select", 0);
         int language = LocalizationManager.ActiveLanguageIndex;
 
@@ -184,7 +184,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         // them, whichever way it points.
         if(AsftuMainManager.IsChorusDemo) {
             //limit to jp and eng
-            if(val != 0) {
+            if(step != 0) {
                 if(language == 0) {
                     LocalizationManager.SetActiveLanguage("Japanese");
                 } else {
@@ -194,7 +194,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         } else {
             // Wraps around both ends, for example index 0 with step -1 and 5 languages gives 4.
             int count = LocalizationManager.Library.languageDataList.Count;
-            language += val;
+            language += step;
             if(language >= count) {
                 language -= count;
             } else if(language < 0) {
