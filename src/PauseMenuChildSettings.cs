@@ -41,9 +41,9 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         // Clears every cursor and arrow so that only UpdateOption turns one back on.
         for(int i = 0; i < optionArr.Length; i++) {
             optionArr[i].menuCursor.gameObject.SetActive(false);
-            PauseMenuButtonSettingsUI o = optionArr[i] as PauseMenuButtonSettingsUI;
-            if(o != null) {
-                o.highlightArrow.gameObject.SetActive(false);
+            PauseMenuButtonSettingsUI settingsButton = optionArr[i] as PauseMenuButtonSettingsUI;
+            if(settingsButton != null) {
+                settingsButton.highlightArrow.gameObject.SetActive(false);
             }
         }
     }
@@ -83,16 +83,16 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
     protected override void UpdateOption() {
         if(currentOption != null) {
             currentOption.menuCursor.gameObject.SetActive(false);
-            PauseMenuButtonSettingsUI s = currentOption as PauseMenuButtonSettingsUI;
-            if(s != null) {
-                s.highlightArrow.gameObject.SetActive(false);
+            PauseMenuButtonSettingsUI previousSettingsButton = currentOption as PauseMenuButtonSettingsUI;
+            if(previousSettingsButton != null) {
+                previousSettingsButton.highlightArrow.gameObject.SetActive(false);
             }
         }
         currentOption = optionArr[indexOption];
         currentOption.menuCursor.gameObject.SetActive(true);
-        PauseMenuButtonSettingsUI si = currentOption as PauseMenuButtonSettingsUI;
-        if(si != null) {
-            si.highlightArrow.gameObject.SetActive(true);
+        PauseMenuButtonSettingsUI settingsButton = currentOption as PauseMenuButtonSettingsUI;
+        if(settingsButton != null) {
+            settingsButton.highlightArrow.gameObject.SetActive(true);
         }
     }
     public override void InputConfirm() {
