@@ -64,51 +64,51 @@ public class PlayerKeybinding : PlayerActionSet
 
     public static PlayerKeybinding CreateWithDefaultBindings(float buttonStateThreshold)
     {
-        PlayerKeybinding PlayerPlayerKeybinding = new PlayerKeybinding(buttonStateThreshold);
+        PlayerKeybinding keybinding = new PlayerKeybinding(buttonStateThreshold);
 
-        PlayerPlayerKeybinding.MoveRight.AddDefaultBinding(Key.RightArrow);
-        PlayerPlayerKeybinding.MoveRight.AddDefaultBinding(InputControlType.LeftStickRight);
-        PlayerPlayerKeybinding.MoveRight.AddDefaultBinding(InputControlType.DPadRight);
-        PlayerPlayerKeybinding.MoveLeft.AddDefaultBinding(Key.LeftArrow);
-        PlayerPlayerKeybinding.MoveLeft.AddDefaultBinding(InputControlType.LeftStickLeft);
-        PlayerPlayerKeybinding.MoveLeft.AddDefaultBinding(InputControlType.DPadLeft);
-        PlayerPlayerKeybinding.Right.AddDefaultBinding(Key.RightArrow);
-        PlayerPlayerKeybinding.Right.AddDefaultBinding(InputControlType.LeftStickRight);
-        PlayerPlayerKeybinding.Right.AddDefaultBinding(InputControlType.DPadRight);
-        PlayerPlayerKeybinding.Left.AddDefaultBinding(Key.LeftArrow);
-        PlayerPlayerKeybinding.Left.AddDefaultBinding(InputControlType.LeftStickLeft);
-        PlayerPlayerKeybinding.Left.AddDefaultBinding(InputControlType.DPadLeft);
-        PlayerPlayerKeybinding.Up.AddDefaultBinding(Key.UpArrow);
-        PlayerPlayerKeybinding.Up.AddDefaultBinding(InputControlType.LeftStickUp);
-        PlayerPlayerKeybinding.Up.AddDefaultBinding(InputControlType.DPadUp);
-        PlayerPlayerKeybinding.Down.AddDefaultBinding(Key.DownArrow);
-        PlayerPlayerKeybinding.Down.AddDefaultBinding(InputControlType.LeftStickDown);
-        PlayerPlayerKeybinding.Down.AddDefaultBinding(InputControlType.DPadDown);
-        PlayerPlayerKeybinding.Interact.AddDefaultBinding(Key.Z);
-        PlayerPlayerKeybinding.Interact.AddDefaultBinding(Key.Space);
-        PlayerPlayerKeybinding.Interact.AddDefaultBinding(Key.Return);
-        PlayerPlayerKeybinding.Interact.AddDefaultBinding(InputControlType.Action1);
-        PlayerPlayerKeybinding.Run.AddDefaultBinding(Key.LeftShift);
-        PlayerPlayerKeybinding.SkipDialog.AddDefaultBinding(Key.LeftControl);
-        PlayerPlayerKeybinding.SkipDialog.AddDefaultBinding(InputControlType.RightTrigger);
+        keybinding.MoveRight.AddDefaultBinding(Key.RightArrow);
+        keybinding.MoveRight.AddDefaultBinding(InputControlType.LeftStickRight);
+        keybinding.MoveRight.AddDefaultBinding(InputControlType.DPadRight);
+        keybinding.MoveLeft.AddDefaultBinding(Key.LeftArrow);
+        keybinding.MoveLeft.AddDefaultBinding(InputControlType.LeftStickLeft);
+        keybinding.MoveLeft.AddDefaultBinding(InputControlType.DPadLeft);
+        keybinding.Right.AddDefaultBinding(Key.RightArrow);
+        keybinding.Right.AddDefaultBinding(InputControlType.LeftStickRight);
+        keybinding.Right.AddDefaultBinding(InputControlType.DPadRight);
+        keybinding.Left.AddDefaultBinding(Key.LeftArrow);
+        keybinding.Left.AddDefaultBinding(InputControlType.LeftStickLeft);
+        keybinding.Left.AddDefaultBinding(InputControlType.DPadLeft);
+        keybinding.Up.AddDefaultBinding(Key.UpArrow);
+        keybinding.Up.AddDefaultBinding(InputControlType.LeftStickUp);
+        keybinding.Up.AddDefaultBinding(InputControlType.DPadUp);
+        keybinding.Down.AddDefaultBinding(Key.DownArrow);
+        keybinding.Down.AddDefaultBinding(InputControlType.LeftStickDown);
+        keybinding.Down.AddDefaultBinding(InputControlType.DPadDown);
+        keybinding.Interact.AddDefaultBinding(Key.Z);
+        keybinding.Interact.AddDefaultBinding(Key.Space);
+        keybinding.Interact.AddDefaultBinding(Key.Return);
+        keybinding.Interact.AddDefaultBinding(InputControlType.Action1);
+        keybinding.Run.AddDefaultBinding(Key.LeftShift);
+        keybinding.SkipDialog.AddDefaultBinding(Key.LeftControl);
+        keybinding.SkipDialog.AddDefaultBinding(InputControlType.RightTrigger);
         // Gamepad Action2 is bound to both Run and Cancel, so one press fires both.
-        PlayerPlayerKeybinding.Run.AddDefaultBinding(InputControlType.Action2);
-        PlayerPlayerKeybinding.Special.AddDefaultBinding(Key.C);
-        PlayerPlayerKeybinding.Special.AddDefaultBinding(InputControlType.Action3);
-        PlayerPlayerKeybinding.Cancel.AddDefaultBinding(Key.X);
-        PlayerPlayerKeybinding.Cancel.AddDefaultBinding(InputControlType.Action2);
-        PlayerPlayerKeybinding.Pause.AddDefaultBinding(Key.Escape);
-        PlayerPlayerKeybinding.Pause.AddDefaultBinding(InputControlType.Pause);
-        PlayerPlayerKeybinding.Pause.AddDefaultBinding(InputControlType.Home);
-        PlayerPlayerKeybinding.Pause.AddDefaultBinding(InputControlType.Command);
-        PlayerPlayerKeybinding.BookMenu.AddDefaultBinding(Key.Tab);
-        PlayerPlayerKeybinding.BookMenu.AddDefaultBinding(InputControlType.Action4);
-        PlayerPlayerKeybinding.BookMenuLeft.AddDefaultBinding(Key.Q);
-        PlayerPlayerKeybinding.BookMenuLeft.AddDefaultBinding(InputControlType.LeftBumper);
-        PlayerPlayerKeybinding.BookMenuRight.AddDefaultBinding(Key.E);
-        PlayerPlayerKeybinding.BookMenuRight.AddDefaultBinding(InputControlType.RightBumper);
+        keybinding.Run.AddDefaultBinding(InputControlType.Action2);
+        keybinding.Special.AddDefaultBinding(Key.C);
+        keybinding.Special.AddDefaultBinding(InputControlType.Action3);
+        keybinding.Cancel.AddDefaultBinding(Key.X);
+        keybinding.Cancel.AddDefaultBinding(InputControlType.Action2);
+        keybinding.Pause.AddDefaultBinding(Key.Escape);
+        keybinding.Pause.AddDefaultBinding(InputControlType.Pause);
+        keybinding.Pause.AddDefaultBinding(InputControlType.Home);
+        keybinding.Pause.AddDefaultBinding(InputControlType.Command);
+        keybinding.BookMenu.AddDefaultBinding(Key.Tab);
+        keybinding.BookMenu.AddDefaultBinding(InputControlType.Action4);
+        keybinding.BookMenuLeft.AddDefaultBinding(Key.Q);
+        keybinding.BookMenuLeft.AddDefaultBinding(InputControlType.LeftBumper);
+        keybinding.BookMenuRight.AddDefaultBinding(Key.E);
+        keybinding.BookMenuRight.AddDefaultBinding(InputControlType.RightBumper);
 
-        return PlayerPlayerKeybinding;
+        return keybinding;
     }
 
     /// <summary>
