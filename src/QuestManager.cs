@@ -68,14 +68,14 @@ public static class QuestManager
         if (index >= 0)
         {
             QuestSaveData currentQuest = list[index];
-            QuestData questData1 = GetQuestData(currentQuest.key);
+            QuestData currentQuestData = GetQuestData(currentQuest.key);
 
-            if (!questData1.CheckComplete(currentQuest.progress))
+            if (!currentQuestData.CheckComplete(currentQuest.progress))
             {
                 // QuestSaveData is a class, so this updates the entry held in the list.
                 currentQuest.progress += progress;
 
-                if (questData1.CheckComplete(currentQuest.progress))
+                if (currentQuestData.CheckComplete(currentQuest.progress))
                     return true;
             }
         }
