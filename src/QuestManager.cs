@@ -92,10 +92,10 @@ public static class QuestManager
 
     public static QuestSaveData GetQuestSaveData(QuestData quest) 
     {
-        QuestSaveData quest1 = GetQuestSaveData(quest, AsftuMainManager.CurrentSessionData.activeTodoList);
-        if(quest1 != null)
+        QuestSaveData todoQuest = GetQuestSaveData(quest, AsftuMainManager.CurrentSessionData.activeTodoList);
+        if(todoQuest != null)
         {
-            return quest1;
+            return todoQuest;
         }
         return GetQuestSaveData(quest, AsftuMainManager.CurrentSessionData.bucketList);
     }
