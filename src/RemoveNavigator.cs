@@ -14,9 +14,7 @@ public class RemoveNavigator : Command
 
     public override void OnEnter ()
     {
-        NavigatorManager nav = NavigatorManager.Instance ;
-
-        nav.RemoveNavigator(setCurrentNavigatorNull, clearTargetRoom);
+        NavigatorManager.Instance.RemoveNavigator(setCurrentNavigatorNull, clearTargetRoom);
 
         Continue ();
     }
