@@ -78,9 +78,9 @@ public class RebirthManager : MonoBehaviour
 			// With the defaults, entry 3 shows once atma's y minus 0.3 is at or below -1 - (-2 ×
 			// 3) = 5. At most one entry appears per frame, and only after the previous one has
 			// started to fade out.
-			float castedDeltaY = (textIndex == 0) ? 6 : creditTextDeltaY;
+			float deltaY = (textIndex == 0) ? 6 : creditTextDeltaY;
 			//wait until atma position when passing "wings"
-			if (atmaFlyAnimator.transform.position.y - 0.3f <= creditTextStartPosY - castedDeltaY * textIndex)
+			if (atmaFlyAnimator.transform.position.y - 0.3f <= creditTextStartPosY - deltaY * textIndex)
 			{
 				//save next target position to disappear
 				nextTargetYForDisappear = atmaFlyAnimator.transform.position.y - ((textIndex == 0 || textIndex == 10) ? 3.5f : creditTextDeltaDisappearY);
