@@ -270,11 +270,9 @@ public class PasswordDialogBox : MonoBehaviour
     
     protected IEnumerator CallBlock(Fungus.Block block)
     {
-        var frameEnded = new WaitForEndOfFrame();
-
         // Waiting until the end of the frame keeps the same key press from reaching the started
         // block.
-        yield return frameEnded;
+        yield return new WaitForEndOfFrame();
 
         block.StartExecution();
     }
