@@ -41,9 +41,9 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         // Clears every cursor and arrow so that only UpdateOption turns one back on.
         for(int i = 0; i < optionArr.Length; i++) {
             optionArr[i].menuCursor.gameObject.SetActive(false);
-            PauseMenuButtonSettingsUI o = optionArr[i] as PauseMenuButtonSettingsUI;
-            if(o != null) {
-                o.highlightArrow.gameObject.SetActive(false);
+            PauseMenuButtonSettingsUI settingsButton = optionArr[i] as PauseMenuButtonSettingsUI;
+            if(settingsButton != null) {
+                settingsButton.highlightArrow.gameObject.SetActive(false);
             }
         }
     }
@@ -83,16 +83,16 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
     protected override void UpdateOption() {
         if(currentOption != null) {
             currentOption.menuCursor.gameObject.SetActive(false);
-            PauseMenuButtonSettingsUI s = currentOption as PauseMenuButtonSettingsUI;
-            if(s != null) {
-                s.highlightArrow.gameObject.SetActive(false);
+            PauseMenuButtonSettingsUI previousSettingsButton = currentOption as PauseMenuButtonSettingsUI;
+            if(previousSettingsButton != null) {
+                previousSettingsButton.highlightArrow.gameObject.SetActive(false);
             }
         }
         currentOption = optionArr[indexOption];
         currentOption.menuCursor.gameObject.SetActive(true);
-        PauseMenuButtonSettingsUI si = currentOption as PauseMenuButtonSettingsUI;
-        if(si != null) {
-            si.highlightArrow.gameObject.SetActive(true);
+        PauseMenuButtonSettingsUI settingsButton = currentOption as PauseMenuButtonSettingsUI;
+        if(settingsButton != null) {
+            settingsButton.highlightArrow.gameObject.SetActive(true);
         }
     }
     public override void InputConfirm() {
@@ -176,7 +176,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         AsftuSaveManager.Instance.SaveMainData();
         base.Close();
     }
-    private void ChangeLanguage(int val) {
+    private void ChangeLanguage(int step) {
         AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Menu_Select", 0);
         int language = LocalizationManager.ActiveLanguageIndex;
 
@@ -184,7 +184,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         // them, whichever way it points.
         if(AsftuMainManager.IsChorusDemo) {
             //limit to jp and eng
-            if(val != 0) {
+            if(step != 0) {
                 if(language == 0) {
                     LocalizationManager.SetActiveLanguage("Japanese");
                 } else {
@@ -194,7 +194,7 @@ public class PauseMenuChildSettings : PauseMenuChildVerticalList {
         } else {
             // Wraps around both ends, for example index 0 with step -1 and 5 languages gives 4.
             int count = LocalizationManager.Library.languageDataList.Count;
-            language += val;
+            language += step;
             if(language >= count) {
                 language -= count;
             } else if(language < 0) {

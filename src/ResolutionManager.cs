@@ -56,11 +56,11 @@ public class ResolutionManager
     /// <returns>List of resolutions on the screen</returns>
     private static List<Resolution> GetScreenResolutions()
     {
-        Resolution[] savedResolutions = Screen.resolutions;
+        Resolution[] screenResolutions = Screen.resolutions;
         List<Resolution> targetResolutions = new List<Resolution>();
         List<Resolution> allResolution = new List<Resolution>();
 
-        foreach (var res in savedResolutions)
+        foreach (var res in screenResolutions)
         {
             // Screen.resolutions can list one size several times at different refresh rates; only
             // the first entry per width and height is kept.
@@ -162,7 +162,7 @@ public class ResolutionManager
 
     public static bool CheckSupportedAspectRatio(int width, int height)
     {
-        float aspectRatio = (float)width / (float)height;
+        float aspectRatio = (float)width / height;
         // Both bounds are exclusive; 16:10 (1.6 exactly) is rejected while 1.777 is accepted.
         return aspectRatio > 1.6f && aspectRatio < 1.78f;
     }
@@ -172,6 +172,6 @@ public class ResolutionManager
         // Screen.currentResolution is the display mode, which can differ from the window size that
         // Screen.width and Screen.height report.
         Resolution curRes = Screen.currentResolution;
-        return (float)curRes.width / (float)curRes.height;
+        return (float)curRes.width / curRes.height;
     }
 }
