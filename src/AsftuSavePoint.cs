@@ -24,7 +24,7 @@ public class AsftuSavePoint : Command
         if(autoSave)
         {
             // Auto-save always writes slot 0, then the main data.
-            AsftuSaveManager.Instance.SaveSlot(0);
+            AsftuSaveManager.Instance.SaveSlot(AsftuSaveManager.AUTO_SAVE_SLOT_INDEX);
             AsftuSaveManager.Instance.SaveMainData();
         }
 
