@@ -20,7 +20,7 @@ public class AudioManager : MonoBehaviour
     {
         public const string SFX_Item_Get_Short = "event:/SFX/Generic/SFX_Item_Get_Short";
         public const string SFX_Item_Use_Short = "event:/SFX/Generic/SFX_Item_Use_Short";
-        public const string SFX_Dialoge = "event:/SFX/Generic/SFX_Dialogue";
+        public const string SFX_Dialogue = "event:/SFX/Generic/SFX_Dialogue";
         public const string SFX_Interact_OpenMenu = "event:/SFX/Generic/SFX_Interact_OpenMenu";
         public const string SFX_Interact_Cancel = "event:/SFX/Generic/SFX_Interact_Cancel";
         public const string SFX_Interact_Scroll = "event:/SFX/Generic/SFX_Interact_Scroll";
@@ -85,7 +85,7 @@ public class AudioManager : MonoBehaviour
     {
         instance = this;
         DontDestroyOnLoad(gameObject);
-        sfxDialogueInstance = RuntimeManager.CreateInstance(SoundName.SFX_Dialoge);
+        sfxDialogueInstance = RuntimeManager.CreateInstance(SoundName.SFX_Dialogue);
 
         soundBus = RuntimeManager.GetBus("bus:/SFX");
         musicBus = RuntimeManager.GetBus("bus:/MUSIC");
