@@ -84,13 +84,13 @@ public abstract class BaseSpaceSay : Say
         }
         // Points Fungus's active say dialog at this box so later Fungus calls use the same box.
         SayDialog.ActiveSayDialog = dialogBox;
-        if (!anim && (bool)charPos)
+        if (!anim && charPos)
         {
             anim = charPos.GetComponent<Animator>();
         }
         // An empty name or "sameAsPrevious" keeps the current pose. Update(0f) applies the new
         // state this frame instead of on the next animator tick.
-        if ((bool)anim && animationName != "" && animationName != "sameAsPrevious")
+        if (anim && animationName != "" && animationName != "sameAsPrevious")
         {
             anim.Play(animationName, 0, 0f);
             anim.Update(0f);
@@ -127,7 +127,7 @@ public abstract class BaseSpaceSay : Say
             {
                 characterName = null;
             }
-            string name = ((bool)characterName) ? characterName.GetName() : "";
+            string name = characterName ? characterName.GetName() : "";
             GlobalFlowchart.GetFlowchart().AddLogDialog(GetI2LocID(), characterName);
             dialogBox.Say(name, substitutedText, !extendPrevious, waitForClick, fadeWhenDone, true, false, voiceOverClip, delegate
             {
@@ -136,7 +136,7 @@ public abstract class BaseSpaceSay : Say
             // A current navigator takes priority over the follower.
             if (useNavitorOrFollowerAsPos)
             {
-                if ((bool)NavigatorManager.Instance.CurrentNavigator)
+                if (NavigatorManager.Instance.CurrentNavigator)
                 {
                     charPos = NavigatorManager.Instance.CurrentNavigator.transform;
                 }
@@ -147,7 +147,7 @@ public abstract class BaseSpaceSay : Say
             }
             // customPosition is an offset in both branches. For example, an anchor at (2, 1) with
             // an offset of (0, 1.5) places the box at (2, 2.5).
-            if ((bool)charPos)
+            if (charPos)
             {
                 DialogPosition dialogPos = charPos.GetComponent<DialogPosition>();
                 if (dialogPos != null)
@@ -199,14 +199,14 @@ public abstract class BaseSpaceSay : Say
 
     public override string GetSummary()
     {
-        string summory = "";
-        summory += ": ";
+        string summary = "";
+        summary += ": ";
         if (extendPrevious)
         {
             // This replaces the ": " prefix instead of appending to it.
-            summory = "EXTEND: ";
+            summary = "EXTEND: ";
         }
-        return summory + "\"" + storyText + "\"";
+        return summary + "\"" + storyText + "\"";
     }
 
     public string GetI2LocID()
