@@ -30,11 +30,11 @@ public class CutsceneBottlecap_SetAnimation : Command
         switch(character)
         {
             case TargetCharacter.Atma:
-                BottlecapCutsceneManager.instance.SetAtmaAnimation(animation == 0 ? "CSCapAtma_idle" : "CSCapAtma_talk");
+                BottlecapCutsceneManager.instance.SetAtmaAnimation(animation == TargetAnimation.Idle ? "CSCapAtma_idle" : "CSCapAtma_talk");
                 break;
 
             case TargetCharacter.Nirmala:
-                BottlecapCutsceneManager.instance.SetNirmalaAnimation(animation == 0 ? "CSCapNirmala_idle" : "CSCapNirmala_talk");
+                BottlecapCutsceneManager.instance.SetNirmalaAnimation(animation == TargetAnimation.Idle ? "CSCapNirmala_idle" : "CSCapNirmala_talk");
                 break;
         }
 
