@@ -15,13 +15,13 @@ public class CreditManager : MonoBehaviour
     {
         if (start)
         {
-            float v = AudioManager.Instance.GetBGMTimelinePosition();
+            float timelinePosition = AudioManager.Instance.GetBGMTimelinePosition();
 
             // Once started this is sent every frame and never stops here. The position is divided
             // by 1000, so 12500 is sent as 12.5.
-            FungusManager.Instance.EventDispatcher.Raise(new CreditSongTime.Event(v / 1000));
+            FungusManager.Instance.EventDispatcher.Raise(new CreditSongTime.Event(timelinePosition / 1000));
 
-            Debug.Log(v / 1000);
+            Debug.Log(timelinePosition / 1000);
         }
     }
 }
