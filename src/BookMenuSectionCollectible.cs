@@ -55,9 +55,9 @@ public class BookMenuSectionCollectible : BookMenuSection
 		{
 			BookMenuSectionCollectibleObject bookMenuSectionCollectibleObject = this.itemObjects[i];
 			CollectibleItem collectibleItem = CollectibleManager.library.items[i];
-			bool flag = AsftuMainManager.CurrentSessionData.collectedCollectibleList.Contains(collectibleItem.name);
-			bookMenuSectionCollectibleObject.icon.gameObject.SetActive(flag);
-			bookMenuSectionCollectibleObject.emptyIcon.gameObject.SetActive(!flag);
+			bool isCollected = AsftuMainManager.CurrentSessionData.collectedCollectibleList.Contains(collectibleItem.name);
+			bookMenuSectionCollectibleObject.icon.gameObject.SetActive(isCollected);
+			bookMenuSectionCollectibleObject.emptyIcon.gameObject.SetActive(!isCollected);
 		}
 		this.currentX = 0;
 		this.currentY = 0;
@@ -73,8 +73,6 @@ public class BookMenuSectionCollectible : BookMenuSection
 			AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Menu_Select", 0);
 		}
 		BookMenuSectionCollectibleObject bookMenuSectionCollectibleObject = this.itemObjects[indexItem];
-		// For example, index 7 gives x=2 and y=1. The division is already an integer, so the
-		// FloorToInt has no effect.
 		CollectibleItem collectibleItem = CollectibleManager.library.items[indexItem];
 		this.cursor.transform.position = bookMenuSectionCollectibleObject.transform.position;
 		this.cursor.Play("idle", 0, 0f);
@@ -93,8 +91,10 @@ public class BookMenuSectionCollectible : BookMenuSection
 			this.image.sprite = null;
 			this.image.gameObject.SetActive(false);
 		}
-		this.currentX = indexItem % 5;
-		this.currentY = Mathf.FloorToInt((float)(indexItem / 5));
+		// For example, index 7 gives x=2 and y=1. The division is already an integer, so the
+		// FloorToInt has no effect.
+		this.currentX = indexItem % column;
+		this.currentY = Mathf.FloorToInt(indexItem / column);
 	}
 
 	/// <summary>
@@ -124,14 +124,14 @@ public class BookMenuSectionCollectible : BookMenuSection
 	/// A horizontal move stops at the row edges instead of wrapping, and at the last item of a
 	/// partial final row.
 	/// </summary>
-	private void MoveX(int val)
+	private void MoveX(int step)
 	{
-		int num = this.currentX + val;
-		if (num >= 5 || num < 0 || this.GetItemObjectIndex(num, this.currentY) >= this.itemObjects.Count)
+		int newX = this.currentX + step;
+		if (newX >= column || newX < 0 || this.GetItemObjectIndex(newX, this.currentY) >= this.itemObjects.Count)
 		{
-			num = this.currentX;
+			newX = this.currentX;
 		}
-		this.currentX = num;
+		this.currentX = newX;
 		this.SelectItem(this.GetItemObjectIndex(this.currentX, this.currentY), true);
 	}
 
@@ -139,23 +139,23 @@ public class BookMenuSectionCollectible : BookMenuSection
 	/// A downward move is refused when the target cell lies past the last item, which happens on a
 	/// partial final row.
 	/// </summary>
-	private void MoveY(int val)
+	private void MoveY(int step)
 	{
-		int num = this.currentY + val;
-		if (num < 0)
+		int newY = this.currentY + step;
+		if (newY < 0)
 		{
-			num = 0;
+			newY = 0;
 		}
-		if (this.GetItemObjectIndex(this.currentX, num) >= this.itemObjects.Count)
+		if (this.GetItemObjectIndex(this.currentX, newY) >= this.itemObjects.Count)
 		{
-			num = this.currentY;
+			newY = this.currentY;
 		}
-		this.currentY = num;
+		this.currentY = newY;
 		this.SelectItem(this.GetItemObjectIndex(this.currentX, this.currentY), true);
 	}
 
 	private int GetItemObjectIndex(int x, int y)
 	{
-		return y * 5 + x;
+		return y * column + x;
 	}
 }
