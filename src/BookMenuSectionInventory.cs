@@ -44,13 +44,13 @@ public class BookMenuSectionInventory : BookMenuSection
 	/// </summary>
 	protected override void OpenOverride()
 	{
-		if (AsftuMainManager.CurrentSessionData.currentItemList.Count == 6)
+		if (AsftuMainManager.CurrentSessionData.currentItemList.Count == maxRowPerPage)
 		{
 			this.scrollbarValuePerPage = 0f;
 		}
 		else
 		{
-			this.scrollbarValuePerPage = 1f / (float)(AsftuMainManager.CurrentSessionData.currentItemList.Count - 6);
+			this.scrollbarValuePerPage = 1f / (AsftuMainManager.CurrentSessionData.currentItemList.Count - maxRowPerPage);
 		}
 		this.bookMenu.SetSectionTitle(LocalizationGlobalKey.inventory, this.sectionIcon);
 		// Slots are rebuilt on every open and destroyed in CloseOverride, so they always reflect
@@ -58,24 +58,24 @@ public class BookMenuSectionInventory : BookMenuSection
 		this.inventoryObjectList = new List<BookMenuSectionInventoryObject>();
 		for (int i = 0; i < AsftuMainManager.CurrentSessionData.currentItemList.Count; i++)
 		{
-			BookMenuSectionInventoryObject component = UnityEngine.Object.Instantiate<GameObject>(this.InventoryObjectPrefab, this.container).GetComponent<BookMenuSectionInventoryObject>();
-			this.inventoryObjectList.Add(component);
-			component.Init(this, i);
+			BookMenuSectionInventoryObject itemRow = UnityEngine.Object.Instantiate<GameObject>(this.InventoryObjectPrefab, this.container).GetComponent<BookMenuSectionInventoryObject>();
+			this.inventoryObjectList.Add(itemRow);
+			itemRow.Init(this, i);
 			InteractionItemObject item = InventoryManager.GetItem(AsftuMainManager.CurrentSessionData.currentItemList[i]);
-			component.icon.sprite = item.icon;
-			component.label.text = LocalizationManager.GetLocalizedValue(LocalizationCategory.Interaction, item.name);
-			component.SetEmpty(false);
-			LayoutRebuilder.ForceRebuildLayoutImmediate(component.GetComponent<RectTransform>());
+			itemRow.icon.sprite = item.icon;
+			itemRow.label.text = LocalizationManager.GetLocalizedValue(LocalizationCategory.Interaction, item.name);
+			itemRow.SetEmpty(false);
+			LayoutRebuilder.ForceRebuildLayoutImmediate(itemRow.GetComponent<RectTransform>());
 		}
-		int num = AsftuMainManager.CurrentSessionData.currentItemList.Count;
-		while (num < 6)
+		int rowIndex = AsftuMainManager.CurrentSessionData.currentItemList.Count;
+		while (rowIndex < maxRowPerPage)
 		{
-			BookMenuSectionInventoryObject component2 = UnityEngine.Object.Instantiate<GameObject>(this.InventoryObjectPrefab, this.container).GetComponent<BookMenuSectionInventoryObject>();
-			this.inventoryObjectList.Add(component2);
-			component2.Init(this, num);
-			component2.SetEmpty(true);
-			LayoutRebuilder.ForceRebuildLayoutImmediate(component2.GetComponent<RectTransform>());
-			num++;
+			BookMenuSectionInventoryObject emptyRow = UnityEngine.Object.Instantiate<GameObject>(this.InventoryObjectPrefab, this.container).GetComponent<BookMenuSectionInventoryObject>();
+			this.inventoryObjectList.Add(emptyRow);
+			emptyRow.Init(this, rowIndex);
+			emptyRow.SetEmpty(true);
+			LayoutRebuilder.ForceRebuildLayoutImmediate(emptyRow.GetComponent<RectTransform>());
+			rowIndex++;
 		}
 		// Moves the cursor's parent last so it draws above the new slots.
 		this.cursorA.transform.parent.SetAsLastSibling();
@@ -113,7 +113,7 @@ public class BookMenuSectionInventory : BookMenuSection
 			this.image.sprite = null;
 			this.image.gameObject.SetActive(false);
 		}
-		this.scrollbar.value = Mathf.Clamp01(1f - ((float)this.currentY + 1f - 6f) * this.scrollbarValuePerPage);
+		this.scrollbar.value = Mathf.Clamp01(1f - (this.currentY + 1f - maxRowPerPage) * this.scrollbarValuePerPage);
 	}
 
 	public override void UpdateDefault()
@@ -128,10 +128,10 @@ public class BookMenuSectionInventory : BookMenuSection
 		}
 	}
 
-	private void MoveY(int val)
+	private void MoveY(int step)
 	{
 		// The clamp covers the padded empty rows too, so the cursor can rest on them.
-		int indexItem = Mathf.Clamp(this.currentY + val, 0, this.inventoryObjectList.Count - 1);
+		int indexItem = Mathf.Clamp(this.currentY + step, 0, this.inventoryObjectList.Count - 1);
 		this.SelectItem(indexItem, true);
 	}
 
