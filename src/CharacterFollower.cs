@@ -79,16 +79,16 @@ public class CharacterFollower : MonoBehaviour
   protected void UpdateIdle(float deltaTime)
   {
     Vector3 position = this.transform.position;
-    bool flag = false;
-    if ((double) this.targetX < (double) position.x)
+    bool playerFacesAway = false;
+    if (this.targetX < position.x)
     {
       if (PlayerController.Instance.CurrentDirection == PlayerController.Direction.Left)
-        flag = true;
+        playerFacesAway = true;
     }
     else if (PlayerController.Instance.CurrentDirection == PlayerController.Direction.Right)
-      flag = true;
-    this.UpdateDirection((double) PlayerController.Instance.transform.position.x < (double) position.x);
-    if (!flag || (double) Mathf.Abs(this.targetX - position.x) <= 0.40000000596046448)
+      playerFacesAway = true;
+    this.UpdateDirection(PlayerController.Instance.transform.position.x < position.x);
+    if (!playerFacesAway || Mathf.Abs(this.targetX - position.x) <= 0.4f)
       return;
     this.ChangeState(CharacterFollower.CharacterState.walk);
   }
@@ -118,13 +118,13 @@ public class CharacterFollower : MonoBehaviour
   {
     this.speed = speed;
     Vector3 position = this.transform.position;
-    if ((double) this.targetX < (double) position.x)
+    if (this.targetX < position.x)
     {
       this.UpdateDirection(true);
       if (PlayerController.Instance.CurrentDirection == PlayerController.Direction.Left)
       {
         position.x -= speed * deltaTime;
-        if ((double) position.x <= (double) this.targetX)
+        if (position.x <= this.targetX)
         {
           position.x = this.targetX;
           this.ChangeState(CharacterFollower.CharacterState.idleA);
@@ -139,7 +139,7 @@ public class CharacterFollower : MonoBehaviour
       if (PlayerController.Instance.CurrentDirection == PlayerController.Direction.Right)
       {
         position.x += speed * deltaTime;
-        if ((double) position.x >= (double) this.targetX)
+        if (position.x >= this.targetX)
         {
           position.x = this.targetX;
           this.ChangeState(CharacterFollower.CharacterState.idleA);
