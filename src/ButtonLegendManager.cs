@@ -40,12 +40,12 @@ public class ButtonLegendManager
         keyCodeLookupTexts = new List<string>();
         
         //Action keys
-        var creatureCodes = System.Enum.GetValues(typeof(PlayerKeybinding.KeyBindingType));
+        var bindingTypes = System.Enum.GetValues(typeof(PlayerKeybinding.KeyBindingType));
         // Builds one "<ButtonName>" tag per binding type, so each list index equals the enum
         // value.
-        for(int i=0; i<creatureCodes.Length; i++)
+        for(int i=0; i<bindingTypes.Length; i++)
         {
-            keyCodeLookupTexts.Add(string.Format("<Button{0}>", creatureCodes.GetValue(i)));
+            keyCodeLookupTexts.Add(string.Format("<Button{0}>", bindingTypes.GetValue(i)));
         }
 
         library = Resources.Load<ButtonLegendLibrary>("ButtonLegendLibrary");
@@ -54,7 +54,6 @@ public class ButtonLegendManager
 
     public string ReplaceButtonTagInString(string text)
     {
-        var creatureCodes = System.Enum.GetValues(typeof(PlayerKeybinding.KeyBindingType));
         for (int i = 0; i < keyCodeLookupTexts.Count; i++)
         {
             string lookupText = keyCodeLookupTexts[i];
