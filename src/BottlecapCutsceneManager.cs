@@ -261,22 +261,22 @@ public class BottlecapCutsceneManager : MonoBehaviour
     /// </summary>
     void HandleFog(bool enable)
     {
-        HorizontalMovingObject[] hmo = FindObjectsOfType<HorizontalMovingObject>();
-        foreach (HorizontalMovingObject c in hmo)
+        HorizontalMovingObject[] movingObjects = FindObjectsOfType<HorizontalMovingObject>();
+        foreach (HorizontalMovingObject movingObject in movingObjects)
         {
-             if (c.gameObject.name == fogName)
+             if (movingObject.gameObject.name == fogName)
             {
                 // The list is never cleared, so a second call appends the same renderers again;
                 // each gets a second, overlapping fade.
-                fogs.Add(c.gameObject.GetComponent<SpriteRenderer>());
+                fogs.Add(movingObject.gameObject.GetComponent<SpriteRenderer>());
             }
         }
 
         if (fogs.Count > 0)
         {
-            foreach(SpriteRenderer f in fogs)
+            foreach(SpriteRenderer fog in fogs)
             {
-                    f.DOFade(enable ? 1 : 0, 1);
+                    fog.DOFade(enable ? 1 : 0, 1);
             }
         }
     }
