@@ -190,9 +190,7 @@ public class AsftuMainCamera : MonoBehaviour
                 Vector3 goal = new Vector3(calculatedPos.x + offsetX, transform.position.y, -10);
 
                 // Smooth time 0.2 s with a speed cap of 10 units per second; y stays where it is.
-                var goalVec = Vector3.SmoothDamp(transform.position, goal, ref cameraVelocity, 0.2f, 10f, Time.deltaTime);
-
-                transform.position = goalVec;
+                transform.position = Vector3.SmoothDamp(transform.position, goal, ref cameraVelocity, 0.2f, 10f, Time.deltaTime);
             }
             else
             {
