@@ -103,9 +103,9 @@ public class BookMenuUI : MonoBehaviour
         DontDestroyOnLoad(transform.gameObject);
         // Every child tab is initialised here, even ones Open later leaves out of the list.
         menuSelectionList = new List<BookMenuSelectionButton>(menuSelectionContainer.GetComponentsInChildren<BookMenuSelectionButton>());
-        foreach (var i in menuSelectionList)
+        foreach (var selectionButton in menuSelectionList)
         {
-            i.Init();
+            selectionButton.Init();
         }
         mainContainer.gameObject.SetActive(false);
 
@@ -219,15 +219,15 @@ public class BookMenuUI : MonoBehaviour
     {
         menuSelectionContainer.gameObject.SetActive(true);
 
-        var mainContainerLayout = menuSelectionContainer.GetComponent<HorizontalLayoutGroup>();
-        var ft = menuSelectionContainer.GetComponent<ContentSizeFitter>();
-        mainContainerLayout.enabled = true;
-        ft.enabled = true;
+        var selectionLayout = menuSelectionContainer.GetComponent<HorizontalLayoutGroup>();
+        var selectionFitter = menuSelectionContainer.GetComponent<ContentSizeFitter>();
+        selectionLayout.enabled = true;
+        selectionFitter.enabled = true;
 
         UIUtility.RefreshContentFitter(menuSelectionContainer);
 
-        mainContainerLayout.enabled = false;
-        ft.enabled = false;
+        selectionLayout.enabled = false;
+        selectionFitter.enabled = false;
 
 
         questSelectionButton.SetPosY(-30);
