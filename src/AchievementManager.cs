@@ -51,29 +51,29 @@ public static class AchievementManager
     private static void UnlockAchievementInternal(AchievementData achievement)
     {
         
-        string val = achievement.steamId;
+        string steamId = achievement.steamId;
         
         // Without Steam nothing is sent, but the name stays in save data for
         // TryToUnlockAllAchievedAchievement to resend.
         if (SteamManager.Initialized)
         {
-            if (SteamUserStats.SetAchievement(val))
+            if (SteamUserStats.SetAchievement(steamId))
             {
-                Debug.Log("Achievement: " + val);
+                Debug.Log("Achievement: " + steamId);
 
                 // SetAchievement changes only the local copy; StoreStats uploads it.
                 SteamUserStats.StoreStats();
             }
             else
             {
-                Debug.Log("Error Achievement: " + val);
+                Debug.Log("Error Achievement: " + steamId);
             }
 
 
         }
         else
         {
-            Debug.Log("Steam Failed: " + val);
+            Debug.Log("Steam Failed: " + steamId);
         }
     }
 
