@@ -81,11 +81,11 @@ public class BattleHighscore : PauseMenuChild
         {
             // Expects nameGlobalVar and scoreGlobalVar to have at least as many entries as
             // nameTexts.
-            Variable nameTemp = GlobalFlowchart.GetFlowchart().GetVariable(nameGlobalVar[i].Key);
-            nameTexts[i].text = nameTemp.GetValue() as string;
+            Variable nameVariable = GlobalFlowchart.GetFlowchart().GetVariable(nameGlobalVar[i].Key);
+            nameTexts[i].text = nameVariable.GetValue() as string;
 
-            Variable scoreTemp = GlobalFlowchart.GetFlowchart().GetVariable(scoreGlobalVar[i].Key);
-            scoreTexts[i].text = scoreTemp.GetValue().ToString();
+            Variable scoreVariable = GlobalFlowchart.GetFlowchart().GetVariable(scoreGlobalVar[i].Key);
+            scoreTexts[i].text = scoreVariable.GetValue().ToString();
         }
     }
 
