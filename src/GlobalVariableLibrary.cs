@@ -30,7 +30,7 @@ public class GlobalVariableLibrary : ScriptableObject
   {
     get
     {
-      if ((Object) GlobalVariableLibrary.instance == (Object) null)
+      if (GlobalVariableLibrary.instance == null)
         GlobalVariableLibrary.instance = Resources.Load<GlobalVariableLibrary>(nameof (GlobalVariableLibrary));
       return GlobalVariableLibrary.instance;
     }
