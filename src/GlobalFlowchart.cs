@@ -44,7 +44,7 @@ public class GlobalFlowchart : Fungus.Flowchart
   {
     GlobalFlowchart.instance = this;
     this.name = this.gameObject.name = "GlobalFlowchart";
-    DontDestroyOnLoad((UnityEngine.Object) this);
+    DontDestroyOnLoad(this);
     foreach (VariableScriptableObject resource in Resources.LoadAll<VariableScriptableObject>("GlobalVariable/"))
     {
       Variable component = (Variable) this.gameObject.AddComponent(resource.VariableType);
@@ -101,7 +101,7 @@ public class GlobalFlowchart : Fungus.Flowchart
   /// </summary>
   public void AddLogDialog(string dialogId, AsftuCharacterName characterName)
   {
-    this.logDialogList.Add(new LogDialogData(dialogId, (bool) (UnityEngine.Object) characterName ? characterName.name : ""));
+    this.logDialogList.Add(new LogDialogData(dialogId, characterName ? characterName.name : ""));
     if (this.logDialogList.Count <= 50)
       return;
     this.logDialogList.RemoveAt(0);
