@@ -26,7 +26,7 @@ public class GlobalFlowchart : Fungus.Flowchart
     if (GlobalFlowchart.instantatiated)
       return;
     GlobalFlowchart.instantatiated = true;
-    UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("GlobalFlowchart"));
+    UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>(GLOBAL_FLOWCHART_RESOURCE_PATH));
   }
 
   public static GlobalFlowchart GetFlowchart()
@@ -43,9 +43,9 @@ public class GlobalFlowchart : Fungus.Flowchart
   protected override void Awake()
   {
     GlobalFlowchart.instance = this;
-    this.name = this.gameObject.name = "GlobalFlowchart";
+    this.name = this.gameObject.name = GLOBAL_FLOWCHART_NAME;
     DontDestroyOnLoad(this);
-    foreach (VariableScriptableObject resource in Resources.LoadAll<VariableScriptableObject>("GlobalVariable/"))
+    foreach (VariableScriptableObject resource in Resources.LoadAll<VariableScriptableObject>(GLOBAL_VARIABLE_RESOURCE_FOLDER_PATH))
     {
       Variable component = (Variable) this.gameObject.AddComponent(resource.VariableType);
       resource.InitComponent(component);
