@@ -35,7 +35,7 @@ public class FollowerManager : MonoBehaviour
       case FollowerManager.FollowerType.Atma:
         return typeof (AnimationStateAtma);
       default:
-        return (Type) null;
+        return null;
     }
   }
 
@@ -49,7 +49,7 @@ public class FollowerManager : MonoBehaviour
   {
     FollowerManager.instance = this;
     FollowerManager.hasInitiated = true;
-    DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+    DontDestroyOnLoad(this.gameObject);
     this.admiralFollower.gameObject.SetActive(false);
     this.luluFollower.gameObject.SetActive(false);
     this.marinFollower.gameObject.SetActive(false);
@@ -61,7 +61,7 @@ public class FollowerManager : MonoBehaviour
   /// </summary>
   private void Update()
   {
-    if (!((UnityEngine.Object) this.currentFollower != (UnityEngine.Object) null))
+    if (this.currentFollower == null)
       return;
     this.currentFollower.UpdateDefault(Time.deltaTime);
   }
@@ -84,7 +84,7 @@ public class FollowerManager : MonoBehaviour
     this.currentFollower.transform.parent = parent;
     this.currentFollower.transform.position = pos;
     this.currentFollower.Spawn();
-    AsftuMainManager.CurrentSessionData.currentFollower = new FollowerManager.FollowerType?(type);
+    AsftuMainManager.CurrentSessionData.currentFollower = type;
   }
 
   public CharacterFollower GetFollower(FollowerManager.FollowerType followerType)
@@ -100,7 +100,7 @@ public class FollowerManager : MonoBehaviour
       case FollowerManager.FollowerType.Atma:
         return this.atmaFollower;
       default:
-        return (CharacterFollower) null;
+        return null;
     }
   }
 
@@ -110,16 +110,16 @@ public class FollowerManager : MonoBehaviour
   /// </summary>
   public void RemoveFollower(bool setCurrentFollowerNull = false)
   {
-    if ((UnityEngine.Object) this.currentFollower != (UnityEngine.Object) null)
+    if (this.currentFollower != null)
     {
       this.currentFollower.transform.parent = this.transform;
       this.currentFollower.gameObject.SetActive(false);
       this.currentFollower.Reset();
-      this.currentFollower = (CharacterFollower) null;
+      this.currentFollower = null;
     }
     if (!setCurrentFollowerNull)
       return;
-    AsftuMainManager.CurrentSessionData.currentFollower = new FollowerManager.FollowerType?();
+    AsftuMainManager.CurrentSessionData.currentFollower = null;
   }
 
   public void Reset() => this.RemoveFollower(true);
