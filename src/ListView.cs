@@ -102,24 +102,24 @@ public class ListView : MonoBehaviour
         // becomes 7. scrollIndex keeps the unclamped value.
         index = Mathf.Min(index, this.entries.Count - numberOfEntryCanBeShown);
 
-        int i2 = 0;
-        while (i2 < index)
+        int entryIndex = 0;
+        while (entryIndex < index)
         {
-            this.entries[i2].SetVisible(false);
-            i2++;
+            this.entries[entryIndex].SetVisible(false);
+            entryIndex++;
         }
 
         index += this.numberOfEntryCanBeShown;
-        while (i2 < index)
+        while (entryIndex < index)
         {
-            this.entries[i2].SetVisible(true);
-            i2++;
+            this.entries[entryIndex].SetVisible(true);
+            entryIndex++;
         }
 
-        while (i2 < this.entries.Count)
+        while (entryIndex < this.entries.Count)
         {
-            this.entries[i2].SetVisible(false);
-            i2++;
+            this.entries[entryIndex].SetVisible(false);
+            entryIndex++;
         }
     }
 
