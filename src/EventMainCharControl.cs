@@ -85,16 +85,16 @@ public class EventMainCharControl : MonoBehaviour
     public virtual void dialogIncrement(){dialogNo++;}
     public virtual void hideDialog()
     {
-        foreach(UnityEngine.UI.Text i in sayDialog)
+        foreach(UnityEngine.UI.Text text in sayDialog)
         {
-            i.DOColor(new Color(1, 1, 1, 0), customDialogFadeTime);
+            text.DOColor(new Color(1, 1, 1, 0), customDialogFadeTime);
         }
     }
     public virtual void showDialog()
     {
-        foreach(UnityEngine.UI.Text i in sayDialog)
+        foreach(UnityEngine.UI.Text text in sayDialog)
         {
-            i.DOColor(new Color(1, 1, 1, 1), customDialogFadeTime);
+            text.DOColor(new Color(1, 1, 1, 1), customDialogFadeTime);
         }
     }
 
