@@ -14,22 +14,22 @@ public class LookAtPlayer : Command
         float npcPositionX = npc.transform.position.x;
         // Requires npc and a SpriteRenderer on it. Neither is null-checked here.
         SpriteRenderer sr = npc.GetComponent<SpriteRenderer>();
-        bool faceR = false;
+        bool faceLeft = false;
 
         // The NPC is unflipped when it is left of the player. When the X values are equal, it
         // counts as right of the player and is flipped.
         if(npcPositionX < playerPositionX)
         {
 
-            faceR = false;
+            faceLeft = false;
         }
         else
         {
 
-            faceR = true;
+            faceLeft = true;
         }
 
-        sr.flipX = faceR;
+        sr.flipX = faceLeft;
 
         Continue ();
     }
