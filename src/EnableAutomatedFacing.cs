@@ -17,24 +17,24 @@ public class EnableAutomatedFacing : Command
     {
         // Reuses an existing controller, so repeating the command never stacks components. One is
         // added only on first use.
-        AutomatedFacingController c = targetObjectToControl.GetComponent<AutomatedFacingController>();
+        AutomatedFacingController controller = targetObjectToControl.GetComponent<AutomatedFacingController>();
 
-        if(c==null)
+        if(controller==null)
         { 
-            c = targetObjectToControl.gameObject.AddComponent<AutomatedFacingController>();
+            controller = targetObjectToControl.gameObject.AddComponent<AutomatedFacingController>();
         }
 
         // Enabled on every run, because the controller may have been disabled since the last one.
-        c.enabled = true ;
+        controller.enabled = true ;
 
         // Any other target type leaves the controller's current target unchanged.
         switch(targetType)
         {
             case AutomatedFacingController.TargetType.Player:
-                c.SetTargetToPlayer();
+                controller.SetTargetToPlayer();
                 break;
             case AutomatedFacingController.TargetType.Object:
-                c.SetTargetToObject(targetObjetToFace);
+                controller.SetTargetToObject(targetObjetToFace);
                 break;
         }
 
