@@ -136,27 +136,27 @@ public class PickCatName : Command
     public override void OnEnter()
     {
         //searching untaken index that can be chosen
-        List<int> vailableVariableIndexes = new List<int>();
+        List<int> availableVariableIndexes = new List<int>();
         for (int i = 0; i < PetCatManager.Instance.catNames.Length; i++)
         {
             if (!PetCatManager.Instance.GetVariableCatNameTaken(i))
             {
-                vailableVariableIndexes.Add(i);
+                availableVariableIndexes.Add(i);
             }
         }
 
         //randomize 3 nama
         List<int> selectedNameIndexes = new List<int>();
         // Caps the count at the free names, so Random.Range never runs on an empty list.
-        int nameToGetCount = Mathf.Min(3, vailableVariableIndexes.Count);
+        int nameToGetCount = Mathf.Min(3, availableVariableIndexes.Count);
 
         for (int i = 0; i < nameToGetCount; i++)
         {
             //getting random index
-            int randomCatNameIndex = UnityEngine.Random.Range(0, vailableVariableIndexes.Count);
-            selectedNameIndexes.Add(vailableVariableIndexes[randomCatNameIndex]);
+            int randomCatNameIndex = UnityEngine.Random.Range(0, availableVariableIndexes.Count);
+            selectedNameIndexes.Add(availableVariableIndexes[randomCatNameIndex]);
             // Each picked index is removed, so the three offered names are always distinct.
-            vailableVariableIndexes.RemoveAt(randomCatNameIndex);
+            availableVariableIndexes.RemoveAt(randomCatNameIndex);
         }
 
         //display menu
