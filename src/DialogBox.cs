@@ -212,8 +212,8 @@ public class DialogBox : SayDialog
         {
             // Integer division makes the ratio test true only when the width is at least twice the
             // height; e.g. 2560 by 1080 gives (2560 - 1920) / 2 = 320 px bars.
-            float barHeight = Screen.width / Screen.height > 1 ? (Screen.width - (16 * Screen.height / 9)) / 2 : 0;
-            return ((MIN_DISTANCE_FROM_EDGE_X * Screen.width) / 480f) + barHeight;
+            float barWidth = Screen.width / Screen.height > 1 ? (Screen.width - (16 * Screen.height / 9)) / 2 : 0;
+            return ((MIN_DISTANCE_FROM_EDGE_X * Screen.width) / 480f) + barWidth;
         }
     }
 
