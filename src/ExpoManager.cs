@@ -255,8 +255,8 @@ public class ExpoManager : MonoBehaviour
     private void UpdateConfirmationCounter(float timer)
     {
         // Rounds up, so 4.2 seconds left shows as 5.
-        string min = string.Format("{0:0}", Mathf.Ceil(timer));
-        notificationText.text = $"Are you still with us? \nThis game will return to main menu in {" <color=#a9b1d4>" + min + "</color>"}";
+        string seconds = string.Format("{0:0}", Mathf.Ceil(timer));
+        notificationText.text = $"Are you still with us? \nThis game will return to main menu in {" <color=#a9b1d4>" + seconds + "</color>"}";
     }
 
     private void ShowNotificationUI()
