@@ -41,7 +41,7 @@ public class DebugPanel : MonoBehaviour
 
     private bool active = false;
 
-    string copyed = "";
+    string copiedValue = "";
 
     public static DebugPanel Instance
     {
@@ -220,12 +220,12 @@ public class DebugPanel : MonoBehaviour
                     // copied between variables.
                     if (GUILayout.Button("C"))
                     {
-                        copyed = newValue;
+                        copiedValue = newValue;
                     }
 
                     if (GUILayout.Button("P"))
                     {
-                        newValue = copyed;
+                        newValue = copiedValue;
                     }
 
                     if(variableValue is StringVariable)
