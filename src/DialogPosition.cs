@@ -27,7 +27,7 @@ public class DialogPosition : MonoBehaviour
 	/// Only the first clip on layer 0 is checked; a SubDialogPosition that lists that clip
 	/// overrides the default offset.
 	/// </summary>
-	public Vector2 GetPosition(Animator animator, bool wordldPos = true)
+	public Vector2 GetPosition(Animator animator, bool worldPos = true)
 	{
 		Vector2 position;
 
@@ -48,11 +48,11 @@ public class DialogPosition : MonoBehaviour
 		SubDialogPosition subPos = GetSubPositionComponent(clipName);
 		if (subPos != null)
 		{
-			position = subPos.GetPosition(sr, wordldPos);
+			position = subPos.GetPosition(sr, worldPos);
 		}
 		else
 		{
-			position = GetPosition(sr, wordldPos);
+			position = GetPosition(sr, worldPos);
 		}
 
 		return position;
