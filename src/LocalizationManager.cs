@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class LocalizationManager : MonoBehaviour
 {
-    private static bool hasInitizialized = false;
+    private static bool hasInitialized = false;
 
     public static LanguageSourceAsset languageSource;
 
@@ -39,12 +39,12 @@ public class LocalizationManager : MonoBehaviour
         // Uses the same I2 source asset that Fungus localization reads.
         languageSource = Resources.Load<LanguageSourceAsset>(I2.Loc.LocalizationManager.FungusSource);
         library = Resources.Load<LocalizationManagerLibrary>(LIBRARY_RESOURCE_PATH);
-        hasInitizialized = true;
+        hasInitialized = true;
     }
 
-    public static bool HasInitizialized
+    public static bool HasInitialized
     {
-        get { return hasInitizialized; }
+        get { return hasInitialized; }
     }
 
     public static LocalizationManagerLibrary Library
@@ -157,7 +157,7 @@ public class LocalizationManager : MonoBehaviour
 
     public static string GetLocalizedValue(string key)
     {
-        if (hasInitizialized)
+        if (hasInitialized)
         {
             string translation;
 
@@ -188,7 +188,7 @@ public class LocalizationManager : MonoBehaviour
     /// </summary>
     public static string GetFungusLocalizedValue(string sceneName, string key)
     {
-        if (hasInitizialized)
+        if (hasInitialized)
         {
             TermData termData = languageSource.mSource.GetTermData(key, false);
             if (termData != null)

@@ -56,7 +56,7 @@ public abstract class LocalizedText : MonoBehaviour
     protected void OnEnable()
     {
         // Before Init, text would only show raw keys, so refreshing waits for SetActiveLanguage.
-        if (LocalizationManager.HasInitizialized)
+        if (LocalizationManager.HasInitialized)
         {
             UpdateText();
         }
