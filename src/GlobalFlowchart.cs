@@ -14,7 +14,7 @@ public class GlobalFlowchart : Fungus.Flowchart
   public const string GLOBAL_VARIABLE_RESOURCE_FOLDER_PATH = "GlobalVariable/";
   public const string GLOBAL_VARIABLE_ASSET_FOLDER_PATH = "Assets/_ASFTU/Resources/GlobalVariable/";
   private static GlobalFlowchart instance;
-  private static bool instantatiated;
+  private static bool instantiated;
   public List<LogDialogData> logDialogList = new List<LogDialogData>();
   public List<string> encounteredCommandOnceList = new List<string>();
 
@@ -23,15 +23,15 @@ public class GlobalFlowchart : Fungus.Flowchart
   /// </summary>
   public static void InitInstance()
   {
-    if (GlobalFlowchart.instantatiated)
+    if (GlobalFlowchart.instantiated)
       return;
-    GlobalFlowchart.instantatiated = true;
+    GlobalFlowchart.instantiated = true;
     UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>(GLOBAL_FLOWCHART_RESOURCE_PATH));
   }
 
   public static GlobalFlowchart GetFlowchart()
   {
-    if (!GlobalFlowchart.instantatiated)
+    if (!GlobalFlowchart.instantiated)
       GlobalFlowchart.InitInstance();
     return GlobalFlowchart.instance;
   }
