@@ -4,7 +4,7 @@ using UnityEngine;
 public class InteractionItemObject : InteractionObject
 {
     /// <summary>
-    /// Quantity the item starts with; only declared here, nothing shown reads it.
+    /// The item's description; only declared here, nothing shown reads it.
     /// </summary>
     public string desc;
     public int initialQuantity;
