@@ -142,26 +142,26 @@ public class InteractionMenu : MonoBehaviour
         AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_OpenMenu");
     }
 
-    private void AddInteractionOption(InteractionOptionType val)
+    private void AddInteractionOption(InteractionOptionType type)
     {
         string name;
 
         // Adds one option per carried item name; with no items it adds nothing.
-        if (val == InteractionOptionType.Item)
+        if (type == InteractionOptionType.Item)
         {
             for (int i = 0; i < AsftuMainManager.CurrentSessionData.currentItemList.Count; i++)
             {
                 name = AsftuMainManager.CurrentSessionData.currentItemList[i];
                 // Each item name needs an InteractionItemObject asset at Interaction/Item/<name>,
                 // or reading its icon throws.
-                optionList.Add(new InteractionOption(val, name, Resources.Load<InteractionItemObject>(InteractionOption.RESOURCE_PATH_ITEM_ICON + name).icon));
+                optionList.Add(new InteractionOption(type, name, Resources.Load<InteractionItemObject>(InteractionOption.RESOURCE_PATH_ITEM_ICON + name).icon));
             }
 
             return;
         }
 
-        name = val.ToString();
-        optionList.Add(new InteractionOption(val, name, Resources.Load<InteractionObject>(InteractionOption.RESOURCE_PATH_ICON + name).icon));
+        name = type.ToString();
+        optionList.Add(new InteractionOption(type, name, Resources.Load<InteractionObject>(InteractionOption.RESOURCE_PATH_ICON + name).icon));
     }
 
     public void Close()
