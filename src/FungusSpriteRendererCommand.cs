@@ -68,10 +68,10 @@ public class SetFollowerDirection : Command
     public override void OnEnter()
     {
         // Assumes a current follower exists; no null check is made.
-        SpriteRenderer fl = FollowerManager.Instance.CurrentFollower.SpriteRenderer;
+        SpriteRenderer followerSprite = FollowerManager.Instance.CurrentFollower.SpriteRenderer;
 
-        fl.flipX = FlipX;
-        fl.flipY = FlipY;
+        followerSprite.flipX = FlipX;
+        followerSprite.flipY = FlipY;
 
         Continue();
     }
@@ -102,17 +102,17 @@ public class SetFollowerDirectionToObject : Command
 
     public override void OnEnter()
     {
-        SpriteRenderer fl = FollowerManager.Instance.CurrentFollower.SpriteRenderer;
+        SpriteRenderer followerSprite = FollowerManager.Instance.CurrentFollower.SpriteRenderer;
 
         if(targetType == TargetType.sceneObject)
         {
             // Flips to face left when the target lies left of the follower. Equal x leaves flipX
             // false.
-            fl.flipX = objectTransform.transform.position.x < fl.transform.position.x;
+            followerSprite.flipX = objectTransform.transform.position.x < followerSprite.transform.position.x;
         }
         else
         {
-            fl.flipX = PlayerController.Instance.transform.position.x < fl.transform.position.x;
+            followerSprite.flipX = PlayerController.Instance.transform.position.x < followerSprite.transform.position.x;
         }
 
         Continue();
