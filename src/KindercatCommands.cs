@@ -163,8 +163,6 @@ public class PickCatName : Command
         SpaceDialogMenuBox dialogMenuBox = SpaceDialogMenuBox.Instance;
         dialogMenuBox.Show(PlayerController.Instance.GetComponent<DialogPosition>().GetPosition(PlayerController.Instance.Anim), true, true);
 
-        Flowchart tempFlowchart = GetFlowchart();
-
         for (int i = 0; i < selectedNameIndexes.Count; i++)
         {
             string catName = PetCatManager.Instance.catNames[selectedNameIndexes[i]];
