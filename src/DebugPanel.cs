@@ -190,7 +190,7 @@ public class DebugPanel : MonoBehaviour
         // Without the listed set, all variables under Resources "GlobalVariable/" are loaded on
         // every GUI event.
         if (usingListedVariables) allVariables = variables;
-        else allVariables = Resources.LoadAll<VariableScriptableObject>("GlobalVariable/");
+        else allVariables = Resources.LoadAll<VariableScriptableObject>(GlobalFlowchart.GLOBAL_VARIABLE_RESOURCE_FOLDER_PATH);
 
         foreach(VariableScriptableObject variable in allVariables)
         {
