@@ -102,7 +102,7 @@ public class GlobalFlowchart : Fungus.Flowchart
   public void AddLogDialog(string dialogId, AsftuCharacterName characterName)
   {
     this.logDialogList.Add(new LogDialogData(dialogId, characterName ? characterName.name : ""));
-    if (this.logDialogList.Count <= 50)
+    if (this.logDialogList.Count <= AsftuMainManager.LOG_DIALOG_LIMIT)
       return;
     this.logDialogList.RemoveAt(0);
   }
