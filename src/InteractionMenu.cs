@@ -139,7 +139,7 @@ public class InteractionMenu : MonoBehaviour
 
         UpdateIcons();
         this.enableCancel = enableCancel;
-        AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_OpenMenu");
+        AudioManager.Instance.PlaySFX(AudioManager.SoundName.SFX_Interact_OpenMenu);
     }
 
     private void AddInteractionOption(InteractionOptionType type)
@@ -230,7 +230,7 @@ public class InteractionMenu : MonoBehaviour
                 }
 
 
-                AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Scroll");
+                AudioManager.Instance.PlaySFX(AudioManager.SoundName.SFX_Interact_Scroll);
             }
             else if (InputManager.Instance.CheckIfInputRightWasPressed())
             {
@@ -251,7 +251,7 @@ public class InteractionMenu : MonoBehaviour
                     }
                 }
 
-                AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Scroll");
+                AudioManager.Instance.PlaySFX(AudioManager.SoundName.SFX_Interact_Scroll);
             }
             else if (InputManager.Instance.CheckIfInputConfirmWasPressed())
             {
@@ -343,7 +343,7 @@ public class InteractionMenu : MonoBehaviour
                 Flowchart.BroadcastFungusMessage(fungusMessage);
             }
 
-            AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Select");
+            AudioManager.Instance.PlaySFX(AudioManager.SoundName.SFX_Interact_Select);
         }
     }
 
@@ -352,7 +352,7 @@ public class InteractionMenu : MonoBehaviour
         // When cancel is disabled the menu stays open, including when an empty slot is confirmed.
         if (enableCancel)
         {
-            AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Interact_Cancel");
+            AudioManager.Instance.PlaySFX(AudioManager.SoundName.SFX_Interact_Cancel);
             Close();
             FungusManager.Instance.EventDispatcher.Raise<InteractionMenuCancel.Event>();
         }
