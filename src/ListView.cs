@@ -125,7 +125,7 @@ public class ListView : MonoBehaviour
 
     public void Move(int delta)
     {
-        AudioManager.Instance.PlaySFX("event:/SFX/Generic/SFX_Menu_Select");
+        AudioManager.Instance.PlaySFX(AudioManager.SoundName.SFX_MenuSelect);
         // The select sound plays even when the index is clamped and nothing changes.
         int index = Mathf.Clamp(selectedEntryIndex + delta, 0, this.entries.Count - 1);
         if (selectedEntryIndex != index)
