@@ -232,7 +232,7 @@ public class ExpoManager : MonoBehaviour
         // If the video ends or is stopped during play, the player is sent to ThankYouScene rather
         // than back to the game.
         if (AsftuMainManager.IsIngame) {
-            SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "ThankYouScene", fadeType = SceneLoad.SceneLoadFadeType.None }, false);
+            SceneLoad.MoveScene(new SceneLoadSetting { sceneName = SceneLoad.SceneName.ThankYouScene, fadeType = SceneLoad.SceneLoadFadeType.None }, false);
         }
 	}
 
@@ -242,7 +242,7 @@ public class ExpoManager : MonoBehaviour
 
         TimeManager.Instance.SetMainTimeScaleMultiplier(1);
 
-        com.alvaren.asftu.SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "MainMenu", fadeType = SceneLoad.SceneLoadFadeType.None }, false);
+        com.alvaren.asftu.SceneLoad.MoveScene(new SceneLoadSetting { sceneName = SceneLoad.SceneName.MainMenu, fadeType = SceneLoad.SceneLoadFadeType.None }, false);
 
         if (playExpoVideo)
         {
