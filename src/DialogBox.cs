@@ -223,14 +223,14 @@ public class DialogBox : SayDialog
     float ScaledMinDistanceY { get { return (MIN_DISTANCE_FROM_EDGE_Y * Screen.height) / 270f; } }
 
     /// <summary>
-    /// Snaps y to steps of 0.1 (the x margin constant is reused as 10) and x to steps of 0.03; e.g.
+    /// Snaps y to steps of 0.1 and x to steps of 0.03; e.g.
     /// x 0.50 gives 50 % 3 = 2, which rounds up to 51, so 0.51.
     /// </summary>
     void RoundPosition()
     {
         Vector3 pos = transform.position;
 
-        pos.y = Mathf.Round(pos.y * MIN_DISTANCE_FROM_EDGE_X) / MIN_DISTANCE_FROM_EDGE_X;
+        pos.y = Mathf.Round(pos.y * 10f) / 10f;
 
         float x = pos.x;
         x *= 100;
