@@ -41,7 +41,7 @@ public class DebugPanel : MonoBehaviour
 
     private bool active = false;
 
-    string copyed = "";
+    string copiedValue = "";
 
     public static DebugPanel Instance
     {
@@ -190,7 +190,7 @@ public class DebugPanel : MonoBehaviour
         // Without the listed set, all variables under Resources "GlobalVariable/" are loaded on
         // every GUI event.
         if (usingListedVariables) allVariables = variables;
-        else allVariables = Resources.LoadAll<VariableScriptableObject>("GlobalVariable/");
+        else allVariables = Resources.LoadAll<VariableScriptableObject>(GlobalFlowchart.GLOBAL_VARIABLE_RESOURCE_FOLDER_PATH);
 
         foreach(VariableScriptableObject variable in allVariables)
         {
@@ -220,12 +220,12 @@ public class DebugPanel : MonoBehaviour
                     // copied between variables.
                     if (GUILayout.Button("C"))
                     {
-                        copyed = newValue;
+                        copiedValue = newValue;
                     }
 
                     if (GUILayout.Button("P"))
                     {
-                        newValue = copyed;
+                        newValue = copiedValue;
                     }
 
                     if(variableValue is StringVariable)

@@ -212,8 +212,8 @@ public class DialogBox : SayDialog
         {
             // Integer division makes the ratio test true only when the width is at least twice the
             // height; e.g. 2560 by 1080 gives (2560 - 1920) / 2 = 320 px bars.
-            float barHeight = Screen.width / Screen.height > 1 ? (Screen.width - (16 * Screen.height / 9)) / 2 : 0;
-            return ((MIN_DISTANCE_FROM_EDGE_X * Screen.width) / 480f) + barHeight;
+            float barWidth = Screen.width / Screen.height > 1 ? (Screen.width - (16 * Screen.height / 9)) / 2 : 0;
+            return ((MIN_DISTANCE_FROM_EDGE_X * Screen.width) / 480f) + barWidth;
         }
     }
 
@@ -223,14 +223,14 @@ public class DialogBox : SayDialog
     float ScaledMinDistanceY { get { return (MIN_DISTANCE_FROM_EDGE_Y * Screen.height) / 270f; } }
 
     /// <summary>
-    /// Snaps y to steps of 0.1 (the x margin constant is reused as 10) and x to steps of 0.03; e.g.
+    /// Snaps y to steps of 0.1 and x to steps of 0.03; e.g.
     /// x 0.50 gives 50 % 3 = 2, which rounds up to 51, so 0.51.
     /// </summary>
     void RoundPosition()
     {
         Vector3 pos = transform.position;
 
-        pos.y = Mathf.Round(pos.y * MIN_DISTANCE_FROM_EDGE_X) / MIN_DISTANCE_FROM_EDGE_X;
+        pos.y = Mathf.Round(pos.y * 10f) / 10f;
 
         float x = pos.x;
         x *= 100;

@@ -232,7 +232,7 @@ public class ExpoManager : MonoBehaviour
         // If the video ends or is stopped during play, the player is sent to ThankYouScene rather
         // than back to the game.
         if (AsftuMainManager.IsIngame) {
-            SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "ThankYouScene", fadeType = SceneLoad.SceneLoadFadeType.None }, false);
+            SceneLoad.MoveScene(new SceneLoadSetting { sceneName = SceneLoad.SceneName.ThankYouScene, fadeType = SceneLoad.SceneLoadFadeType.None }, false);
         }
 	}
 
@@ -242,7 +242,7 @@ public class ExpoManager : MonoBehaviour
 
         TimeManager.Instance.SetMainTimeScaleMultiplier(1);
 
-        com.alvaren.asftu.SceneLoad.MoveScene(new SceneLoadSetting { sceneName = "MainMenu", fadeType = SceneLoad.SceneLoadFadeType.None }, false);
+        com.alvaren.asftu.SceneLoad.MoveScene(new SceneLoadSetting { sceneName = SceneLoad.SceneName.MainMenu, fadeType = SceneLoad.SceneLoadFadeType.None }, false);
 
         if (playExpoVideo)
         {
@@ -255,8 +255,8 @@ public class ExpoManager : MonoBehaviour
     private void UpdateConfirmationCounter(float timer)
     {
         // Rounds up, so 4.2 seconds left shows as 5.
-        string min = string.Format("{0:0}", Mathf.Ceil(timer));
-        notificationText.text = $"Are you still with us? \nThis game will return to main menu in {" <color=#a9b1d4>" + min + "</color>"}";
+        string seconds = string.Format("{0:0}", Mathf.Ceil(timer));
+        notificationText.text = $"Are you still with us? \nThis game will return to main menu in {" <color=#a9b1d4>" + seconds + "</color>"}";
     }
 
     private void ShowNotificationUI()

@@ -14,7 +14,7 @@ public class GlobalFlowchart : Fungus.Flowchart
   public const string GLOBAL_VARIABLE_RESOURCE_FOLDER_PATH = "GlobalVariable/";
   public const string GLOBAL_VARIABLE_ASSET_FOLDER_PATH = "Assets/_ASFTU/Resources/GlobalVariable/";
   private static GlobalFlowchart instance;
-  private static bool instantatiated;
+  private static bool instantiated;
   public List<LogDialogData> logDialogList = new List<LogDialogData>();
   public List<string> encounteredCommandOnceList = new List<string>();
 
@@ -23,15 +23,15 @@ public class GlobalFlowchart : Fungus.Flowchart
   /// </summary>
   public static void InitInstance()
   {
-    if (GlobalFlowchart.instantatiated)
+    if (GlobalFlowchart.instantiated)
       return;
-    GlobalFlowchart.instantatiated = true;
-    UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("GlobalFlowchart"));
+    GlobalFlowchart.instantiated = true;
+    UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>(GLOBAL_FLOWCHART_RESOURCE_PATH));
   }
 
   public static GlobalFlowchart GetFlowchart()
   {
-    if (!GlobalFlowchart.instantatiated)
+    if (!GlobalFlowchart.instantiated)
       GlobalFlowchart.InitInstance();
     return GlobalFlowchart.instance;
   }
@@ -43,9 +43,9 @@ public class GlobalFlowchart : Fungus.Flowchart
   protected override void Awake()
   {
     GlobalFlowchart.instance = this;
-    this.name = this.gameObject.name = "GlobalFlowchart";
-    DontDestroyOnLoad((UnityEngine.Object) this);
-    foreach (VariableScriptableObject resource in Resources.LoadAll<VariableScriptableObject>("GlobalVariable/"))
+    this.name = this.gameObject.name = GLOBAL_FLOWCHART_NAME;
+    DontDestroyOnLoad(this);
+    foreach (VariableScriptableObject resource in Resources.LoadAll<VariableScriptableObject>(GLOBAL_VARIABLE_RESOURCE_FOLDER_PATH))
     {
       Variable component = (Variable) this.gameObject.AddComponent(resource.VariableType);
       resource.InitComponent(component);
@@ -101,8 +101,8 @@ public class GlobalFlowchart : Fungus.Flowchart
   /// </summary>
   public void AddLogDialog(string dialogId, AsftuCharacterName characterName)
   {
-    this.logDialogList.Add(new LogDialogData(dialogId, (bool) (UnityEngine.Object) characterName ? characterName.name : ""));
-    if (this.logDialogList.Count <= 50)
+    this.logDialogList.Add(new LogDialogData(dialogId, characterName ? characterName.name : ""));
+    if (this.logDialogList.Count <= AsftuMainManager.LOG_DIALOG_LIMIT)
       return;
     this.logDialogList.RemoveAt(0);
   }
