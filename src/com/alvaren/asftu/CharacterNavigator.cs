@@ -29,7 +29,7 @@ namespace com.alvaren.asftu
         /// </summary>
         [SerializeField]
         protected float speed;
-        protected bool isFacingLeft;
+        protected bool isFacingRight;
 
         /// <summary>
         /// Is navigator moving or not
@@ -168,12 +168,10 @@ namespace com.alvaren.asftu
             Vector3 targetPos = GetNearestTargetPos(target);
             Vector3 curPos = transform.position;
 
-            // isFacingLeft is assigned the opposite of the movement direction here, but since it
-            // is passed as the "right" argument, the sprite still ends up facing the way it moves.
             if (targetPos.x < curPos.x)
             {
-                isFacingLeft = false;
-                UpdateDirection(isFacingLeft);
+                isFacingRight = false;
+                UpdateDirection(isFacingRight);
                 curPos.x -= speed * Time.deltaTime;
 
                 // Clamping stops the navigator from overshooting the target when speed times
@@ -186,8 +184,8 @@ namespace com.alvaren.asftu
             }
             else
             {
-                isFacingLeft = true;                
-                UpdateDirection(isFacingLeft);
+                isFacingRight = true;                
+                UpdateDirection(isFacingRight);
                 curPos.x += speed * Time.deltaTime;
 
                 if (curPos.x >= targetPos.x)
