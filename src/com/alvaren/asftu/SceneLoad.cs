@@ -197,8 +197,7 @@ namespace com.alvaren.asftu{
 
 			if(room != null && map != null){
 				if(AsftuMainManager.CurrentSessionData.currentNavigator.HasValue && map.showNavigator){
-					var targetPos = targetPosition;
-					NavigatorManager.Instance.ShowNavigator(AsftuMainManager.CurrentSessionData.currentNavigator.Value, null , targetPos, true);
+					NavigatorManager.Instance.ShowNavigator(AsftuMainManager.CurrentSessionData.currentNavigator.Value, null , targetPosition, true);
 				}
 
 				if(AsftuMainManager.CurrentSessionData.currentFollower.HasValue && map.showFollower){
@@ -282,20 +281,20 @@ namespace com.alvaren.asftu{
 		private void CheckForChapterObjectContainer(){
 			var chapterObjectContainers = Resources.FindObjectsOfTypeAll<ChapterObjectContainer>();
 
-			var coc2 = new System.Collections.Generic.List<ChapterObjectContainer>();
+			var containersInScene = new System.Collections.Generic.List<ChapterObjectContainer>();
 			for (int i = 0; i < chapterObjectContainers.Length; i++)
 			{
 				var coc = chapterObjectContainers[i];
 
 				if(coc.hideFlags != HideFlags.NotEditable && coc.hideFlags != HideFlags.HideAndDontSave){
-					coc2.Add(coc);
+					containersInScene.Add(coc);
 				}
 			}
 
 			var currChapter = GlobalVariableLibrary.Instance.general_chapter.RuntimeValue;
-			for (int i = 0; i < coc2.Count; i++)
+			for (int i = 0; i < containersInScene.Count; i++)
 			{
-				var coc = coc2[i];
+				var coc = containersInScene[i];
 				coc.gameObject.SetActive(coc.chapter == currChapter);
 			}
 
