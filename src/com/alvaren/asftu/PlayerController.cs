@@ -408,7 +408,7 @@ namespace com.alvaren.asftu
                 }
             }
 
-            // Velocit√† 0
+            // Velocità 0
             rb.velocity = Vector2.zero;
 
             // look for change
