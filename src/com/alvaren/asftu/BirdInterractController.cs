@@ -23,7 +23,7 @@ namespace com.alvaren.asftu
         /// </summary>
         private void OnEnable()
         {
-            if (WeatherManager.GetWeatherLevel() > 0)
+            if (WeatherManager.GetWeatherLevel() > WeatherManager.WEATHER_LEVEL_SUNNY)
             {
                 gameObject.SetActive(false);
             }

@@ -39,7 +39,7 @@ namespace com.alvaren.asftu{
 			PlayerController.Instance.SetActive(showAtma);
 			var weatherLevel = WeatherManager.GetWeatherLevel();
 			// Any weather level above zero hides the objects that belong to sunny weather only.
-			if(weatherLevel > 0){
+			if(weatherLevel > WeatherManager.WEATHER_LEVEL_SUNNY){
 				for (int i = 0; i < deactivatedObjectsWhenNotSunny.Length; i++)
 				{
 					deactivatedObjectsWhenNotSunny[i].SetActive(false);
@@ -57,7 +57,7 @@ namespace com.alvaren.asftu{
 
 			// Weather levels 1 and 2 replace the room audio with rain ambience and silence the
 			// BGM. Level 0 and levels of 3 or higher use the room's own BGM and ambience.
-			if(weatherLevel > 0 && weatherLevel < 3){
+			if(weatherLevel > WeatherManager.WEATHER_LEVEL_SUNNY && weatherLevel < WeatherManager.WEATHER_LEVEL_CLOUDY){
 				AudioManager.Instance.PlayAmbience(WeatherManager.Instance.RainAmbienceEvent, 1f);
 				AudioManager.Instance.StopBGM();
 			}else{

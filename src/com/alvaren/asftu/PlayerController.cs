@@ -726,8 +726,8 @@ namespace com.alvaren.asftu
 
             switch (weatherLevel)
             {
-                case 0: // Sereno
-                case 3: // Picco estate: Atma suda e non sporca
+                case WeatherManager.WEATHER_LEVEL_SUNNY: // Sereno
+                case WeatherManager.WEATHER_LEVEL_CLOUDY: // Picco estate: Atma suda e non sporca
                     return dustParticle;
                 default:
                     if(WeatherManager.ShowWeather) return waterParticle;
