@@ -15,6 +15,6 @@ namespace MoonSharp.Interpreter
         /// <summary>
         /// Default equals AutoConvert alone and does not include AllowNil.
         /// </summary>
-        Default = 2,
+        Default = AutoConvert,
     }
 }
